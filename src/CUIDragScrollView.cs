@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to UIDragScrollView.
+/// </summary>
+public class CUIDragScrollView : UIDragScrollView
+{
+
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class DCDeveloperHotspot : MonoBehaviour
+{
+	protected static int customCount = 0;
+	protected int tapCount = 0;
+	public bool isCustom = false;
+	protected string message;
+
+	void OnMouseDown()
+	{
+	}
+
+	protected void ForceCombatResult(DCCombatResult result)
+	{
+		CGameMode gm = Singleton<CGameManager>.Instance.GameModeManager.CurrentGameMode;
+		// Only mode Id 4 may be cast to DCAttackMode here.
+		if (gm.Id.Equals(4))
+		{
+			DCAttackMode attackMode = (DCAttackMode)gm;
+			// The coroutine runs on the game manager, so its lifetime does not depend on this
+			// object.
+			DCGameManager.Instance.StartCoroutine(attackMode.ForceCombatResult(result));
+		}
+		else
+		{
+			message = "You can only do this from Attack Mode!";
+			DCGameManager.Instance.UIManager.GetScreen<CUIGameMessageScreen>("GameMessage").AddMessage(message);
+		}
+	}
+}
