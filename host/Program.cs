@@ -1,0 +1,33 @@
+// The start: does the engine's part for the game's scripts. It registers the first scene (one
+// GameObject holding DCGameManager, as the scene would), loads it and runs frames for the game
+// time asked (seconds, default 5), with the log on standard output.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+	public const string FirstScene = "Start";
+
+	/// <summary>
+	/// Registers the first scene and loads it, as the engine does when the game starts.
+	/// </summary>
+	public static void LoadFirstScene()
+	{
+		Engine.RegisterScene(FirstScene, () => new GameObject("GameManager").AddComponent<DCGameManager>());
+		SceneManager.LoadScene(FirstScene);
+	}
+
+	static int Main(string[] args)
+	{
+		float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
+		LoadFirstScene();
+		while (Time.time < seconds)
+		{
+			Engine.RunFrame();
+		}
+		Debug.Log(string.Format(CultureInfo.InvariantCulture, "Ran {0} frames, {1:0.##} s of game time.", Time.frameCount, Time.time));
+		return 0;
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Small helpers over the engine's objects and math that the game shares.
+/// </summary>
+public static class UnityUtils
+{
+	/// <summary>
+	/// True on the touch platforms, where input comes from touches instead of the mouse.
+	/// </summary>
+	public static bool IsAndroidOrIPhonePlatform()
+	{
+		return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
+	}
+
+	/// <summary>
+	/// Instantiates the prefab under parent (at the root when parent is null), keeping the
+	/// prefab's local position, rotation and scale relative to the parent.
+	/// </summary>
+	public static GameObject InstantiateAsChild(GameObject prefab, GameObject parent)
+	{
+		GameObject obj = UnityEngine.Object.Instantiate(prefab);
+		if (parent != null)
+		{
+			obj.transform.SetParent(parent.transform, false);
+		}
+		return obj;
+	}
+
+	/// <summary>
+	/// Instantiates the prefab as a child of this transform.
+	/// </summary>
+	public static GameObject InstantiateAsChild(this Transform parent, GameObject prefab)
+	{
+		return InstantiateAsChild(prefab, parent != null ? parent.gameObject : null);
+	}
+
+	/// <summary>
+	/// The bounds that hold every renderer under go; a zero-size box at its position when it has
+	/// none.
+	/// </summary>
+	public static Bounds CalculateTotalRenderBounds(GameObject go)
+	{
+		Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+		if (renderers.Length == 0)
+		{
+			return new Bounds(go.transform.position, Vector3.zero);
+		}
+		Bounds bounds = renderers[0].bounds;
+		for (int i = 1; i < renderers.Length; i++)
+		{
+			bounds.Encapsulate(renderers[i].bounds);
+		}
+		return bounds;
+	}
+
+	/// <summary>
+	/// The point at t (0..1) on the quadratic Bezier curve through points[0] and points[2] with
+	/// points[1] as its control point.
+	/// </summary>
+	public static Vector3 QuadraticCurveLerp(Vector3[] points, float t)
+	{
+		float u = 1f - t;
+		return (u * u) * points[0] + (2f * u * t) * points[1] + (t * t) * points[2];
+	}
+
+	public static Vector3 CalculateMidpoint(Vector3 a, Vector3 b)
+	{
+		return (a + b) * 0.5f;
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for NGUI's TweenScale (NGUI is absent here): tweens the transform's localScale.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	public Vector3 value
+	{
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished) { value = Lerp(from, to, factor); }
+}

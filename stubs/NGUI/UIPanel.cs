@@ -1,0 +1,20 @@
+// Stand-in for NGUI's UIPanel (NGUI is absent here): a group of widgets with its own alpha (multiplied into theirs) and depth.
+using UnityEngine;
+
+public class UIPanel : UIRect
+{
+	[SerializeField] protected float mAlpha = 1f;
+	[SerializeField] protected int mDepth = 0;
+
+	public override float alpha
+	{
+		get { return mAlpha; }
+		set { mAlpha = Mathf.Clamp01(value); MarkAsChanged(); }
+	}
+
+	public int depth
+	{
+		get { return mDepth; }
+		set { mDepth = value; }
+	}
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine's LayerMask (the engine is absent here): layer names (Unity's built-in ones plus names a host adds) and masks.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly string[] names = new string[32];
+
+        static LayerMask()
+        {
+            names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
+        }
+
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
+
+        /// <summary>Stand-in only: names a user layer (8..31 in a Unity project; any 0..31 accepted), as the project's tag manager would.</summary>
+        public static void SetLayerName(int layer, string name)
+        {
+            if (layer < 0 || layer > 31) throw new System.ArgumentOutOfRangeException(nameof(layer));
+            names[layer] = string.IsNullOrEmpty(name) ? null : name;
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            for (int i = 0; i < 32; i++) if (names[i] != null && names[i] == layerName) return i;
+            return -1;
+        }
+
+        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0) mask |= 1 << layer;
+            }
+            return mask;
+        }
+    }
+}
