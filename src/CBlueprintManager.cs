@@ -145,4 +145,12 @@ public class CBlueprintManager
             }
         }
 
+        /// <summary>
+        /// Runs once every blueprint data manager has loaded (see DCEntityBlueprintDataManager.CompleteLoad).
+        /// </summary>
+        public void PostProcess()
+        {
+            Debug.Log(string.Format("Blueprints post-processed: {0} blueprints from {1} data managers", blueprintDictionary.Count, DataManagers.Count));
+        }
+
 	}

@@ -14,4 +14,37 @@ public abstract class CGameManager : Singleton<CGameManager>
 	{
 		get { return ExistingInstance; }
 	}
+
+	/// <summary>
+	/// The engine's modes. Battle is play: the game runs its own modes (DCModeType) within it.
+	/// </summary>
+	public enum eMode
+	{
+		Battle
+	}
+
+	/// <summary>
+	/// The entities of the simulation.
+	/// </summary>
+	public CGameState GameState { get; protected set; }
+
+	/// <summary>
+	/// The views of the entities.
+	/// </summary>
+	public CViewState ViewState { get; protected set; }
+
+	/// <summary>
+	/// The simulation clock.
+	/// </summary>
+	public CSimulation Simulation { get; protected set; }
+
+	/// <summary>
+	/// The current game mode and the switching between modes.
+	/// </summary>
+	public GameModeManager GameModeManager { get; protected set; }
+
+	/// <summary>
+	/// The camera the player looks at the world through.
+	/// </summary>
+	public CCamera ActiveCamera { get; protected set; }
 }

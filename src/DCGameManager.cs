@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +11,11 @@ using UnityEngine;
 public class DCGameManager : CGameManager
 {
 	/// <summary>
+	/// The prefab manifest (prefab name to Resources path), under StreamingAssets.
+	/// </summary>
+	public const string PrefabManifestPath = "Prefabs/prefab_manifest.json";
+
+	/// <summary>
 	/// The game manager if one exists (null before the first scene is loaded); the same object as
 	/// <see cref="CGameManager.Instance"/> and Singleton&lt;CGameManager&gt;.Instance.
 	/// </summary>
@@ -16,10 +24,188 @@ public class DCGameManager : CGameManager
 		get { return CGameManager.Instance as DCGameManager; }
 	}
 
+	/// <summary>
+	/// The game's state: the entities and the battlefield the loaders set up.
+	/// </summary>
+	public new DCGameState GameState
+	{
+		get { return (DCGameState)base.GameState; }
+	}
+
+	/// <summary>
+	/// The entity and card blueprints, filled by the blueprint data managers as they load.
+	/// </summary>
+	public CBlueprintManager BlueprintManager { get; private set; }
+
+	/// <summary>
+	/// The other data tables (store, daily rewards, player levels...).
+	/// </summary>
+	public MiscDataManager MiscDataManager { get; private set; }
+
+	/// <summary>
+	/// The player playing.
+	/// </summary>
+	public DCPlayer Player { get; private set; }
+
+	/// <summary>
+	/// The pathfinding graphs over the building grid.
+	/// </summary>
+	public CPathfinding Pathfinding { get; private set; }
+
+	/// <summary>
+	/// The camera of the world-space UI; it mirrors the game camera.
+	/// </summary>
+	public CCamera WorldUICamera { get; private set; }
+
+	/// <summary>
+	/// The map editor, or playing a map from it ("Play This Map").
+	/// </summary>
+	public bool InEditorMode
+	{
+		get { return GameModeManager.CurrentModeFlags == (1 << (int)DCModeType.Editor); }
+	}
+
+	public bool InTownMode
+	{
+		get { return GameModeManager.CurrentModeFlags == GameModeManager.TOWN; }
+	}
+
+	public bool InOutpostMode
+	{
+		get { return GameModeManager.CurrentModeFlags == GameModeManager.OUTPOST; }
+	}
+
+	/// <summary>
+	/// A battle: attacking, defending (with its tutorial) or a replay.
+	/// </summary>
+	public bool InCombatMode
+	{
+		get { return (GameModeManager.CurrentModeFlags & DCModeFlagsUtil.ConvertToModeFlagMask(DCModeFlags.Combat)) != 0; }
+	}
+
+	/// <summary>
+	/// Loads the roots and the settings, creates the data managers (each registers with the
+	/// LoadingManager) and reads the prefab manifest. The data itself loads from Start.
+	/// </summary>
 	protected override void Awake()
 	{
 		base.Awake();
 		CGlobals.Load();
 		Debug.Log("DCGameManager: roots loaded");
+
+		DCGlobals.Load();
+		Debug.Log("DCGameManager: settings loaded from " + DCGlobals.SettingsPath);
+
+		BlueprintManager = new CBlueprintManager();
+		BlueprintManager.AddDataManager(new DCEntityBlueprintDataManager(Path.Combine("Blueprints", "db_EntityBlueprints.json")));
+		MiscDataManager = new MiscDataManager();
+
+		CPrefabs.Initialize(new List<string> { PrefabManifestPath });
+		Debug.Log("DCGameManager: prefab manifest read from " + PrefabManifestPath);
+
+		CreateWorld();
+		CreateModesAndCameras();
+	}
+
+	/// <summary>
+	/// Registers every decorator class with the factory, then makes the simulation, the game
+	/// state and the view state that follows it.
+	/// </summary>
+	private void CreateWorld()
+	{
+		CDecoratorFactory.AddDecorators(GetDecoratorTypes());
+		Debug.Log("DCGameManager: " + CDecoratorFactory.DecoratorTypes.Count + " decorators registered");
+		Simulation = new CSimulation();
+		base.GameState = new DCGameState();
+		ViewState = new CViewState();
+		ViewState.Attach(base.GameState);
+	}
+
+	/// <summary>
+	/// Every decorator class of the game by the name blueprints give it: "GameD_" or "ViewD_"
+	/// and the class name without its DC/C prefix and Decorator suffix (DCHealthDecorator is
+	/// GameD_Health, CUpgradeViewDecorator is ViewD_Upgrade).
+	/// </summary>
+	public static Dictionary<string, Type> GetDecoratorTypes()
+	{
+		Dictionary<string, Type> decorators = new Dictionary<string, Type>();
+		foreach (Type type in typeof(DCGameManager).Assembly.GetTypes())
+		{
+			if (type.IsAbstract || !typeof(CoreEntity.EntityDecorator).IsAssignableFrom(type))
+			{
+				continue;
+			}
+			bool isView = typeof(CViewEntityDecorator).IsAssignableFrom(type);
+			string name = type.Name;
+			if (name.StartsWith("DC"))
+			{
+				name = name.Substring(2);
+			}
+			else if (name.StartsWith("C"))
+			{
+				name = name.Substring(1);
+			}
+			foreach (string suffix in new string[] { "ViewDecorator", "GameDecorator", "Decorator" })
+			{
+				if (name.EndsWith(suffix) && name.Length > suffix.Length)
+				{
+					name = name.Substring(0, name.Length - suffix.Length);
+					break;
+				}
+			}
+			decorators[(isView ? "ViewD_" : "GameD_") + name] = type;
+		}
+		return decorators;
+	}
+
+	/// <summary>
+	/// One frame of the world: the simulation ticks, then every entity's decorators and the quad
+	/// tree, then the views.
+	/// </summary>
+	protected void Update()
+	{
+		Simulation.ManagedUpdate();
+		GameState.ManagedUpdate();
+		ViewState.ManagedUpdate();
+	}
+
+	/// <summary>
+	/// The game modes, the player, the pathfinding, the game camera and the world UI camera that
+	/// mirrors it.
+	/// </summary>
+	private void CreateModesAndCameras()
+	{
+		GameModeManager = new GameModeManager();
+		Player = new DCPlayer();
+		Player.PlayerLevelDataManager = MiscDataManager.GetDataManager<PlayerLevelDataManager>();
+		Pathfinding = new DCPathfinding();
+
+		DCGameCamera gameCamera = new GameObject("Game Camera").AddComponent<DCGameCamera>();
+		gameCamera.transform.SetParent(CGlobals.Persistent_Root.transform, false);
+		ActiveCamera = gameCamera;
+
+		CMimeCamera worldUICamera = new GameObject("World UI Camera").AddComponent<CMimeCamera>();
+		worldUICamera.transform.SetParent(CGlobals.Persistent_Root.transform, false);
+		worldUICamera.SetCameraToTrack(gameCamera);
+		WorldUICamera = worldUICamera;
+	}
+
+	/// <summary>
+	/// Loads every registered data manager and waits until all have loaded.
+	/// </summary>
+	private IEnumerator Start()
+	{
+		LoadingManager loadingManager = Singleton<LoadingManager>.Instance;
+		loadingManager.LoadAll();
+		while (!loadingManager.IsLoaded)
+		{
+			yield return null;
+		}
+
+		Debug.Log(string.Format("DCGameManager: data loaded: {0} data managers, {1} blueprints", loadingManager.DataManagers.Count, BlueprintManager.GetBlueprints().Count));
+
+		// The town mode builds the town from its layout; the pathfinding graphs then cover its grid.
+		GameModeManager.ChangeGameMode(DCModeType.Town, null);
+		Pathfinding.CreateGridGraphs(new int[] { 1 }, true);
 	}
 }

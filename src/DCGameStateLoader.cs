@@ -344,7 +344,7 @@ public abstract class DCGameStateLoader
     /// </summary>
     protected void InvertTeamFlags(CGameState gameState)
     {
-        List<CGameEntity> entities = gameState.GetEntitiesWithFlags(CGameEntity.Flags.Friendly);
+        List<CGameEntity> entities = gameState.GetEntitiesWithFlags(CGameEntity.EntityFlags.Friendly);
 
         foreach (CGameEntity entity in entities)
         {
@@ -427,8 +427,8 @@ public abstract class DCGameStateLoader
             // An enemy gate loses Friendly and gains Enemy, so it never carries both flags.
             if (!isFriendly)
             {
-                entity.Flags |= CGameEntity.Flags.Enemy;
-                entity.Flags &= ~CGameEntity.Flags.Friendly;
+                entity.Flags |= CGameEntity.EntityFlags.Enemy;
+                entity.Flags &= ~CGameEntity.EntityFlags.Friendly;
             }
 
             DCGameManager.Instance.GameState.GateEntityName = null;
@@ -449,8 +449,8 @@ public abstract class DCGameStateLoader
             // For an enemy side, Friendly is swapped for Enemy, as with gates.
             if (!isFriendly)
             {
-                entity.Flags |= CGameEntity.Flags.Enemy;
-                entity.Flags &= ~CGameEntity.Flags.Friendly;
+                entity.Flags |= CGameEntity.EntityFlags.Enemy;
+                entity.Flags &= ~CGameEntity.EntityFlags.Friendly;
             }
         }
     }

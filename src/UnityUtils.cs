@@ -70,4 +70,72 @@ public static class UnityUtils
 	{
 		return (a + b) * 0.5f;
 	}
+
+	/// <summary>
+	/// Seconds needed to go in a straight line from start to end at speed (units per second).
+	/// </summary>
+	public static float CalculateTimeOverDistance(Vector3 start, Vector3 end, float speed)
+	{
+		return Vector3.Distance(start, end) / speed;
+	}
+
+	/// <summary>
+	/// Shows the texture loaded from Resources at resourcePath; none when the path has no texture.
+	/// </summary>
+	public static void SetTexture(this UITexture texture, string resourcePath)
+	{
+		texture.mainTexture = Resources.Load<Texture>(resourcePath);
+	}
+
+	/// <summary>
+	/// One "key: value" line per entry, for logs.
+	/// </summary>
+	public static string DictionaryToString(Dictionary<string, string> dict)
+	{
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		foreach (KeyValuePair<string, string> pair in dict)
+		{
+			sb.Append(pair.Key).Append(": ").Append(pair.Value).Append('\n');
+		}
+		return sb.ToString();
+	}
+
+	/// <summary>
+	/// One "key: type" line per entry under a heading, for logs.
+	/// </summary>
+	public static string DictionaryToString(Dictionary<string, Type> dict, string name)
+	{
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		sb.Append(name).Append(" (").Append(dict.Count).Append(")\n");
+		foreach (KeyValuePair<string, Type> pair in dict)
+		{
+			sb.Append(pair.Key).Append(": ").Append(pair.Value != null ? pair.Value.Name : "null").Append('\n');
+		}
+		return sb.ToString();
+	}
+
+	/// <summary>
+	/// A primitive of the colour, named, under the parent at its origin, for seeing state in the
+	/// scene.
+	/// </summary>
+	public static GameObject CreateDebugPrimitive(PrimitiveType type, string name, Color color, Transform parent)
+	{
+		GameObject go = GameObject.CreatePrimitive(type);
+		go.name = name;
+		go.transform.SetParent(parent, false);
+		go.GetComponent<Renderer>().material.color = color;
+		return go;
+	}
+
+	/// <summary>
+	/// Where value lies between min and max, from 0 to 1 (clamped).
+	/// </summary>
+	public static float GetNormalizedValue(float value, float min, float max)
+	{
+		if (max == min)
+		{
+			return value >= max ? 1f : 0f;
+		}
+		return Mathf.Clamp01((value - min) / (max - min));
+	}
 }

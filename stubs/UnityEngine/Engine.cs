@@ -178,6 +178,7 @@ namespace UnityEngine
             Random.InitState(0);
             Screen.ResetSize();
             Exceptions.Clear();
+            Resources.ClearCache();
         }
 
         // ================= scenes =================

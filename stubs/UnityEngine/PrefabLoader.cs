@@ -122,7 +122,7 @@ namespace UnityEngine
             if (node.TryGetProperty("prefab", out JsonElement included))
             {
                 string path = included.GetString().Replace('\\', '/').Trim('/');
-                string file = PrefabFile(path);
+                string file = Resources.PrefabFile(path);
                 if (file == null) throw Error(scope, "included prefab '" + path + "' not found");
                 string full = Path.GetFullPath(file);
                 if (build.Files.Contains(full)) throw Error(scope, "prefab '" + path + "' includes itself");
@@ -482,23 +482,6 @@ namespace UnityEngine
             {
                 throw new InvalidDataException(file + ": " + e.Message, e);
             }
-        }
-
-        static string PrefabFile(string path)
-        {
-            // Reuse Resources' lookup rules (case-insensitive folders) through a throw-away probe of the prefab file name.
-            string dir = Resources.RootDirectory;
-            string[] parts = path.Split('/');
-            for (int i = 0; i < parts.Length - 1; i++)
-            {
-                string next = Path.Combine(dir, parts[i]);
-                if (!Directory.Exists(next))
-                    next = Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) : null;
-                if (next == null) return null;
-                dir = next;
-            }
-            string wanted = parts[parts.Length - 1] + ".prefab.json";
-            return Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => string.Equals(Path.GetFileName(f), wanted, StringComparison.OrdinalIgnoreCase)) : null;
         }
 
         static string DefaultName(string path)

@@ -138,6 +138,13 @@ namespace UnityEngine
         /// <summary>Stand-in only: lets PrefabLoader put a prefab into the cache before its fields are set, so references between prefabs may loop.</summary>
         internal static void AddToCache(string path, string kind, Object obj) { cache[path + "|" + kind] = obj; }
 
+        /// <summary>The `.prefab.json` file for a resource path, or null.</summary>
+        internal static string PrefabFile(string path)
+        {
+            Candidate c = FindFiles(path).FirstOrDefault(f => f.Kind == Kind.Prefab);
+            return c == null ? null : c.File;
+        }
+
         static string LastSegment(string path)
         {
             int slash = path.LastIndexOf('/');

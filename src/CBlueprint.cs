@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+/// <summary>
+/// The data of one entity, view or card kind, loaded from the blueprint tables: values (datums)
+/// by key. Adding a datum under a key that exists replaces it.
+/// </summary>
+public class CBlueprint
+{
+	private Dictionary<string, object> datums = new Dictionary<string, object>();
+
+	public CBlueprint()
+	{
+	}
+
+	public void AddDatum(string key, object value)
+	{
+		datums[key] = value;
+	}
+
+	public bool DatumExists(string key)
+	{
+		return datums.ContainsKey(key);
+	}
+
+	/// <summary>
+	/// Throws when the key is missing or the value is not a T; numbers held as another number
+	/// type (e.g. a long read from JSON) are converted.
+	/// </summary>
+	public T GetDatum<T>(string key)
+	{
+		object datum;
+		if (!datums.TryGetValue(key, out datum))
+		{
+			throw new KeyNotFoundException(string.Format("Blueprint '{0}' has no datum '{1}'.", Name, key));
+		}
+
+		T value;
+		if (!TryConvert(datum, out value))
+		{
+			throw new InvalidCastException(string.Format("Blueprint '{0}' datum '{1}' is a {2}, not a {3}.", Name, key, datum.GetType().Name, typeof(T).Name));
+		}
+		return value;
+	}
+
+	/// <summary>
+	/// False, with the default value, when the key is missing or the value is not a T.
+	/// </summary>
+	public bool TryGetDatum<T>(string key, out T value)
+	{
+		object datum;
+		if (datums.TryGetValue(key, out datum) && TryConvert(datum, out value))
+		{
+			return true;
+		}
+		value = default(T);
+		return false;
+	}
+
+	/// <summary>
+	/// A copy of every datum, for dumps and logs.
+	/// </summary>
+	public Dictionary<string, object> DebugDict
+	{
+		get { return new Dictionary<string, object>(datums); }
+	}
+
+	private string Name
+	{
+		get
+		{
+			object name;
+			return datums.TryGetValue("Name", out name) ? Convert.ToString(name) : "(unnamed)";
+		}
+	}
+
+	private static bool TryConvert<T>(object datum, out T value)
+	{
+		if (datum is T)
+		{
+			value = (T)datum;
+			return true;
+		}
+		if (datum == null && default(T) == null)
+		{
+			value = default(T);
+			return true;
+		}
+		if (datum is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)) && !typeof(T).IsEnum)
+		{
+			try
+			{
+				value = (T)Convert.ChangeType(datum, typeof(T), CultureInfo.InvariantCulture);
+				return true;
+			}
+			catch (FormatException)
+			{
+			}
+			catch (InvalidCastException)
+			{
+			}
+			catch (OverflowException)
+			{
+			}
+		}
+		value = default(T);
+		return false;
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the tiles where troops may not be deployed; isHidden hides it whatever it was asked to
+/// show.
+/// </summary>
+public class DCBlockedAreaTileView : DCIBlockedAreaView
+{
+	private DCBlockedAreaGrid grid;
+	private bool showBlockedArea;
+	private bool hidden;
+
+	/// <summary>
+	/// Set by the debug display switch (DCToggleDisplay).
+	/// </summary>
+	public bool isHidden
+	{
+		get { return hidden; }
+		set { hidden = value; }
+	}
+
+	public void Setup(DCBlockedAreaGrid blockedAreaGrid)
+	{
+		grid = blockedAreaGrid;
+	}
+
+	public void Cleanup()
+	{
+		grid = null;
+		showBlockedArea = false;
+	}
+
+	public void SetFilter(BlockedFilterInfo info)
+	{
+	}
+
+	public void ResetFilter()
+	{
+	}
+
+	public void EnableBlockedArea(bool show)
+	{
+		showBlockedArea = show;
+	}
+
+	public void FlashBlockedArea()
+	{
+	}
+}

@@ -1,0 +1,60 @@
+using System;
+using FixedMath;
+using UnityEngine;
+
+/// <summary>
+/// Makes an entity a building of the grid: its category ("Building Category"), its footprint
+/// ("BuildingFootprint", 1 × 1 without one) and the root tile it stands on (null when it stands
+/// off the grid).
+/// </summary>
+public class DCBuildingDecorator : CGameEntityDecorator
+{
+	public DCBuildingCategory category = DCBuildingCategory.None;
+
+	public DCBuildingDecorator(CGameEntity toDecorate) : base(toDecorate)
+	{
+		Footprint = new DCGrid.Footprint();
+	}
+
+	public DCGrid.Footprint Footprint { get; private set; }
+
+	public DCGridTile RootTile { get; private set; }
+
+	public override void LoadFromBlueprint(CBlueprint bp)
+	{
+		string categoryName;
+		if (bp.TryGetDatum<string>("Building Category", out categoryName))
+		{
+			category = (DCBuildingCategory)Enum.Parse(typeof(DCBuildingCategory), categoryName, true);
+		}
+
+		DCGrid.Footprint footprint;
+		if (bp.TryGetDatum<DCGrid.Footprint>("BuildingFootprint", out footprint))
+		{
+			Footprint = footprint;
+		}
+	}
+
+	/// <summary>
+	/// The building now stands on tile (the caller fills the grid).
+	/// </summary>
+	public void UpdateTilePosition(DCGridTile tile)
+	{
+		RootTile = tile;
+	}
+
+	/// <summary>
+	/// Moves the building off the grid: the tiles it covered are freed, it has no root tile any
+	/// more, and the entity is warped to the position.
+	/// </summary>
+	public void InvalidateTilePositionWarpTo(FixVector3 position, FixQuaternion rotation)
+	{
+		DCGameState gameState = GameEntity.GameState as DCGameState;
+		if (RootTile != null && gameState != null)
+		{
+			gameState.Grid.SetTilesInAreaEmpty(RootTile, Footprint, true, true);
+		}
+		RootTile = null;
+		GameEntity.Warp(position, rotation);
+	}
+}

@@ -1,0 +1,26 @@
+/// <summary>
+/// An entity whose box changes where units may walk: UpdateWalkabilityTo sets the walkability of
+/// the pathfinding grid under the entity's box.
+/// </summary>
+public class DCPathingObstacleDecorator : CGameEntityDecorator
+{
+	public DCPathingObstacleDecorator(CGameEntity toDecorate) : base(toDecorate)
+	{
+		IsWalkable = true;
+	}
+
+	/// <summary>
+	/// The walkability last set under the entity.
+	/// </summary>
+	public bool IsWalkable { get; private set; }
+
+	public void UpdateWalkabilityTo(bool isWalkable)
+	{
+		IsWalkable = isWalkable;
+		CPathfinding pathfinding = DCGameManager.Instance.Pathfinding;
+		if (pathfinding != null)
+		{
+			pathfinding.UpdateArea(GameEntity.BoundingBox, isWalkable);
+		}
+	}
+}

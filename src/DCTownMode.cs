@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Text;
+using MiniJSON;
+using UnityEngine;
+
+/// <summary>
+/// The player's town. Entering it builds the town with DCTownGameStateLoader from the town
+/// environment (Assets/Resources/Environments/Town) and the town's map layout (the layout data
+/// file in StreamingAssets), then lists the entities built.
+/// </summary>
+public class DCTownMode : CGameMode
+{
+	public const string EnvironmentPath = "Environments/Town";
+	public const string MapLayoutPath = "Layouts/town_layout.json";
+
+	/// <summary>
+	/// The player looks at the town map.
+	/// </summary>
+	public class DCTownModeTownMapState : CGameModeSubstate
+	{
+	}
+
+	public DCTownMode() : base((int)DCModeType.Town)
+	{
+	}
+
+	public override void Enter(Dictionary<string, object> modeData)
+	{
+		base.Enter(modeData);
+		ChangeSubstate(new DCTownModeTownMapState());
+
+		Dictionary<string, object> mapLayout = (Dictionary<string, object>)Json.Deserialize(TFUtils.GetSteamingAssetsFileContent(MapLayoutPath));
+		TownSceneData townData = Resources.Load<TownSceneData>(EnvironmentPath);
+		townData.mapLayout = mapLayout;
+
+		// The town loader reads no grid, so the town's grid is set up before it runs.
+		DCGameState gameState = DCGameManager.Instance.GameState;
+		gameState.Grid.Setup(townData.grid.width, townData.grid.length);
+		new DCTownGameStateLoader().Load(gameState, new DCEnvironment(townData), mapLayout);
+
+		StringBuilder log = new StringBuilder();
+		log.AppendFormat("DCTownMode: town built, {0} entities", gameState.Entities.Count);
+		foreach (CGameEntity entity in gameState.Entities)
+		{
+			log.Append("\n  ").Append(entity);
+		}
+		Debug.Log(log.ToString());
+	}
+}

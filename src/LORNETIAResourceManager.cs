@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Loads the game's assets by resource path (from the Resources folder; there are no asset
+/// bundles here).
+/// </summary>
+public class LORNETIAResourceManager : LORNETIASingleton<LORNETIAResourceManager>
+{
+	/// <summary>
+	/// Null when nothing is at the path, as Resources.Load.
+	/// </summary>
+	public UnityEngine.Object LoadResource(string path)
+	{
+		UnityEngine.Object resource = Resources.Load(path);
+		if (resource == null)
+		{
+			Debug.LogWarning("LORNETIAResourceManager: no resource at " + path);
+		}
+		return resource;
+	}
+
+	/// <summary>
+	/// Every fresh instance of a loaded prefab goes through here before use. Objects loaded from
+	/// the Resources folder come out whole, so there is nothing to mend.
+	/// </summary>
+	public static void FixInstantiatedObject(GameObject go)
+	{
+	}
+}
