@@ -160,13 +160,17 @@ public class DCGameManager : CGameManager
 
 	/// <summary>
 	/// One frame of the world: the simulation ticks, then every entity's decorators and the quad
-	/// tree, then the views.
+	/// tree, then the views and the ground splats.
 	/// </summary>
 	protected void Update()
 	{
 		Simulation.ManagedUpdate();
 		GameState.ManagedUpdate();
 		ViewState.ManagedUpdate();
+		if (CSplatterMeshManager.Initialized)
+		{
+			CSplatterMeshManager.Update();
+		}
 	}
 
 	/// <summary>

@@ -47,7 +47,7 @@ public class BlueprintTests
 			Assert.NotNull(bm.GetBlueprint(name));
 			Assert.NotNull(bm.GetBlueprint(name + "_view"));
 		}
-		Assert.Equal(new List<string> { "GameD_Navigation" }, bm.GetBlueprint("hero_raptor_resident").GetDatum<List<string>>("Decorators"));
+		Assert.Equal(new List<string> { "GameD_Combat" }, bm.GetBlueprint("hero_raptor_resident").GetDatum<List<string>>("Decorators"));
 		Assert.Equal("hero_raptor_view", bm.GetBlueprint("hero_raptor_resident_view").GetDatum<string>("Prefab"));
 		Assert.Equal((FixedMath.Fix64)1.5m, bm.GetBlueprint("bldg_tower").GetDatum<FixedMath.Fix64>("Splash Radius"));
 		Assert.Equal(3, bm.GetBlueprint("bldg_tower").GetDatum<int>("Splash Hit Limit"));
