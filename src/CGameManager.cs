@@ -47,4 +47,19 @@ public abstract class CGameManager : Singleton<CGameManager>
 	/// The camera the player looks at the world through.
 	/// </summary>
 	public CCamera ActiveCamera { get; protected set; }
+
+	/// <summary>
+	/// The entity and card blueprints, filled by the blueprint data managers as they load.
+	/// </summary>
+	public CBlueprintManager BlueprintManager { get; protected set; }
+
+	/// <summary>
+	/// The screens and the stack of screens shown.
+	/// </summary>
+	public UIManager UIManager { get; protected set; }
+
+	/// <summary>
+	/// The entities' upgrade data by level.
+	/// </summary>
+	public UpgradeManager UpgradeManager { get; protected set; }
 }

@@ -15,7 +15,6 @@ public class CGameState
 	protected List<CGameEntity> entities = new List<CGameEntity>();
 	protected Dictionary<string, CGameEntity> entitiesById = new Dictionary<string, CGameEntity>();
 	protected List<CGameEntity> pendingRemovals = new List<CGameEntity>();
-	private int nextEntityId = 1;
 
 	/// <summary>
 	/// Called when an entity has been made and added, after its decorators have loaded.
@@ -83,7 +82,7 @@ public class CGameState
 	public CGameEntity CreateNewEntity(int flags, string entityName, FixVector3 position, FixQuaternion rotation, int upgradeLevel)
 	{
 		CBlueprint blueprint = GetEntityBlueprint(entityName, upgradeLevel);
-		string id = GenerateEntityId();
+		string id = GenerateEntityId(entityName);
 		CGameEntity entity = new CGameEntity(id, entityName, (uint)flags, position, rotation, upgradeLevel, blueprint);
 		entity.GameState = this;
 
@@ -225,12 +224,17 @@ public class CGameState
 		}
 	}
 
-	private string GenerateEntityId()
+	/// <summary>
+	/// The entity's name and the first free index of that name: "bldg_townhall_0" for the first
+	/// town hall (the form the server's upgrade jobs and notifications give entities).
+	/// </summary>
+	private string GenerateEntityId(string entityName)
 	{
 		string id;
+		int index = 0;
 		do
 		{
-			id = "entity_" + nextEntityId++;
+			id = entityName + "_" + index++;
 		}
 		while (entitiesById.ContainsKey(id));
 		return id;

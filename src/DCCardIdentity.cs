@@ -38,4 +38,12 @@ public class DCCardIdentity
 	{
 		return spawnInfos;
 	}
+
+	/// <summary>
+	/// The card's tier (its blueprint's "Tier"): the digsite level that unlocks it.
+	/// </summary>
+	public int GetCardTier()
+	{
+		return DCGameManager.Instance.BlueprintManager.GetBlueprint(ID).GetDatum<int>("Tier");
+	}
 }

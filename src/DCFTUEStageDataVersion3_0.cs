@@ -11,4 +11,24 @@ public class DCFTUEStageDataVersion3_0 : DCDataManager<DCFTUEStageData>
 		// handling asset loading through the Loading Manager
 		Singleton<LoadingManager>.Instance.Add(this);
 	}
+
+	/// <summary>
+	/// The step the player's progress resource for a stage (named by the stage's ID) reaches
+	/// when the stage is done; DCBuildingUpgradedQuery grants it to mark the town hall stage done.
+	/// </summary>
+	public const int StageCompleteStep = 2;
+
+	/// <summary>
+	/// The town hall upgrade stage ("FTUE_TownHallUpgrade") is done.
+	/// </summary>
+	public bool TownHallUpgradeComplete
+	{
+		get { return IsStageComplete("FTUE_TownHallUpgrade"); }
+	}
+
+	private bool IsStageComplete(string stageId)
+	{
+		CResource progress = DCGameManager.Instance.Player.ResourceManager.GetResource(stageId);
+		return progress != null && progress.GetAmount() >= StageCompleteStep;
+	}
 }

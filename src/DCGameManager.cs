@@ -33,11 +33,6 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// The entity and card blueprints, filled by the blueprint data managers as they load.
-	/// </summary>
-	public CBlueprintManager BlueprintManager { get; private set; }
-
-	/// <summary>
 	/// The other data tables (store, daily rewards, player levels...).
 	/// </summary>
 	public MiscDataManager MiscDataManager { get; private set; }
@@ -46,6 +41,11 @@ public class DCGameManager : CGameManager
 	/// The player playing.
 	/// </summary>
 	public DCPlayer Player { get; private set; }
+
+	/// <summary>
+	/// Reports the player's upgrades to the analytics service.
+	/// </summary>
+	public AnalyticsManager AnalyticsManager { get; private set; }
 
 	/// <summary>
 	/// The pathfinding graphs over the building grid.
@@ -98,7 +98,11 @@ public class DCGameManager : CGameManager
 
 		BlueprintManager = new CBlueprintManager();
 		BlueprintManager.AddDataManager(new DCEntityBlueprintDataManager(Path.Combine("Blueprints", "db_EntityBlueprints.json")));
+		BlueprintManager.AddDataManager(new DCCardBlueprintDataManager(Path.Combine("Blueprints", "db_CardBlueprints.json")));
 		MiscDataManager = new MiscDataManager();
+		UpgradeManager = new UpgradeManager(Path.Combine("Blueprints", "db_UpgradeData.json"));
+		UIManager = new UIManager();
+		AnalyticsManager = new AnalyticsManager();
 
 		CPrefabs.Initialize(new List<string> { PrefabManifestPath });
 		Debug.Log("DCGameManager: prefab manifest read from " + PrefabManifestPath);
@@ -159,11 +163,14 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// One frame of the world: the simulation ticks, then every entity's decorators and the quad
-	/// tree, then the views and the ground splats.
+	/// One frame of the world: the next queued screen opens and the pending notifications run,
+	/// then the simulation ticks, every entity's decorators and the quad tree, the views and the
+	/// ground splats.
 	/// </summary>
 	protected void Update()
 	{
+		UIManager.ManagedUpdate();
+		Player.PendingEventLogManager.ManagedUpdate();
 		Simulation.ManagedUpdate();
 		GameState.ManagedUpdate();
 		ViewState.ManagedUpdate();
@@ -210,6 +217,7 @@ public class DCGameManager : CGameManager
 
 		// The town mode builds the town from its layout; the pathfinding graphs then cover its grid.
 		GameModeManager.ChangeGameMode(DCModeType.Town, null);
+		UIManager.QueuePush(DCUIScreen.TownHUD, DCUIScreen.TownHUD, null);
 		Pathfinding.CreateGridGraphs(new int[] { 1 }, true);
 	}
 }

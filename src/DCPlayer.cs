@@ -9,6 +9,9 @@ public class DCPlayer
 		Inventory = new DCCardInventory();
 		LoadoutManager = new DCLoadoutManager();
 		Level = 1;
+		ResourceManager = new CResourceManager();
+		PendingEventLogManager = new PendingEventLogManager();
+		BuildingUpgradeManager = new CBuildingUpgradeManager();
 	}
 
 	/// <summary>
@@ -29,4 +32,19 @@ public class DCPlayer
 	/// The player level table, with the data of the level the player has reached.
 	/// </summary>
 	public PlayerLevelDataManager PlayerLevelDataManager { get; set; }
+
+	/// <summary>
+	/// The resources the player holds, as the server last gave them.
+	/// </summary>
+	public CResourceManager ResourceManager { get; private set; }
+
+	/// <summary>
+	/// The notifications and queries waiting for their moment; ticked each frame.
+	/// </summary>
+	public PendingEventLogManager PendingEventLogManager { get; private set; }
+
+	/// <summary>
+	/// The buildings' upgrade jobs.
+	/// </summary>
+	public CBuildingUpgradeManager BuildingUpgradeManager { get; private set; }
 }

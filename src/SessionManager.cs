@@ -7,6 +7,11 @@ using UnityEngine;
 public class SessionManager : Singleton<SessionManager>
 {
 	/// <summary>
+	/// The session passed with every server request.
+	/// </summary>
+	public Multiplayer.Session theSession = new Multiplayer.Session();
+
+	/// <summary>
 	/// Reads a data file under StreamingAssets (path relative to it) into T through JsonUtility.
 	/// JsonUtility reads only an object at the top, so the file holds its rows under key, the
 	/// field of T that receives them (e.g. {"d": [...]}). There are no downloaded data files here,

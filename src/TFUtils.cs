@@ -133,6 +133,14 @@ public static class TFUtils
 	}
 
 	/// <summary>
+	/// The UTC time of whole seconds since 1970-01-01 UTC (the inverse of EpochTime).
+	/// </summary>
+	public static DateTime EpochToDateTime(int seconds)
+	{
+		return Epoch.AddSeconds(seconds);
+	}
+
+	/// <summary>
 	/// The UTC time of a server timestamp given in milliseconds since 1970-01-01 UTC.
 	/// </summary>
 	public static DateTime FromServerTimestamp(long milliseconds)

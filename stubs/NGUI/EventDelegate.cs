@@ -20,23 +20,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { Set(call); }
 	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
-	public MonoBehaviour target
-	{
-		get { return mTarget; }
-		set { mTarget = value; mCachedCallback = null; }
-	}
-
-	public string methodName
-	{
-		get { return mMethodName; }
-		set { mMethodName = value; mCachedCallback = null; }
-	}
-
-	public bool isValid
-	{
-		get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
 	void Set(Callback call)
 	{
 		mCachedCallback = call;
@@ -110,26 +93,12 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		foreach (EventDelegate d in list) if (d != null && d.isValid) return true;
-		return false;
-	}
-
 	/// <summary>Replaces the list's contents with this one delegate.</summary>
 	public static void Set(List<EventDelegate> list, EventDelegate del)
 	{
 		if (list == null) return;
 		list.Clear();
 		if (del != null) list.Add(del);
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate d = new EventDelegate(callback);
-		Set(list, d);
-		return d;
 	}
 
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }

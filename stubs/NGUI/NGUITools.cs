@@ -63,11 +63,4 @@ public static class NGUITools
 		if (go == null) return;
 		foreach (UIRect r in go.GetComponentsInChildren<UIRect>()) r.ParentHasChanged();
 	}
-
-	public static GameObject GetRoot(GameObject go)
-	{
-		Transform t = go.transform;
-		while (t.parent != null) t = t.parent;
-		return t.gameObject;
-	}
 }

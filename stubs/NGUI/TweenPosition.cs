@@ -29,6 +29,4 @@ public class TweenPosition : UITweener
 		}
 		return comp;
 	}
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos) { return Begin(go, duration, pos, false); }
 }

@@ -6,7 +6,6 @@ public class UICamera : MonoBehaviour
 {
 	/// <summary>Enabled UI cameras, in the order they were enabled.</summary>
 	public static List<UICamera> list = new List<UICamera>();
-	public static UICamera current;
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 	/// <summary>Alphabetic and Custom both go through Sort (by name unless a subclass overrides it).</summary>
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 

@@ -3,13 +3,12 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8 }
+	public enum Effect { None }
 	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 
 	[SerializeField] protected string mText = "";
 	[SerializeField] protected int mFontSize = 16;
 	[SerializeField] protected Color mEffectColor = Color.black;
-	[SerializeField] protected Effect mEffectStyle = Effect.None;
 	[SerializeField] protected Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] protected int mSpacingY = 0;
 
@@ -19,28 +18,10 @@ public class UILabel : UIWidget
 		set { mText = value ?? ""; ProcessText(); MarkAsChanged(); }
 	}
 
-	public int fontSize
-	{
-		get { return mFontSize; }
-		set { mFontSize = Mathf.Max(1, value); ProcessText(); MarkAsChanged(); }
-	}
-
 	public Color effectColor
 	{
 		get { return mEffectColor; }
 		set { mEffectColor = value; MarkAsChanged(); }
-	}
-
-	public Effect effectStyle
-	{
-		get { return mEffectStyle; }
-		set { mEffectStyle = value; MarkAsChanged(); }
-	}
-
-	public Overflow overflowMethod
-	{
-		get { return mOverflow; }
-		set { mOverflow = value; ProcessText(); }
 	}
 
 	/// <summary>Glyphs are taken as fontSize/2 wide and fontSize + spacingY high.</summary>

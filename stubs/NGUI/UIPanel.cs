@@ -4,17 +4,10 @@ using UnityEngine;
 public class UIPanel : UIRect
 {
 	[SerializeField] protected float mAlpha = 1f;
-	[SerializeField] protected int mDepth = 0;
 
 	public override float alpha
 	{
 		get { return mAlpha; }
 		set { mAlpha = Mathf.Clamp01(value); MarkAsChanged(); }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
 	}
 }

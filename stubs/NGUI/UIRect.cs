@@ -13,16 +13,9 @@ public abstract class UIRect : MonoBehaviour
 
 		public AnchorPoint() { }
 		public AnchorPoint(float relative) { this.relative = relative; }
-
-		public void Set(Transform target, float relative, float absolute)
-		{
-			this.target = target;
-			this.relative = relative;
-			this.absolute = Mathf.RoundToInt(absolute);
-		}
 	}
 
-	public enum AnchorUpdate { OnEnable, OnUpdate, OnStart }
+	public enum AnchorUpdate { OnEnable, OnUpdate }
 
 	public AnchorPoint leftAnchor = new AnchorPoint(0f);
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
@@ -32,12 +25,6 @@ public abstract class UIRect : MonoBehaviour
 
 	/// <summary>This rect's own alpha.</summary>
 	public abstract float alpha { get; set; }
-
-	/// <summary>Alpha as seen on screen: own alpha times the alphas of every UIRect above it.</summary>
-	public virtual float finalAlpha
-	{
-		get { UIRect p = parent; return alpha * (p != null ? p.finalAlpha : 1f); }
-	}
 
 	/// <summary>The nearest UIRect on an ancestor object (not this one).</summary>
 	public UIRect parent

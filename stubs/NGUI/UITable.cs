@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
+	public enum Direction { Down }
 	/// <summary>None keeps child order; Alphabetic and Custom go through Sort.</summary>
 	public enum Sorting { None, Alphabetic, Custom }
 
@@ -17,12 +17,6 @@ public class UITable : MonoBehaviour
 	public Vector2 padding = Vector2.zero;
 
 	[System.NonSerialized] bool mReposition;
-
-	public bool repositionNow
-	{
-		get { return mReposition; }
-		set { if (value) { mReposition = true; enabled = true; } else mReposition = false; }
-	}
 
 	public List<Transform> GetChildList()
 	{

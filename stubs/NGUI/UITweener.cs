@@ -21,20 +21,11 @@ public abstract class UITweener : MonoBehaviour
 	[System.NonSerialized] float mFactor;
 	[System.NonSerialized] float mDirection = 1f;
 
-	/// <summary>Progress 0..1 before the curve is applied.</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	/// <summary>Factor change per second, signed by the play direction.</summary>
 	public float amountPerDelta
 	{
 		get { return mDirection * (duration > 0f ? 1f / duration : 1000f); }
 	}
-
-	public bool isPlayingForward { get { return mDirection > 0f; } }
 
 	protected virtual void Update()
 	{
@@ -76,7 +67,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
-	public void RemoveOnFinished(EventDelegate del) { EventDelegate.Remove(onFinished, del); }
 
 	/// <summary>Applies the value for a raw factor, through the curve.</summary>
 	public void Sample(float factor, bool isFinished)
@@ -87,7 +77,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 
 	public virtual void Play(bool forward)
 	{
@@ -101,12 +90,6 @@ public abstract class UITweener : MonoBehaviour
 		mStarted = false;
 		mFactor = mDirection < 0f ? 1f : 0f;
 		Sample(mFactor, false);
-	}
-
-	public void Toggle()
-	{
-		if (mFactor > 0f) mDirection = -mDirection; else mDirection = 1f;
-		enabled = true;
 	}
 
 	/// <summary>Sets the target for a curved factor (usually 0..1).</summary>

@@ -3,13 +3,12 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center }
 
 	[SerializeField] protected Color mColor = Color.white;
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth = 0;
 
 	public Color color
 	{
@@ -35,20 +34,6 @@ public class UIWidget : UIRect
 		get { return mHeight; }
 		set { mHeight = Mathf.Max(0, value); MarkAsChanged(); }
 	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; MarkAsChanged(); }
-	}
-
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; MarkAsChanged(); }
-	}
-
-	public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
 	/// <summary>Where the pivot sits inside the rect: (0,0) bottom-left .. (1,1) top-right.</summary>
 	public Vector2 pivotOffset { get { return PivotOffset(mPivot); } }

@@ -5,15 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class RuntimeAnimatorController : Object
-    {
-        [SerializeField] AnimationClip[] m_AnimationClips = new AnimationClip[0];
-
-        public RuntimeAnimatorController() { }
-
-        public AnimationClip[] animationClips { get { return (AnimationClip[])m_AnimationClips.Clone(); } }
-    }
-
     public struct AnimatorStateInfo
     {
         internal int m_Name;
@@ -21,26 +12,10 @@ namespace UnityEngine
         internal float m_NormalizedTime;
         internal float m_Length;
         internal float m_Speed;
-        internal int m_Tag;
-        internal bool m_Loop;
 
         public int shortNameHash { get { return m_Name; } }
-        public int fullPathHash { get { return m_Path; } }
-        public int nameHash { get { return m_Path; } }
-        public int tagHash { get { return m_Tag; } }
-        public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
-        public float speed { get { return m_Speed; } }
         public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return m_Loop; } }
-
-        public bool IsName(string name)
-        {
-            int h = Animator.StringToHash(name);
-            return h == m_Name || h == m_Path;
-        }
-
-        public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
     }
 
     /// <summary>
@@ -49,27 +24,16 @@ namespace UnityEngine
     /// </summary>
     public class Animator : Behaviour
     {
-        [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
-        [SerializeField] bool m_ApplyRootMotion;
         [SerializeField] bool m_HasTransformHierarchy = true;
 
-        [NonSerialized] Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-        [NonSerialized] Dictionary<int, int> m_Ints = new Dictionary<int, int>();
-        [NonSerialized] Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         [NonSerialized] HashSet<int> m_Triggers = new HashSet<int>();
         [NonSerialized] Dictionary<int, AnimatorStateInfo> m_States = new Dictionary<int, AnimatorStateInfo>();
-        [NonSerialized] Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
 
         /// <summary>False after AnimatorUtility.OptimizeTransformHierarchy.</summary>
         public bool hasTransformHierarchy { get { return m_HasTransformHierarchy; } internal set { m_HasTransformHierarchy = value; } }
 
         public bool isInitialized { get { return true; } }
-        public int layerCount { get { return 1; } }
 
         // ---- hashing ----
 
@@ -98,54 +62,10 @@ namespace UnityEngine
 
         // ---- parameters ----
 
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_Triggers.Add(id); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_Triggers.Remove(id); }
 
         /// <summary>Stand-in only: whether a trigger is set and not yet reset.</summary>
         public bool IsTriggerSet(int id) { return m_Triggers.Contains(id); }
-        public bool IsTriggerSet(string name) { return IsTriggerSet(StringToHash(name)); }
-
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { m_Bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-
-        public bool GetBool(int id)
-        {
-            bool v;
-            return m_Bools.TryGetValue(id, out v) ? v : m_Triggers.Contains(id);
-        }
-
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { m_Floats[id] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) { SetFloat(id, value); }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-
-        public float GetFloat(int id)
-        {
-            float v;
-            return m_Floats.TryGetValue(id, out v) ? v : 0f;
-        }
-
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { m_Ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-
-        public int GetInteger(int id)
-        {
-            int v;
-            return m_Ints.TryGetValue(id, out v) ? v : 0;
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            float w;
-            return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f);
-        }
-
-        public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
 
         // ---- states ----
 
@@ -165,13 +85,6 @@ namespace UnityEngine
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { SetState(stateNameHash, stateNameHash, layer, normalizedTime); }
-
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-        public void CrossFade(int stateHashName, float transitionDuration) { Play(stateHashName, -1, float.NegativeInfinity); }
-        public void CrossFade(int stateHashName, float transitionDuration, int layer) { Play(stateHashName, layer, float.NegativeInfinity); }
-        public void CrossFade(int stateHashName, float transitionDuration, int layer, float normalizedTime) { Play(stateHashName, layer, normalizedTime); }
 
         void SetState(int shortHash, int pathHash, int layer, float normalizedTime)
         {
@@ -204,12 +117,6 @@ namespace UnityEngine
 
         public bool IsInTransition(int layerIndex) { return false; }
 
-        /// <summary>Forgets parameters and states, as rebinding to the controller's defaults does.</summary>
-        public void Rebind()
-        {
-            m_Floats.Clear(); m_Ints.Clear(); m_Bools.Clear(); m_Triggers.Clear(); m_States.Clear();
-        }
-
         public void Update(float deltaTime) { }
     }
 
@@ -232,18 +139,13 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         [SerializeField] float m_Length = 1f;
-        [SerializeField] float m_FrameRate = 30f;
         [SerializeField] WrapMode m_WrapMode = WrapMode.Default;
-        [SerializeField] bool m_Legacy = true;
 
         public AnimationClip() { }
 
         /// <summary>Seconds. Settable here so data files can give a clip its length.</summary>
         public float length { get { return m_Length; } set { m_Length = value; } }
-        public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public bool legacy { get { return m_Legacy; } set { m_Legacy = value; } }
-        public bool empty { get { return false; } }
 
         /// <summary>No curves here: sampling changes nothing.</summary>
         public void SampleAnimation(GameObject go, float time) { }
@@ -279,12 +181,6 @@ namespace UnityEngine
             set { if (value && !m_Playing) { m_StartTime = Time.time - m_PausedTime / Speed0(); m_Playing = true; } else if (!value && m_Playing) { m_PausedTime = time; m_Playing = false; } }
         }
 
-        public float speed
-        {
-            get { return m_Speed; }
-            set { float t = time; m_Speed = value; time = t; }
-        }
-
         float Speed0() { return m_Speed == 0f ? 1f : m_Speed; }
 
         internal WrapMode EffectiveWrap
@@ -305,12 +201,6 @@ namespace UnityEngine
                 m_PausedTime = value;
                 if (m_Playing) m_StartTime = Time.time - value / Speed0();
             }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
         }
 
         /// <summary>Once/Default clips end after their length; Loop/PingPong/ClampForever keep playing until stopped.</summary>
@@ -335,13 +225,11 @@ namespace UnityEngine
         [SerializeField] AnimationClip m_Animation;
         [SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
         [SerializeField] WrapMode m_WrapMode = WrapMode.Default;
-        [SerializeField] bool m_PlayAutomatically = true;
 
         [NonSerialized] List<AnimationState> m_States;
 
         public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 
         List<AnimationState> States
         {
@@ -369,28 +257,6 @@ namespace UnityEngine
             get { List<AnimationState> st = States; return Find(name); }
         }
 
-        public int GetClipCount() { return States.Count; }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = this[name];
-            return s != null ? s.clip : null;
-        }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            List<AnimationState> st = States;
-            AnimationState old = Find(newName);
-            if (old != null) st.Remove(old);
-            st.Add(new AnimationState(this, newName, clip));
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            AnimationState s = this[clipName];
-            if (s != null) States.Remove(s);
-        }
-
         public bool isPlaying
         {
             get
@@ -398,12 +264,6 @@ namespace UnityEngine
                 foreach (AnimationState s in States) if (s.IsRunning) return true;
                 return false;
             }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = this[name];
-            return s != null && s.IsRunning;
         }
 
         public bool Play() { return m_Animation != null && Play(m_Animation.name); }
@@ -424,9 +284,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-
         public void Stop()
         {
             foreach (AnimationState s in States) { s.m_Playing = false; s.m_PausedTime = 0f; }
@@ -442,14 +299,6 @@ namespace UnityEngine
         {
             foreach (AnimationState s in States) s.time = 0f;
         }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = this[name];
-            if (s != null) s.time = 0f;
-        }
-
-        public void Sample() { }
 
         public IEnumerator GetEnumerator() { return new List<AnimationState>(States).GetEnumerator(); }
     }

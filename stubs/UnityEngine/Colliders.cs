@@ -6,29 +6,18 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public PhysicMaterial() { }
-        public float bounciness;
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
     }
 
     /// <summary>Base collider with its own <c>enabled</c>, as in Unity.</summary>
     public class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] bool m_IsTrigger;
         [SerializeField] PhysicMaterial m_Material;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
         public PhysicMaterial material { get { return m_Material; } set { m_Material = value; } }
 
         internal virtual Bounds LocalBounds { get { return new Bounds(); } }
-
-        /// <summary>World-space box around the shape.</summary>
-        public Bounds bounds { get { return Renderer.TransformBounds(transform.localToWorldMatrix, LocalBounds); } }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 
     public class BoxCollider : Collider
@@ -36,7 +25,6 @@ namespace UnityEngine
         [SerializeField] Vector3 m_Center;
         [SerializeField] Vector3 m_Size = Vector3.one;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
         internal override Bounds LocalBounds { get { return new Bounds(m_Center, m_Size); } }
@@ -46,9 +34,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center;
         [SerializeField] float m_Radius = 0.5f;
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
         internal override Bounds LocalBounds { get { return new Bounds(m_Center, Vector3.one * (2f * m_Radius)); } }
     }
@@ -60,11 +45,7 @@ namespace UnityEngine
         [SerializeField] float m_Height = 2f;
         [SerializeField] int m_Direction = 1;
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        /// <summary>Axis of the capsule: 0 = x, 1 = y, 2 = z.</summary>
-        public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
         internal override Bounds LocalBounds
         {
@@ -80,10 +61,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         [SerializeField] Mesh m_Mesh;
-        [SerializeField] bool m_Convex;
-
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-        public bool convex { get { return m_Convex; } set { m_Convex = value; } }
 
         internal override Bounds LocalBounds { get { return m_Mesh != null ? m_Mesh.bounds : new Bounds(); } }
     }

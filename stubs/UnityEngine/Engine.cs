@@ -68,9 +68,6 @@ namespace UnityEngine
         /// <summary>Stand-in only: the live scene root GameObjects, in creation order.</summary>
         public static GameObject[] SceneRoots { get { return sceneObjects.Where(g => !g.isDestroyed && g.m_Transform.m_Parent == null).ToArray(); } }
 
-        internal static string ActiveSceneName { get { return activeScene; } }
-        internal static double SceneLoadTime { get { return sceneLoadTime; } }
-
         // ================= frame loop =================
 
         /// <summary>Runs one frame (see the class summary for the order).</summary>
@@ -192,7 +189,6 @@ namespace UnityEngine
 
         internal static bool SceneExists(string name) { return name != null && scenes.ContainsKey(name); }
         internal static string SceneNameAt(int index) { return index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : null; }
-        internal static int SceneIndexOf(string name) { return sceneOrder.IndexOf(name); }
 
         /// <summary>Between frames the scene loads at once; during a frame, at its end (Unity loads it by the next frame).</summary>
         internal static void LoadScene(string name)
@@ -217,39 +213,9 @@ namespace UnityEngine
 
         // ================= application events =================
 
-        /// <summary>Stand-in only: sends OnApplicationPause(paused) to every active script.</summary>
-        public static void ApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-
-        /// <summary>Stand-in only: sends OnApplicationFocus(focus) to every active script.</summary>
-        public static void ApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
-
-        internal static void Quit()
-        {
-            if (QuitRequested) return;
-            QuitRequested = true;
-            Broadcast("OnApplicationQuit", null);
-        }
-
-        static void Broadcast(string message, object arg)
-        {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.isDestroyed && mb.m_GameObject.activeInHierarchy) Send(mb, message, arg);
-        }
-
         // ================= objects and components =================
 
         internal static void AddSceneObject(GameObject go) { sceneObjects.Add(go); }
-
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (GameObject g in sceneObjects)
-            {
-                if (g == go) return i;
-                if (!g.isDestroyed && g.m_Transform.m_Parent == null) i++;
-            }
-            return 0;
-        }
 
         internal static object Construct(Type type, GameObject go)
         {
@@ -435,11 +401,6 @@ namespace UnityEngine
             foreach (InvokeEntry e in invokes)
                 if (ReferenceEquals(e.target, target) && (method == null || e.method == method)) e.cancelled = true;
             invokes.RemoveAll(e => e.cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Any(e => !e.cancelled && ReferenceEquals(e.target, target) && (method == null || e.method == method));
         }
 
         static void RunInvokes()

@@ -15,16 +15,12 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
 
         internal List<Delegate> Listeners { get { return m_Listeners ?? (m_Listeners = new List<Delegate>()); } }
-
-        public void RemoveAllListeners() { Listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { Listeners.Remove(call); }
 
         public void Invoke()
         {
@@ -35,9 +31,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Listeners.Remove(call); }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in Listeners.ToArray()) ((UnityAction<T0>)d)(arg0);
@@ -47,9 +40,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Listeners.Remove(call); }
-
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (Delegate d in Listeners.ToArray()) ((UnityAction<T0, T1>)d)(arg0, arg1);

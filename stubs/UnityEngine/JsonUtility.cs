@@ -46,19 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
-                    WriteObject(writer, obj, 0);
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
         // ================= fields =================
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -178,42 +165,5 @@ namespace UnityEngine
         }
 
         // ================= writing =================
-
-        static void WriteObject(Utf8JsonWriter w, object obj, int depth)
-        {
-            w.WriteStartObject();
-            if (depth < MaxDepth)
-            {
-                foreach (FieldInfo f in SerializedFields(obj.GetType()))
-                {
-                    w.WritePropertyName(f.Name);
-                    WriteValue(w, f.GetValue(obj), f.FieldType, depth + 1);
-                }
-            }
-            w.WriteEndObject();
-        }
-
-        static void WriteValue(Utf8JsonWriter w, object v, Type t, int depth)
-        {
-            if (t == typeof(string)) { w.WriteStringValue((string)v ?? ""); return; }
-            if (t == typeof(bool)) { w.WriteBooleanValue((bool)v); return; }
-            if (t == typeof(float)) { w.WriteNumberValue((float)v); return; }
-            if (t == typeof(double)) { w.WriteNumberValue((double)v); return; }
-            if (t.IsPrimitive || t.IsEnum)
-            {
-                w.WriteRawValue(Convert.ToString(Convert.ChangeType(v, t.IsEnum ? Enum.GetUnderlyingType(t) : t), CultureInfo.InvariantCulture));
-                return;
-            }
-            if (t.IsArray || IsList(t))
-            {
-                Type elementType = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                w.WriteStartArray();
-                if (v != null && depth < MaxDepth)
-                    foreach (object item in (IEnumerable)v) WriteValue(w, item, elementType, depth + 1);
-                w.WriteEndArray();
-                return;
-            }
-            WriteObject(w, v ?? NewInstance(t), depth);
-        }
     }
 }

@@ -265,7 +265,6 @@ namespace UnityEngine
                 return System.Text.Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
         public override string ToString() { return text; }
     }
 }

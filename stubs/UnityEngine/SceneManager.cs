@@ -9,10 +9,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name { get { return m_Name ?? ""; } }
-        public int buildIndex { get { return Engine.SceneIndexOf(m_Name); } }
-        public bool isLoaded { get { return m_Name != null && m_Name == Engine.ActiveSceneName; } }
-        public bool IsValid() { return m_Name != null && Engine.SceneExists(m_Name); }
-        public GameObject[] GetRootGameObjects() { return Engine.SceneRoots; }
     }
 
     public static class SceneManager
@@ -32,11 +28,5 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Additive) throw new NotSupportedException("Additive scene loading is not part of the stand-in.");
             LoadScene(sceneName);
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { LoadScene(sceneBuildIndex); return new AsyncOperation(); }
-
-        public static Scene GetActiveScene() { return new Scene { m_Name = Engine.ActiveSceneName }; }
-        public static int sceneCount { get { return 1; } }
     }
 }

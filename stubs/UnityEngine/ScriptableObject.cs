@@ -14,11 +14,5 @@ namespace UnityEngine
             Engine.CallMethod(so, "OnEnable", null, false, out _);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = PrefabLoader.FindType(className);
-            return type != null && typeof(ScriptableObject).IsAssignableFrom(type) ? CreateInstance(type) : null;
-        }
     }
 }

@@ -11,21 +11,10 @@ namespace UnityEngine
 
         public static float time { get { return (float)timeD; } }
         public static float unscaledTime { get { return (float)unscaledTimeD; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledTimeD; } }
-        public static float timeSinceLevelLoad { get { return (float)(timeD - Engine.SceneLoadTime); } }
         public static float deltaTime { get { return m_DeltaTime; } }
         public static float unscaledDeltaTime { get { return m_UnscaledDeltaTime; } }
-        public static float smoothDeltaTime { get { return m_DeltaTime; } }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)timeD; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
-        public static float timeScale
-        {
-            get { return m_TimeScale; }
-            set { m_TimeScale = value < 0f ? 0f : value; }
-        }
 
         internal static void Advance(float dt)
         {

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One of the player's resources (a currency, XP, the player level, a tutorial step) and the
+/// amount held.
+/// </summary>
+public class CResource
+{
+	public CResource(string resourceType)
+	{
+		ResourceType = resourceType;
+	}
+
+	public string ResourceType { get; private set; }
+
+	private int amount;
+
+	public int GetAmount()
+	{
+		return amount;
+	}
+
+	public void SetAmount(int newAmount)
+	{
+		amount = newAmount;
+	}
+}
+
+/// <summary>
+/// The player's resources by type. A type must be added before GetResource finds it; the server's
+/// replies set the amounts they carry.
+/// </summary>
+public class CResourceManager
+{
+	private Dictionary<string, CResource> resources = new Dictionary<string, CResource>();
+
+	public CResourceManager()
+	{
+	}
+
+	public void AddResourceType(string resourceType)
+	{
+		if (!resources.ContainsKey(resourceType))
+		{
+			resources.Add(resourceType, new CResource(resourceType));
+		}
+	}
+
+	/// <summary>
+	/// The resource of that type; null when the type was never added.
+	/// </summary>
+	public CResource GetResource(string resourceType)
+	{
+		CResource resource;
+		resources.TryGetValue(resourceType, out resource);
+		return resource;
+	}
+
+	/// <summary>
+	/// Sets each resource named in the server's "updated_resources" dictionary (type to the new
+	/// amount held), adding types not seen before. A null dictionary changes nothing.
+	/// </summary>
+	public void UpdateResourcesFromDict(Dictionary<string, object> resourcesDict)
+	{
+		if (resourcesDict == null)
+		{
+			return;
+		}
+		foreach (string resourceType in resourcesDict.Keys)
+		{
+			AddResourceType(resourceType);
+			GetResource(resourceType).SetAmount(TFUtils.LoadInt(resourcesDict, resourceType));
+		}
+		Debug.Log("CResourceManager: resources updated: " + TFUtils.DebugDictToString(resourcesDict));
+	}
+}

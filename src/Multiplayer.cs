@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Multiplayer
+{
+	/// <summary>
+	/// The player's session with the game server, passed with every request. The server keeps one
+	/// player's save, so the session carries nothing more yet.
+	/// </summary>
+	public class Session
+	{
+	}
+
+	/// <summary>
+	/// The game server's calls. Each hands its request to the server and calls back with the
+	/// reply on a later frame, as a reply over the network would come: whether the call succeeded
+	/// and the reply's data ("updated_resources", "building_upgrade_job"; on failure "error" and
+	/// "error_code").
+	/// </summary>
+	public static class Multiplayer
+	{
+		/// <summary>
+		/// Pays the next level's costs (the missing part in hard currency when
+		/// allowPartialResources) and starts the building's upgrade.
+		/// </summary>
+		public static void BeginUpgradeBuilding_V2(Session session, string entityId, bool allowPartialResources, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.BeginUpgradeBuilding(entityId, allowPartialResources));
+		}
+
+		/// <summary>
+		/// Finishes a running upgrade for the hard currency its remaining time costs.
+		/// </summary>
+		public static void RushUpgradeBuilding(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.RushUpgradeBuilding(entityId));
+		}
+
+		/// <summary>
+		/// Stops a running upgrade; half its costs come back.
+		/// </summary>
+		public static void CancelUpgradeBuilding(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.CancelUpgradeBuilding(entityId));
+		}
+
+		/// <summary>
+		/// Upgrades a building at once for its instant price in hard currency.
+		/// </summary>
+		public static void InstantUpgradeBuilding(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.InstantUpgradeBuilding(entityId));
+		}
+
+		/// <summary>
+		/// The building's upgrade job; the server finishes it first when its time has passed.
+		/// </summary>
+		public static void QueryUpgradeBuilding(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.QueryUpgradeBuilding(entityId));
+		}
+
+		/// <summary>
+		/// Adds amount of the resource to the player's.
+		/// </summary>
+		public static void AddResource(Session session, string resource, int amount, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.AddResource(resource, amount));
+		}
+
+		private static MultiplayerReplies replies;
+
+		private static void Send(MessageCallback callback, GameServer.Reply reply)
+		{
+			if (callback == null)
+			{
+				return;
+			}
+			if (replies == null)
+			{
+				GameObject go = new GameObject("Multiplayer");
+				UnityEngine.Object.DontDestroyOnLoad(go);
+				replies = go.AddComponent<MultiplayerReplies>();
+			}
+			replies.Add(callback, reply);
+		}
+	}
+
+	/// <summary>
+	/// Hands the server's replies to their callbacks in its Update, never inside the request.
+	/// </summary>
+	public class MultiplayerReplies : MonoBehaviour
+	{
+		private List<KeyValuePair<MessageCallback, GameServer.Reply>> pending = new List<KeyValuePair<MessageCallback, GameServer.Reply>>();
+
+		public void Add(MessageCallback callback, GameServer.Reply reply)
+		{
+			pending.Add(new KeyValuePair<MessageCallback, GameServer.Reply>(callback, reply));
+		}
+
+		private void Update()
+		{
+			// Requests sent from these callbacks are answered on the next frame.
+			List<KeyValuePair<MessageCallback, GameServer.Reply>> due = pending;
+			pending = new List<KeyValuePair<MessageCallback, GameServer.Reply>>();
+			foreach (KeyValuePair<MessageCallback, GameServer.Reply> reply in due)
+			{
+				reply.Key(reply.Value.Success, reply.Value.Data);
+			}
+		}
+	}
+}

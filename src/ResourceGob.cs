@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// A bundle of resources: amounts by resource type (a cost, a reward, what the player has). A
+/// type not in the bundle has amount 0.
+/// </summary>
+public class ResourceGob
+{
+	private Dictionary<string, int> amounts = new Dictionary<string, int>();
+
+	public ResourceGob()
+	{
+	}
+
+	public void AddAmount(string resourceType, int amount)
+	{
+		amounts[resourceType] = GetAmount(resourceType) + amount;
+	}
+
+	public int GetAmount(string resourceType)
+	{
+		int amount;
+		amounts.TryGetValue(resourceType, out amount);
+		return amount;
+	}
+
+	public List<string> GetResourceTypes()
+	{
+		return new List<string>(amounts.Keys);
+	}
+
+	/// <summary>
+	/// What remains of a after b is taken from it, type by type; no amount goes below 0 (a cost
+	/// minus what the player has is what is still missing).
+	/// </summary>
+	public static ResourceGob operator -(ResourceGob a, ResourceGob b)
+	{
+		ResourceGob result = new ResourceGob();
+		foreach (KeyValuePair<string, int> kvp in a.amounts)
+		{
+			int remaining = kvp.Value - b.GetAmount(kvp.Key);
+			result.amounts[kvp.Key] = remaining > 0 ? remaining : 0;
+		}
+		return result;
+	}
+
+	public override string ToString()
+	{
+		List<string> parts = new List<string>();
+		foreach (KeyValuePair<string, int> kvp in amounts)
+		{
+			parts.Add(kvp.Key + ": " + kvp.Value);
+		}
+		return string.Join(", ", parts.ToArray());
+	}
+}
