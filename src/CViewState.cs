@@ -40,11 +40,6 @@ public class CViewState
 		}
 	}
 
-	public List<CViewEntity> ViewEntities
-	{
-		get { return viewList; }
-	}
-
 	public CViewEntity FindViewEntity(CGameEntity gameEntity)
 	{
 		CViewEntity view;

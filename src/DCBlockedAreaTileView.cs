@@ -7,7 +7,6 @@ using UnityEngine;
 public class DCBlockedAreaTileView : DCIBlockedAreaView
 {
 	private DCBlockedAreaGrid grid;
-	private bool showBlockedArea;
 	private bool hidden;
 
 	/// <summary>
@@ -27,7 +26,6 @@ public class DCBlockedAreaTileView : DCIBlockedAreaView
 	public void Cleanup()
 	{
 		grid = null;
-		showBlockedArea = false;
 	}
 
 	public void SetFilter(BlockedFilterInfo info)
@@ -40,7 +38,6 @@ public class DCBlockedAreaTileView : DCIBlockedAreaView
 
 	public void EnableBlockedArea(bool show)
 	{
-		showBlockedArea = show;
 	}
 
 	public void FlashBlockedArea()

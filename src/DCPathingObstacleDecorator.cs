@@ -6,17 +6,10 @@ public class DCPathingObstacleDecorator : CGameEntityDecorator
 {
 	public DCPathingObstacleDecorator(CGameEntity toDecorate) : base(toDecorate)
 	{
-		IsWalkable = true;
 	}
-
-	/// <summary>
-	/// The walkability last set under the entity.
-	/// </summary>
-	public bool IsWalkable { get; private set; }
 
 	public void UpdateWalkabilityTo(bool isWalkable)
 	{
-		IsWalkable = isWalkable;
 		CPathfinding pathfinding = DCGameManager.Instance.Pathfinding;
 		if (pathfinding != null)
 		{

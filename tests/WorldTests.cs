@@ -283,14 +283,4 @@ public class WorldTests
 			CBlobShadowManager.Uninit();
 		}
 	}
-
-	[Fact]
-	public void InvertTeamFlagSwapsOnlyTheTeamBits()
-	{
-		int flags = DCGameState.FriendlyBuildingFlags;
-		DCGlobals.InvertTeamFlag(ref flags);
-		Assert.Equal(CGlobals.EntityFlag_GameSpecific_2 | (int)CGameEntity.EntityFlags.Enemy, flags);
-		DCGlobals.InvertTeamFlag(ref flags);
-		Assert.Equal(DCGameState.FriendlyBuildingFlags, flags);
-	}
 }

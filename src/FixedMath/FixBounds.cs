@@ -34,14 +34,6 @@ namespace FixedMath
             set { _extents = value * Fix64.Half; }
         }
 
-        /// <summary>
-        /// Half the edge lengths.
-        /// </summary>
-        public FixVector3 extents {
-            get { return _extents; }
-            set { _extents = value; }
-        }
-
         public FixVector3 min {
             get { return _center - _extents; }
         }
@@ -60,20 +52,6 @@ namespace FixedMath
             return point.x >= lo.x && point.x <= hi.x
                 && point.y >= lo.y && point.y <= hi.y
                 && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        /// <summary>
-        /// True when the boxes overlap or touch.
-        /// </summary>
-        public bool Intersects(FixBounds other)
-        {
-            FixVector3 lo = min;
-            FixVector3 hi = max;
-            FixVector3 otherLo = other.min;
-            FixVector3 otherHi = other.max;
-            return lo.x <= otherHi.x && hi.x >= otherLo.x
-                && lo.y <= otherHi.y && hi.y >= otherLo.y
-                && lo.z <= otherHi.z && hi.z >= otherLo.z;
         }
 
         /// <summary>
@@ -132,19 +110,6 @@ namespace FixedMath
         public override string ToString()
         {
             return string.Format("Center: {0}, Extents: {1}", _center, _extents);
-        }
-
-        /// <summary>
-        /// Float to fixed rounds the centre and size, so it is explicit.
-        /// </summary>
-        public static explicit operator FixBounds(UnityEngine.Bounds bounds)
-        {
-            return new FixBounds((FixVector3)bounds.center, (FixVector3)bounds.size);
-        }
-
-        public static explicit operator UnityEngine.Bounds(FixBounds bounds)
-        {
-            return new UnityEngine.Bounds(bounds.center, bounds.size);
         }
     }
 }

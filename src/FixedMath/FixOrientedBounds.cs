@@ -39,14 +39,6 @@ namespace FixedMath
         }
 
         /// <summary>
-        /// Half the edge lengths along the box's own axes.
-        /// </summary>
-        public FixVector3 Extents {
-            get { return _extents; }
-            set { _extents = value; }
-        }
-
-        /// <summary>
         /// The box's turn; a default-constructed box reads as identity.
         /// </summary>
         public FixQuaternion Rotation {

@@ -51,18 +51,6 @@ namespace FixedMath
         }
 
         /// <summary>
-        /// Rotation by b followed by rotation by a.
-        /// </summary>
-        public static FixQuaternion operator *(FixQuaternion a, FixQuaternion b)
-        {
-            return new FixQuaternion(
-                a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-                a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-                a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-                a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        }
-
-        /// <summary>
         /// Rotates the point by the rotation (a unit quaternion is assumed).
         /// </summary>
         public static FixVector3 operator *(FixQuaternion q, FixVector3 v)

@@ -36,10 +36,6 @@ namespace FixedMath
 
         public static FixVector3 up { get { return new FixVector3(Fix64.Zero, Fix64.One, Fix64.Zero); } }
 
-        public static FixVector3 right { get { return new FixVector3(Fix64.One, Fix64.Zero, Fix64.Zero); } }
-
-        public static FixVector3 forward { get { return new FixVector3(Fix64.Zero, Fix64.Zero, Fix64.One); } }
-
         /// <summary>
         /// Squared length; cheaper than magnitude and exact, so it is the one to compare distances
         /// with.
@@ -70,16 +66,6 @@ namespace FixedMath
             return (a - b).magnitude;
         }
 
-        public static Fix64 Dot(FixVector3 a, FixVector3 b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z;
-        }
-
-        public static FixVector3 Cross(FixVector3 a, FixVector3 b)
-        {
-            return new FixVector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
-
         /// <summary>
         /// Straight-line interpolation from a to b; t is clamped to [0, 1], so t = 1 gives exactly b.
         /// </summary>
@@ -104,24 +90,9 @@ namespace FixedMath
             return new FixVector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static FixVector3 operator -(FixVector3 a)
-        {
-            return new FixVector3(-a.x, -a.y, -a.z);
-        }
-
         public static FixVector3 operator *(FixVector3 a, Fix64 d)
         {
             return new FixVector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static FixVector3 operator *(Fix64 d, FixVector3 a)
-        {
-            return new FixVector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static FixVector3 operator /(FixVector3 a, Fix64 d)
-        {
-            return new FixVector3(a.x / d, a.y / d, a.z / d);
         }
 
         /// <summary>
