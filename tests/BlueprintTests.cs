@@ -14,27 +14,11 @@ public class BlueprintTests
 	public BlueprintTests()
 	{
 		Engine.Reset();
-		// The count of finished blueprint tables is static; a start earlier in this process left it up.
-		DCEntityBlueprintDataManager.iPostProcessCount = 0;
 	}
 
 	CBlueprintManager StartGame()
 	{
-		Action<LogType, string> watch = (type, text) => log.Add(text);
-		Debug.MessageLogged += watch;
-		try
-		{
-			Program.LoadFirstScene();
-			for (int i = 0; i < 120; i++)
-			{
-				Engine.RunFrame();
-			}
-		}
-		finally
-		{
-			Debug.MessageLogged -= watch;
-		}
-		return DCGameManager.Instance.BlueprintManager;
+		return TestUtil.StartGame(log).BlueprintManager;
 	}
 
 	[Fact]

@@ -13,14 +13,12 @@ public class DataTests
 	public DataTests()
 	{
 		Engine.Reset();
-		// The count of finished blueprint tables is static; a start earlier in this process left it up.
-		DCEntityBlueprintDataManager.iPostProcessCount = 0;
 	}
 
 	static LoadingManager StartGame()
 	{
-		Program.LoadFirstScene();
-		return WaitForData();
+		TestUtil.StartGame();
+		return Singleton<LoadingManager>.Instance;
 	}
 
 	static LoadingManager WaitForData()

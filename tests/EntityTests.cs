@@ -18,7 +18,6 @@ public class EntityTests
 	public EntityTests()
 	{
 		Engine.Reset();
-		DCEntityBlueprintDataManager.iPostProcessCount = 0;
 	}
 
 	[ValidGameModes(GameMode.OUTPOST)]
@@ -31,12 +30,7 @@ public class EntityTests
 
 	static DCGameState StartGame()
 	{
-		Program.LoadFirstScene();
-		for (int i = 0; i < 120; i++)
-		{
-			Engine.RunFrame();
-		}
-		return DCGameManager.Instance.GameState;
+		return TestUtil.StartGame().GameState;
 	}
 
 	static void AddBlueprint(string name, params string[] decorators)

@@ -15,28 +15,12 @@ public class PlayerTests
 	public PlayerTests()
 	{
 		Engine.Reset();
-		// The count of finished blueprint tables is static; a start earlier in this process left it up.
-		DCEntityBlueprintDataManager.iPostProcessCount = 0;
 		GameServer.Server.Reset();
 	}
 
 	DCGameManager StartGame()
 	{
-		Action<LogType, string> watch = (type, text) => log.Add(text);
-		Debug.MessageLogged += watch;
-		try
-		{
-			Program.LoadFirstScene();
-			for (int i = 0; i < 120; i++)
-			{
-				Engine.RunFrame();
-			}
-		}
-		finally
-		{
-			Debug.MessageLogged -= watch;
-		}
-		return DCGameManager.Instance;
+		return TestUtil.StartGame(log);
 	}
 
 	static Dictionary<string, object> Jobs(params Dictionary<string, object>[] jobs)

@@ -14,18 +14,11 @@ public class WorldTests
 		Engine.Reset();
 	}
 
-	/// <summary>
-	/// Loads the first scene and runs frames until the start has entered the town.
-	/// </summary>
 	static DCGameManager StartGame()
 	{
-		Program.LoadFirstScene();
-		for (int i = 0; i < 300 && DCGameManager.Instance.GameModeManager.CurrentGameMode == null; i++)
-		{
-			Engine.RunFrame();
-		}
-		Assert.True(DCGameManager.Instance.InTownMode);
-		return DCGameManager.Instance;
+		DCGameManager gm = TestUtil.StartGame();
+		Assert.True(gm.InTownMode);
+		return gm;
 	}
 
 	static Dictionary<string, object> Entry(string entityName, int? column, int? row)
