@@ -1,6 +1,6 @@
-// The start: does the engine's part for the game's scripts. It registers the first scene (one
-// GameObject holding DCGameManager, as the scene would), loads it and runs frames for the game
-// time asked (seconds, default 5), with the log on standard output.
+// The start: does the engine's part for the game's scripts. It registers the first scene (the 2D
+// UI root with its camera and one GameObject holding DCGameManager, as the scene would), loads it
+// and runs frames for the game time asked (seconds, default 5), with the log on standard output.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -11,11 +11,20 @@ public static class Program
 	public const string FirstScene = "Start";
 
 	/// <summary>
-	/// Registers the first scene and loads it, as the engine does when the game starts.
+	/// Registers the first scene (the 2D UI root with its camera, and the game manager) and loads
+	/// it, as the engine does when the game starts.
 	/// </summary>
 	public static void LoadFirstScene()
 	{
-		Engine.RegisterScene(FirstScene, () => new GameObject("GameManager").AddComponent<DCGameManager>());
+		Engine.RegisterScene(FirstScene, () =>
+		{
+			GameObject uiRoot = new GameObject("UI 2D Root");
+			uiRoot.layer = LayerMask.NameToLayer(DCToggleDisplay.uiLayer);
+			Camera uiCamera = new GameObject("UI Camera").AddComponent<Camera>();
+			uiCamera.transform.SetParent(uiRoot.transform, false);
+			uiCamera.cullingMask = 1 << uiRoot.layer;
+			new GameObject("GameManager").AddComponent<DCGameManager>();
+		});
 		SceneManager.LoadScene(FirstScene);
 	}
 

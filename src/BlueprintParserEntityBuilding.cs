@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using FixedMath;
 
 /// <summary>
 /// Buildings: whether the player may remove one ("Player Can Remove"; without it they may), the
 /// building category ("Building Category", a DCBuildingCategory name) and the grid footprint
-/// ("BuildingFootprint", [columns, rows], a DCGrid.Footprint).
+/// ("BuildingFootprint", [columns, rows], a DCGrid.Footprint) with the bounds that cover it, one
+/// tile high ("BoundsSize").
 /// </summary>
 public abstract class BlueprintParserEntityBuilding : BlueprintParserEntity
 {
@@ -22,7 +24,9 @@ public abstract class BlueprintParserEntityBuilding : BlueprintParserEntity
 		if (dict.TryGetValue("BuildingFootprint", out footprint))
 		{
 			List<object> size = (List<object>)footprint;
-			blueprint.AddDatum("BuildingFootprint", new DCGrid.Footprint(Convert.ToInt32(size[0]), Convert.ToInt32(size[1])));
+			DCGrid.Footprint buildingFootprint = new DCGrid.Footprint(Convert.ToInt32(size[0]), Convert.ToInt32(size[1]));
+			blueprint.AddDatum("BuildingFootprint", buildingFootprint);
+			blueprint.AddDatum("BoundsSize", new FixVector3((Fix64)(long)buildingFootprint.Width, Fix64.One, (Fix64)(long)buildingFootprint.Length) * DCGrid.TileSize);
 		}
 	}
 }

@@ -45,7 +45,8 @@ public class CBlueprint
 	}
 
 	/// <summary>
-	/// False, with the default value, when the key is missing or the value is not a T.
+	/// False, with the default value, when the key is missing or the value is not a T; as in
+	/// GetDatum, a number held as another number type is converted.
 	/// </summary>
 	public bool TryGetDatum<T>(string key, out T value)
 	{
@@ -75,6 +76,12 @@ public class CBlueprint
 		}
 	}
 
+	private static bool IsNumber(Type type)
+	{
+		TypeCode code = Type.GetTypeCode(type);
+		return !type.IsEnum && code >= TypeCode.SByte && code <= TypeCode.Decimal;
+	}
+
 	private static bool TryConvert<T>(object datum, out T value)
 	{
 		if (datum is T)
@@ -87,7 +94,7 @@ public class CBlueprint
 			value = default(T);
 			return true;
 		}
-		if (datum is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)) && !typeof(T).IsEnum)
+		if (datum != null && IsNumber(datum.GetType()) && IsNumber(typeof(T)))
 		{
 			try
 			{

@@ -36,16 +36,20 @@ public class DCBuildingDecorator : CGameEntityDecorator
 	}
 
 	/// <summary>
-	/// The building now stands on tile (the caller fills the grid).
+	/// The building now stands on its footprint from the root tile on (the caller fills the grid),
+	/// its position in the middle of the footprint.
 	/// </summary>
 	public void UpdateTilePosition(DCGridTile tile)
 	{
 		RootTile = tile;
+		FixVector3 toMiddle = new FixVector3((Fix64)(long)(Footprint.Width - 1), Fix64.Zero, (Fix64)(long)(Footprint.Length - 1)) * (DCGrid.TileSize * Fix64.Half);
+		GameEntity.Warp(tile.Center + toMiddle, GameEntity.Rotation);
 	}
 
 	/// <summary>
 	/// Moves the building off the grid: the tiles it covered are freed, it has no root tile any
-	/// more, and the entity is warped to the position.
+	/// more, and the entity is warped to the position; a pathing obstacle frees the nodes it
+	/// stood on and blocks those at the position.
 	/// </summary>
 	public void InvalidateTilePositionWarpTo(FixVector3 position, FixQuaternion rotation)
 	{
@@ -55,6 +59,16 @@ public class DCBuildingDecorator : CGameEntityDecorator
 			gameState.Grid.SetTilesInAreaEmpty(RootTile, Footprint, true, true);
 		}
 		RootTile = null;
+		DCPathingObstacleDecorator obstacle;
+		bool isObstacle = GameEntity.TryLookupDecorator(out obstacle);
+		if (isObstacle)
+		{
+			obstacle.UpdateWalkabilityTo(true);
+		}
 		GameEntity.Warp(position, rotation);
+		if (isObstacle)
+		{
+			obstacle.UpdateWalkabilityTo(false);
+		}
 	}
 }

@@ -85,7 +85,8 @@ public class DCGameManager : CGameManager
 
 	/// <summary>
 	/// Loads the roots and the settings, creates the data managers (each registers with the
-	/// LoadingManager) and reads the prefab manifest. The data itself loads from Start.
+	/// LoadingManager), reads the prefab manifest and starts the ground splats and blob shadows
+	/// with their atlases. The data itself loads from Start.
 	/// </summary>
 	protected override void Awake()
 	{
@@ -106,6 +107,9 @@ public class DCGameManager : CGameManager
 
 		CPrefabs.Initialize(new List<string> { PrefabManifestPath });
 		Debug.Log("DCGameManager: prefab manifest read from " + PrefabManifestPath);
+
+		CSplatterMeshManager.Init(Resources.Load<GameObject>("Atlases/Splats").GetComponent<UIAtlas>());
+		CBlobShadowManager.Init(Resources.Load<GameObject>("Atlases/BlobShadows").GetComponent<UIAtlas>());
 
 		CreateWorld();
 		CreateModesAndCameras();
@@ -181,8 +185,8 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// The game modes, the player, the pathfinding, the game camera and the world UI camera that
-	/// mirrors it.
+	/// The game modes, the player, the pathfinding, the game camera (the world without the UI
+	/// layers) and the world UI camera that mirrors it (the world UI layer).
 	/// </summary>
 	private void CreateModesAndCameras()
 	{
@@ -194,10 +198,13 @@ public class DCGameManager : CGameManager
 		DCGameCamera gameCamera = new GameObject("Game Camera").AddComponent<DCGameCamera>();
 		gameCamera.transform.SetParent(CGlobals.Persistent_Root.transform, false);
 		ActiveCamera = gameCamera;
+		int uiLayers = (1 << LayerMask.NameToLayer(DCToggleDisplay.uiLayer)) | (1 << LayerMask.NameToLayer(DCToggleDisplay.uiWorldLayer));
+		gameCamera.UnityCamera.cullingMask = ~uiLayers;
 
 		CMimeCamera worldUICamera = new GameObject("World UI Camera").AddComponent<CMimeCamera>();
 		worldUICamera.transform.SetParent(CGlobals.Persistent_Root.transform, false);
 		worldUICamera.SetCameraToTrack(gameCamera);
+		worldUICamera.UnityCamera.cullingMask = 1 << LayerMask.NameToLayer(DCToggleDisplay.uiWorldLayer);
 		WorldUICamera = worldUICamera;
 	}
 

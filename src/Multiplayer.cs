@@ -16,7 +16,7 @@ namespace Multiplayer
 	/// The game server's calls. Each hands its request to the server and calls back with the
 	/// reply on a later frame, as a reply over the network would come: whether the call succeeded
 	/// and the reply's data ("updated_resources", "building_upgrade_job"; on failure "error" and
-	/// "error_code").
+	/// "error_code"). Each reply's "server_time" sets the client's <see cref="TFUtils.ServerTime"/>.
 	/// </summary>
 	public static class Multiplayer
 	{
@@ -106,6 +106,7 @@ namespace Multiplayer
 			pending = new List<KeyValuePair<MessageCallback, GameServer.Reply>>();
 			foreach (KeyValuePair<MessageCallback, GameServer.Reply> reply in due)
 			{
+				TFUtils.SetServerTime(TFUtils.LoadLong(reply.Value.Data, "server_time"));
 				reply.Key(reply.Value.Success, reply.Value.Data);
 			}
 		}

@@ -116,12 +116,25 @@ public static class TFUtils
 		return list;
 	}
 
+	private static long serverTimestamp = -1;
+	private static float serverTimestampLearnedAt;
+
 	/// <summary>
-	/// The current time on the game server's clock (UTC).
+	/// The current time on the game server's clock (UTC): the time the last server reply gave,
+	/// plus the game's real time since then (the device's clock until a reply has come).
 	/// </summary>
 	public static DateTime ServerTime
 	{
-		get { return DateTime.UtcNow; }
+		get { return serverTimestamp < 0 ? DateTime.UtcNow : FromServerTimestamp(serverTimestamp).AddSeconds(Time.unscaledTime - serverTimestampLearnedAt); }
+	}
+
+	/// <summary>
+	/// Sets the server's clock from a reply's time (milliseconds since 1970-01-01 UTC).
+	/// </summary>
+	public static void SetServerTime(long milliseconds)
+	{
+		serverTimestamp = milliseconds;
+		serverTimestampLearnedAt = Time.unscaledTime;
 	}
 
 	/// <summary>

@@ -17,7 +17,8 @@ public class TownSceneData : DCSceneData
 	public DCSceneDataModelEntity[] buildings = new DCSceneDataModelEntity[0];
 
 	/// <summary>
-	/// The town's layout ("buildings": entity_name, column, row, current_upgrade_level); may be
+	/// The town's layout ("buildings": entity_name, column, row, current_upgrade_level and, for a
+	/// building with a defender slot, defender_card_name); may be
 	/// null for a town without the player's buildings (as around an attacked outpost).
 	/// </summary>
 	[System.NonSerialized]
@@ -38,6 +39,7 @@ public class TownSceneData : DCSceneData
 				int level = TFUtils.LoadInt(building, "current_upgrade_level");
 				int? column = TFUtils.TryLoadInt(building, "column");
 				int? row = TFUtils.TryLoadInt(building, "row");
+				CGameEntity entity;
 
 				if (column.HasValue && column.Value >= 0 && row.HasValue && row.Value >= 0)
 				{
@@ -47,11 +49,18 @@ public class TownSceneData : DCSceneData
 						Debug.LogError("Town building '" + entityName + "' is off the grid at column " + column + ", row " + row);
 						continue;
 					}
-					gameState.AddBuildingToGameState(entityName, level, tile, true);
+					entity = gameState.AddBuildingToGameState(entityName, level, tile, true);
 				}
 				else
 				{
-					gameState.AddBuildingToGameState(entityName, level, FixVector3.zero, FixQuaternion.identity);
+					entity = gameState.AddBuildingToGameState(entityName, level, FixVector3.zero, FixQuaternion.identity);
+				}
+
+				// The defender's hero card, as the map layout loader restores it (none when the player lacks it).
+				if (building.ContainsKey("defender_card_name"))
+				{
+					DCHeroCardIdentity hero = DCGameManager.Instance.Player.Inventory.GetId(TFUtils.LoadString(building, "defender_card_name")) as DCHeroCardIdentity;
+					entity.LookupDecorator<DCDefenderSlotDecorator>().SetActiveHeroCard(hero, false);
 				}
 			}
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +65,8 @@ public class PlayerTests
 	public void UpgradeRunsFromBeginToTheLevelAndTheToast()
 	{
 		DCGameManager gm = StartGame();
+		DateTime serverNow = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		GameServer.Server.Instance.Clock = () => serverNow;
 		CBuildingUpgradeManager upgrades = gm.Player.BuildingUpgradeManager;
 		upgrades.LoadFromDict(GameServer.Server.Instance.PlayerData);
 		CGameEntity mill = gm.GameState.GetEntity("bldg_lumbermill_0");
@@ -78,11 +79,11 @@ public class PlayerTests
 		Assert.Equal(2000 - 150, gm.Player.ResourceManager.GetResource("SOFT_1").GetAmount());
 		Assert.Single(gm.Player.PendingEventLogManager.GetAllEventsOfType<DCBuildingUpgradedQuery>());
 
-		// The upgrade to level 3 takes one second of the server's (wall) clock.
-		DateTime giveUp = DateTime.UtcNow.AddSeconds(5);
-		while (UnityEngine.Object.FindObjectOfType<DCUIMultipurposeToast>() == null && DateTime.UtcNow < giveUp)
+		// The upgrade to level 3 takes one second of the server's clock; the client's follows the
+		// game's time from the last reply.
+		serverNow = serverNow.AddSeconds(2);
+		for (int i = 0; i < 90 && UnityEngine.Object.FindObjectOfType<DCUIMultipurposeToast>() == null; i++)
 		{
-			Thread.Sleep(20);
 			Engine.RunFrame();
 		}
 		Assert.Equal(3, mill.CurrentUpgradeLevel);

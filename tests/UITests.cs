@@ -14,23 +14,13 @@ public class UITests
 		return Object.Instantiate(Resources.Load<GameObject>(path)).GetComponent<T>();
 	}
 
-	/// <summary>Runs frames, ticking the splat mesh after each as the game's loop would.</summary>
-	static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			Engine.RunFrame();
-			CSplatterMeshManager.Update();
-		}
-	}
-
 	[Fact]
 	public void SplatterMeshFadesFreesRefusesWhenFullAndReleases()
 	{
-		CSplatterMeshManager.Init(Resources.Load<GameObject>("Atlases/Splats").GetComponent<UIAtlas>());
+		TestUtil.StartGame();
 		Assert.True(CSplatterMeshManager.AllocateSplat(new Vector3(3f, 0f, 4f), 1f, 0f, "splat_02", 1f));
 		Assert.False(CSplatterMeshManager.AllocateSplat(Vector3.zero, 1f, 0f, "missing", 1f));
-		CSplatterMeshManager.Update();
+		Engine.RunFrame();
 
 		Transform splats = CGlobals.Persistent_Root.transform.Find("Splats");
 		Mesh mesh = splats.GetComponent<MeshFilter>().mesh;
@@ -38,9 +28,9 @@ public class UITests
 		Assert.Equal(new Vector3(2f, 0f, 4f), mesh.vertices[0]);
 		Assert.Equal(new Vector2(1f, 0f), mesh.uv[0]);
 
-		Frames(15);
+		for (int i = 0; i < 15; i++) Engine.RunFrame();
 		Assert.Equal(122, splats.GetComponent<MeshFilter>().mesh.colors32[0].a);
-		Frames(16);
+		for (int i = 0; i < 16; i++) Engine.RunFrame();
 		Assert.Equal(0, splats.GetComponent<MeshFilter>().mesh.colors32[0].a);
 		Assert.Equal(Vector3.zero, splats.GetComponent<MeshFilter>().mesh.vertices[0]);
 

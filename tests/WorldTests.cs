@@ -94,7 +94,7 @@ public class WorldTests
 		CGameEntity hall = Single("bldg_townhall");
 		DCBuildingDecorator building = hall.LookupDecorator<DCBuildingDecorator>();
 		Assert.Same(state.Grid.TryGetTile(10, 10), building.RootTile);
-		Assert.Equal(building.RootTile.Center, hall.Position);
+		Assert.Equal(new FixVector3(11.5f, 0f, 11.5f), hall.Position);
 		Assert.False(state.Grid.TryGetTile(12, 12).IsEmpty);
 		Assert.True(state.Grid.TryGetTile(13, 10).IsEmpty);
 		Assert.NotNull(hall.LookupDecorator<CRushDecorator>());
@@ -123,7 +123,7 @@ public class WorldTests
 			Layout(Entry("bldg_tower", 2, 3), Entry("bldg_gate", 6, 6), Entry("bldg_trainingfield", null, null)));
 
 		CGameEntity tower = Single("bldg_tower");
-		Assert.Equal(gm.GameState.Grid.TryGetTile(2, 3).Center, tower.Position);
+		Assert.Equal(new FixVector3(3f, 0f, 4f), tower.Position);
 		Assert.True(Has(tower, CGameEntity.EntityFlags.Friendly));
 		Assert.Equal(FixVector3.zero, Single("bldg_trainingfield").Position);
 
@@ -204,6 +204,37 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void BuildingsCoverTheirFootprintAndTheMovedGateFreesItsNodes()
+	{
+		DCGameManager gm = StartGame();
+		Engine.RunFrame();
+		// The town hall covers columns and rows 10 to 12.
+		Assert.Contains(Single("bldg_townhall"), gm.GameState.EntityQuadTree.GetEntitiesInRadius(new FixVector3(12.6f, 0f, 11.5f), (Fix64)0.1f, (int)CGameEntity.EntityFlags.Friendly, CQuadTree.CollisionType.Bounding_Sphere));
+
+		GridGraph graph = (GridGraph)Object.FindObjectOfType<AstarPath>().astarData.graphs[0];
+		CGameEntity gate = Single("bldg_gate");
+		gate.LookupDecorator<DCPathingObstacleDecorator>().UpdateWalkabilityTo(false);
+		Assert.False(Node(graph, new Vector3(10.5f, 0f, 1.5f)).Walkable);
+		Assert.False(Node(graph, new Vector3(11.5f, 0f, 1.5f)).Walkable);
+		Assert.True(Node(graph, new Vector3(12.5f, 0f, 1.5f)).Walkable);
+
+		gate.LookupDecorator<DCBuildingDecorator>().InvalidateTilePositionWarpTo(new FixVector3(5f, 0f, 5.5f), FixQuaternion.identity);
+		Assert.True(Node(graph, new Vector3(10.5f, 0f, 1.5f)).Walkable);
+		Assert.True(Node(graph, new Vector3(11.5f, 0f, 1.5f)).Walkable);
+		Assert.False(Node(graph, new Vector3(4.5f, 0f, 5.5f)).Walkable);
+		Assert.False(Node(graph, new Vector3(5.5f, 0f, 5.5f)).Walkable);
+	}
+
+	[Fact]
+	public void TownBuildingKeepsItsDefender()
+	{
+		DCGameManager gm = StartGame();
+		gm.Player.Inventory.Add(new DCHeroCardIdentity("hero_raptor", 1, null));
+		gm.GameModeManager.ChangeGameMode(DCModeType.Town, null);
+		Assert.Equal("hero_raptor", Single("bldg_tower").LookupDecorator<DCDefenderSlotDecorator>().ActiveHeroCard.ID);
+	}
+
+	[Fact]
 	public void ActiveByGameModeShowsTheObjectOfTheCurrentMode()
 	{
 		StartGame();
@@ -225,14 +256,19 @@ public class WorldTests
 	[Fact]
 	public void ToggleDisplayHidesAndShowsTheUICameras()
 	{
-		LayerMask.SetLayerName(8, DCToggleDisplay.uiLayer);
-		Camera ui = new GameObject("UI Camera").AddComponent<Camera>();
-		ui.cullingMask = 1 << 8;
+		DCGameManager gm = StartGame();
+		GameObject game = gm.ActiveCamera.UnityCamera.gameObject, world = gm.WorldUICamera.UnityCamera.gameObject;
+		GameObject ui = GameObject.Find("UI Camera");
 
+		DCToggleDisplay.isUIWorldHidden = true;
+		Assert.False(world.activeSelf);
+		Assert.True(game.activeSelf && ui.activeSelf);
 		DCToggleDisplay.isUIHidden = true;
-		Assert.False(ui.gameObject.activeSelf);
+		Assert.False(ui.activeSelf);
+		Assert.True(game.activeSelf);
+		DCToggleDisplay.isUIWorldHidden = false;
 		DCToggleDisplay.isUIHidden = false;
-		Assert.True(ui.gameObject.activeSelf);
+		Assert.True(world.activeSelf && ui.activeSelf);
 	}
 
 	[Fact]
@@ -254,26 +290,16 @@ public class WorldTests
 	[Fact]
 	public void BlobShadowRegistersWhileEnabled()
 	{
-		StartGame();
-		UIAtlas atlas = new GameObject("Shadows").AddComponent<UIAtlas>();
-		UISpriteData sprite = new UISpriteData();
-		sprite.name = CBlobShadow.SpriteName;
-		atlas.spriteList.Add(sprite);
-		CBlobShadowManager.Init(atlas);
-		try
-		{
-			CBlobShadow shadow = new GameObject("Shadow").AddComponent<CBlobShadow>();
-			Engine.RunFrame();
-			Assert.Equal(1, CBlobShadowManager.ShadowCount);
-			Assert.Equal(0, shadow.spriteIndex);
-			Assert.Equal(Mathf.Sqrt(2f), shadow.diagLength, 4);
+		DCGameManager gm = StartGame();
+		GameObject view = gm.ViewState.FindViewEntity(Single("bldg_townhall")).GameObject;
+		CBlobShadow shadow = new GameObject("Shadow").AddComponent<CBlobShadow>();
+		shadow.transform.SetParent(view.transform, false);
+		Engine.RunFrame();
+		Assert.Equal(1, CBlobShadowManager.ShadowCount);
+		Assert.Equal(0, shadow.spriteIndex);
+		Assert.Equal(Mathf.Sqrt(2f), shadow.diagLength, 4);
 
-			shadow.gameObject.SetActive(false);
-			Assert.Equal(0, CBlobShadowManager.ShadowCount);
-		}
-		finally
-		{
-			CBlobShadowManager.Uninit();
-		}
+		view.SetActive(false);
+		Assert.Equal(0, CBlobShadowManager.ShadowCount);
 	}
 }

@@ -20,7 +20,7 @@ namespace GameServer
     /// durations and hard-currency prices are those of the next level, read from the same upgrade
     /// table the game reads; a finished upgrade gives its rewards. Replies carry "updated_resources"
     /// (all of the player's amounts after the call) and, for upgrade calls, "building_upgrade_job"
-    /// (the job after the call).
+    /// (the job after the call); every reply carries "server_time".
     /// </summary>
     public sealed class Server
     {
@@ -67,7 +67,9 @@ namespace GameServer
             }
         }
 
-        long Now { get { return (long)(Clock().ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds; } }
+        long NowMilliseconds { get { return (long)(Clock().ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds; } }
+
+        long Now { get { return NowMilliseconds / 1000; } }
 
         // ================= calls =================
 
@@ -160,7 +162,7 @@ namespace GameServer
         public Reply AddResource(string resource, int amount)
         {
             resources[resource] = Amount(resource) + amount;
-            return new Reply { Success = true, Data = new Dictionary<string, object> { { "updated_resources", ResourcesCopy() } } };
+            return Answer(true, new Dictionary<string, object> { { "updated_resources", ResourcesCopy() } });
         }
 
         // ================= rules =================
@@ -242,20 +244,23 @@ namespace GameServer
 
         Reply JobReply(Dictionary<string, object> job)
         {
-            return new Reply
+            return Answer(true, new Dictionary<string, object>
             {
-                Success = true,
-                Data = new Dictionary<string, object>
-                {
-                    { "updated_resources", ResourcesCopy() },
-                    { "building_upgrade_job", new Dictionary<string, object>(job) },
-                },
-            };
+                { "updated_resources", ResourcesCopy() },
+                { "building_upgrade_job", new Dictionary<string, object>(job) },
+            });
         }
 
-        static Reply Fail(int code, string error)
+        Reply Fail(int code, string error)
         {
-            return new Reply { Success = false, Data = new Dictionary<string, object> { { "error_code", code }, { "error", error } } };
+            return Answer(false, new Dictionary<string, object> { { "error_code", code }, { "error", error } });
+        }
+
+        // Every reply carries the server's time ("server_time", milliseconds since 1970).
+        Reply Answer(bool success, Dictionary<string, object> data)
+        {
+            data["server_time"] = NowMilliseconds;
+            return new Reply { Success = success, Data = data };
         }
     }
 }

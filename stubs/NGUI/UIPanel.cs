@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIPanel (NGUI is absent here): a group of widgets with its own alpha (multiplied into theirs) and depth.
+// Stand-in for NGUI's UIPanel (NGUI is absent here): a group of widgets with its own alpha and depth.
 using UnityEngine;
 
 public class UIPanel : UIRect

@@ -16,7 +16,7 @@ public class UIWidget : UIRect
 		set { mColor = value; MarkAsChanged(); }
 	}
 
-	/// <summary>The widget's own alpha (its colour's alpha); children widgets multiply it in through finalAlpha.</summary>
+	/// <summary>The widget's own alpha (its colour's alpha).</summary>
 	public override float alpha
 	{
 		get { return mColor.a; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's JsonUtility (the engine is absent here): JSON to and from plain serializable objects with Unity's field rules; reading is done by System.Text.Json.
+// Stand-in for UnityEngine's JsonUtility (the engine is absent here): JSON read into plain serializable objects with Unity's field rules, parsed by System.Text.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -163,7 +163,5 @@ namespace UnityEngine
             result = ReadObject(e, t, depth);
             return true;
         }
-
-        // ================= writing =================
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's LayerMask (the engine is absent here): layer names (Unity's built-in ones plus names a host adds) and masks.
+// Stand-in for UnityEngine's LayerMask (the engine is absent here): layer names (Unity's built-in ones, the game's, and names a host adds) and masks.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +10,8 @@ namespace UnityEngine
         static LayerMask()
         {
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
+            // The game's own layers, as its tag manager names them.
+            names[8] = "CEngine - UI 2D"; names[9] = "CEngine - UI World";
         }
 
         int m_Mask;
