@@ -29,6 +29,11 @@ public abstract class CGameManager : Singleton<CGameManager>
 	public CGameState GameState { get; protected set; }
 
 	/// <summary>
+	/// The player playing.
+	/// </summary>
+	public CPlayer Player { get; protected set; }
+
+	/// <summary>
 	/// The views of the entities.
 	/// </summary>
 	public CViewState ViewState { get; protected set; }

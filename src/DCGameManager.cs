@@ -40,7 +40,10 @@ public class DCGameManager : CGameManager
 	/// <summary>
 	/// The player playing.
 	/// </summary>
-	public DCPlayer Player { get; private set; }
+	public new DCPlayer Player
+	{
+		get { return (DCPlayer)base.Player; }
+	}
 
 	/// <summary>
 	/// Reports the player's upgrades to the analytics service.
@@ -191,7 +194,7 @@ public class DCGameManager : CGameManager
 	private void CreateModesAndCameras()
 	{
 		GameModeManager = new GameModeManager();
-		Player = new DCPlayer();
+		base.Player = new DCPlayer();
 		Player.PlayerLevelDataManager = MiscDataManager.GetDataManager<PlayerLevelDataManager>();
 		Pathfinding = new DCPathfinding();
 
@@ -209,7 +212,8 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// Loads every registered data manager and waits until all have loaded.
+	/// Loads every registered data manager and waits until all have loaded, then logs in and
+	/// loads the player from the server's reply.
 	/// </summary>
 	private IEnumerator Start()
 	{
@@ -222,7 +226,23 @@ public class DCGameManager : CGameManager
 
 		Debug.Log(string.Format("DCGameManager: data loaded: {0} data managers, {1} blueprints", loadingManager.DataManagers.Count, BlueprintManager.GetBlueprints().Count));
 
-		// The town mode builds the town from its layout; the pathfinding graphs then cover its grid.
+		SessionManager.Instance.Login(OnLoggedIn);
+	}
+
+	/// <summary>
+	/// Loads the player from the login reply; the town mode then builds the player's town, and
+	/// the pathfinding graphs cover its grid.
+	/// </summary>
+	private void OnLoggedIn(bool success, Dictionary<string, object> data)
+	{
+		if (!success)
+		{
+			Debug.LogError("DCGameManager: login failed: " + TFUtils.DebugDictToString(data));
+			return;
+		}
+		Debug.Log("DCGameManager: logged in as " + TFUtils.LoadString(data, "user_id"));
+		Player.LoadFromDict(TFUtils.LoadDict(data, "player"));
+
 		GameModeManager.ChangeGameMode(DCModeType.Town, null);
 		UIManager.QueuePush(DCUIScreen.TownHUD, DCUIScreen.TownHUD, null);
 		Pathfinding.CreateGridGraphs(new int[] { 1 }, true);

@@ -1,17 +1,15 @@
 using System.Collections.Generic;
 using System.Text;
-using MiniJSON;
 using UnityEngine;
 
 /// <summary>
 /// The player's town. Entering it builds the town with DCTownGameStateLoader from the town
-/// environment (Assets/Resources/Environments/Town) and the town's map layout (the layout data
-/// file in StreamingAssets), then lists the entities built.
+/// environment (Assets/Resources/Environments/Town) and the player's map layout, then lists the
+/// entities built.
 /// </summary>
 public class DCTownMode : CGameMode
 {
 	public const string EnvironmentPath = "Environments/Town";
-	public const string MapLayoutPath = "Layouts/town_layout.json";
 
 	/// <summary>
 	/// The player looks at the town map.
@@ -29,7 +27,7 @@ public class DCTownMode : CGameMode
 		base.Enter(modeData);
 		ChangeSubstate(new DCTownModeTownMapState());
 
-		Dictionary<string, object> mapLayout = (Dictionary<string, object>)Json.Deserialize(TFUtils.GetSteamingAssetsFileContent(MapLayoutPath));
+		Dictionary<string, object> mapLayout = DCGameManager.Instance.Player.MapLayout;
 		TownSceneData townData = Resources.Load<TownSceneData>(EnvironmentPath);
 		townData.mapLayout = mapLayout;
 

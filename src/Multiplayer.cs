@@ -69,6 +69,40 @@ namespace Multiplayer
 			Send(callback, GameServer.Server.Instance.AddResource(resource, amount));
 		}
 
+		/// <summary>
+		/// Logs the player in: the reply holds the player's id ("user_id") and data ("player").
+		/// </summary>
+		public static void Login(Session session, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.Login());
+		}
+
+		/// <summary>
+		/// Starts (or scouts) a battle against another player's outpost: the reply holds the stake
+		/// paid ("updated_resources") and the outpost ("outpost_layout").
+		/// </summary>
+		public static void StartPVPBattle_V2(Session session, string userId, bool isScouting, bool allowPartialResources, MessageCallback callback, bool isLeaderboard)
+		{
+			Send(callback, GameServer.Server.Instance.StartPVPBattle(userId, isScouting, allowPartialResources));
+		}
+
+		/// <summary>
+		/// Starts (or scouts) a battle against a local map, paying its stake.
+		/// </summary>
+		public static void StartPVEBattle_V2(Session session, bool isScouting, bool allowPartialResources, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.StartPVEBattle(isScouting, allowPartialResources));
+		}
+
+		/// <summary>
+		/// Ends the battle started; a victory wins the opponent's rewards ("rewards",
+		/// "updated_resources").
+		/// </summary>
+		public static void EndBattle(Session session, Dictionary<string, object> battleData, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.EndBattle(battleData));
+		}
+
 		private static MultiplayerReplies replies;
 
 		private static void Send(MessageCallback callback, GameServer.Reply reply)

@@ -24,6 +24,14 @@ public class ResourceGob
 		return amount;
 	}
 
+	/// <summary>
+	/// False when the bundle has no amount of the type.
+	/// </summary>
+	public bool TryGetAmount(string resourceType, out int amount)
+	{
+		return amounts.TryGetValue(resourceType, out amount);
+	}
+
 	public List<string> GetResourceTypes()
 	{
 		return new List<string>(amounts.Keys);

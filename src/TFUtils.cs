@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using FixedMath;
 using UnityEngine;
 
@@ -135,6 +137,22 @@ public static class TFUtils
 	{
 		serverTimestamp = milliseconds;
 		serverTimestampLearnedAt = Time.unscaledTime;
+	}
+
+	/// <summary>
+	/// The MD5 hash of the text's UTF-8 bytes, in lower-case hex.
+	/// </summary>
+	public static string ToMD5String(string text)
+	{
+		using (MD5 md5 = MD5.Create())
+		{
+			StringBuilder hex = new StringBuilder();
+			foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(text)))
+			{
+				hex.Append(b.ToString("x2"));
+			}
+			return hex.ToString();
+		}
 	}
 
 	/// <summary>

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
+using FixedMath;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4 (cards): the card blueprints at start, card unlocking by the digsite level and a
-/// building upgrade against the server stand-in.
+/// The player: login and the player's data at start, the card blueprints, card unlocking by the
+/// digsite level, a building upgrade against the server stand-in and the collection jobs.
 /// </summary>
 public class PlayerTests
 {
@@ -30,6 +31,61 @@ public class PlayerTests
 	static Dictionary<string, object> Job(string entityId, int level)
 	{
 		return new Dictionary<string, object> { { "entity_id", entityId }, { "current_upgrade_level", level } };
+	}
+
+	[Fact]
+	public void StartLogsInAndLoadsThePlayerFromTheServersSave()
+	{
+		GameServer.Server.Instance.BeginUpgradeBuilding("bldg_lumbermill_0", false);
+		DCPlayer player = StartGame().Player;
+
+		Assert.Contains("DCGameManager: logged in as player_1", log);
+		Assert.Equal("Ranger", player.Nickname);
+		Assert.Equal(2000 - 150, player.ResourceManager.GetResource("SOFT_1").GetAmount());
+		Assert.Equal(120, player.XP);
+		Assert.Equal(2, player.Level);
+		Assert.IsType<DCHeroCardIdentity>(player.Inventory.GetId("hero_raptor"));
+		Assert.Equal("bldg_gate", player.Inventory.GetId<DCGateCardIdentity>(player.GateCardID).GetSpawnInfos()[0].name);
+		Assert.Equal(new[] { "Marauder", "Raiders' Camp" }, player.OpponentManager.OpponentList.ConvertAll(o => o.PlayerDisplayName));
+		Assert.IsType<CNormalResourceTributeCollectionJob>(player.ResourceCollectionManager.GetCollectionJob("bldg_lumbermill_0"));
+		Assert.Equal(new FixVector3(5f, 0f, 13f), DCGameManager.Instance.GameState.GetEntity("bldg_lumbermill_0").Position);
+		// The running upgrade's completion is queried.
+		Assert.True(player.BuildingUpgradeManager.GetUpgradeJob("bldg_lumbermill_0").UpgradeInProgress);
+		Assert.Single(player.PendingEventLogManager.GetAllEventsOfType<DCBuildingUpgradedQuery>());
+	}
+
+	[Fact]
+	public void NicknameFiresItsEventAndXPAndLevelsReadTheResources()
+	{
+		DCPlayer player = new DCPlayer();
+		Assert.Equal(1, player.Level);
+		string named = null;
+		player.onNameChanged += name => named = name;
+		player.Nickname = "Scout";
+		Assert.Equal("Scout", named);
+
+		player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "XP", 350 }, { "PlayerLevel", 3 }, { "LastPlayerLevel", 2 } });
+		Assert.Equal(350, player.XP);
+		Assert.Equal(3, player.Level);
+		Assert.Equal(2, player.LastAcknowledgedLevel);
+	}
+
+	[Fact]
+	public void CollectionJobIsMadeByItsHandlerAndSharesTheRateAmongItsClaims()
+	{
+		CResourceCollectionManager manager = new CResourceCollectionManager();
+		manager.LoadFromDict(new Dictionary<string, object> { { "resource_collection_jobs", new List<object>
+		{
+			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "a" }, { "resource_name", "SOFT_2" }, { "production_rate", 10.0 }, { "claims", 4 } },
+			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "b" }, { "resource_name", "SOFT_1" }, { "production_rate", 3.0 }, { "claims", 0 } },
+			new Dictionary<string, object> { { "handler", "unknown" }, { "entity_id", "c" }, { "resource_name", "SOFT_1" } },
+		} } });
+
+		CNormalResourceTributeCollectionJob job = Assert.IsType<CNormalResourceTributeCollectionJob>(manager.GetCollectionJob("a"));
+		Assert.Equal("SOFT_2", job.ResourceName);
+		Assert.Equal((Fix64)2.5f, job.NodeProductionRatePerSecond);
+		Assert.Equal((Fix64)3, ((CResourceTributeCollectionJob)manager.GetCollectionJob("b")).NodeProductionRatePerSecond);
+		Assert.Null(manager.GetCollectionJob("c"));
 	}
 
 	[Fact]
@@ -68,7 +124,6 @@ public class PlayerTests
 		DateTime serverNow = new DateTime(2026, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		GameServer.Server.Instance.Clock = () => serverNow;
 		CBuildingUpgradeManager upgrades = gm.Player.BuildingUpgradeManager;
-		upgrades.LoadFromDict(GameServer.Server.Instance.PlayerData);
 		CGameEntity mill = gm.GameState.GetEntity("bldg_lumbermill_0");
 		Assert.Equal(2, mill.CurrentUpgradeLevel);
 

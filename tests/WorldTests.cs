@@ -228,9 +228,7 @@ public class WorldTests
 	[Fact]
 	public void TownBuildingKeepsItsDefender()
 	{
-		DCGameManager gm = StartGame();
-		gm.Player.Inventory.Add(new DCHeroCardIdentity("hero_raptor", 1, null));
-		gm.GameModeManager.ChangeGameMode(DCModeType.Town, null);
+		StartGame();
 		Assert.Equal("hero_raptor", Single("bldg_tower").LookupDecorator<DCDefenderSlotDecorator>().ActiveHeroCard.ID);
 	}
 

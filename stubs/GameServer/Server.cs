@@ -1,4 +1,4 @@
-// Stand-in for the game's server (absent here; no network): runs in the same process, keeps one player save seeded from player_seed.json beside it, and answers each call from the save and the game's upgrade data.
+// Stand-in for the game's server (absent here; no network): runs in the same process, keeps one player save seeded from player_seed.json beside it, and answers each call from the save and the game's upgrade data. Login and battles are in Battles.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,8 @@ namespace GameServer
     }
 
     /// <summary>
-    /// The server, holding one player's save: "resources" (name → amount) and "town_upgrade_data"
+    /// The server, holding one player's save: the player's data as login sends it, with
+    /// "resources" (name → amount) and "town_upgrade_data"
     /// (one job per building: "entity_id" such as "bldg_townhall_0", "current_upgrade_level",
     /// "upgrade_in_progress", "upgrade_start_time" in seconds since 1970). Upgrade costs, rewards,
     /// durations and hard-currency prices are those of the next level, read from the same upgrade
@@ -22,10 +23,10 @@ namespace GameServer
     /// (all of the player's amounts after the call) and, for upgrade calls, "building_upgrade_job"
     /// (the job after the call); every reply carries "server_time".
     /// </summary>
-    public sealed class Server
+    public sealed partial class Server
     {
         // The client's DCMPErrorCode numbers.
-        const int NOT_ENOUGH_BUILDERS = -4, BLUEPRINT_NOT_FOUND = -5, NOT_ENOUGH_HARD_1 = -10,
+        const int PLAYER_NOT_FOUND = -1, NOT_ENOUGH_BUILDERS = -4, BLUEPRINT_NOT_FOUND = -5, NOT_ENOUGH_HARD_1 = -10,
             NOT_ENOUGH_RESOURCES = -11, INCORRECT_BUILDING_LEVEL = -12, INVALID_INPUT = -34;
         const string Hard = "HARD_1";
 
@@ -40,6 +41,7 @@ namespace GameServer
         /// <summary>Stand-in only: the server's clock (a test may move it).</summary>
         public Func<DateTime> Clock = () => DateTime.UtcNow;
 
+        readonly Dictionary<string, object> save;
         readonly Dictionary<string, int> resources = new Dictionary<string, int>();
         readonly List<Dictionary<string, object>> jobs = new List<Dictionary<string, object>>();
         readonly UpgradeData upgrades = new UpgradeData();
@@ -47,23 +49,22 @@ namespace GameServer
         Server()
         {
             string path = Path.Combine(AppContext.BaseDirectory, "GameServer", "player_seed.json");
-            var seed = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
-            foreach (var pair in (Dictionary<string, object>)seed["resources"])
+            save = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
+            foreach (var pair in (Dictionary<string, object>)save["resources"])
                 resources[pair.Key] = Convert.ToInt32(pair.Value);
-            foreach (object job in (List<object>)seed["town_upgrade_data"])
-                jobs.Add(new Dictionary<string, object>((Dictionary<string, object>)job));
+            foreach (object job in (List<object>)save["town_upgrade_data"])
+                jobs.Add((Dictionary<string, object>)job);
         }
 
-        /// <summary>Stand-in only: a copy of the player's save ("resources", "town_upgrade_data").</summary>
+        /// <summary>A deep copy of the player's data as the client gets it (the opponents' layouts stay on the server).</summary>
         public Dictionary<string, object> PlayerData
         {
             get
             {
-                return new Dictionary<string, object>
-                {
-                    { "resources", ResourcesCopy() },
-                    { "town_upgrade_data", jobs.Select(j => (object)new Dictionary<string, object>(j)).ToList() },
-                };
+                save["resources"] = ResourcesCopy();
+                var data = (Dictionary<string, object>)MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(save));
+                data.Remove("opponent_layouts");
+                return data;
             }
         }
 

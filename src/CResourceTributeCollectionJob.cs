@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using FixedMath;
+
+/// <summary>
+/// A job whose production is paid as tribute through the map nodes: "production_rate" a second in
+/// all, of which each node gets its share.
+/// </summary>
+public abstract class CResourceTributeCollectionJob : CResourceCollectionJob
+{
+	public Fix64 ProductionRatePerSecond { get; protected set; }
+
+	public abstract Fix64 NodeProductionRatePerSecond { get; }
+
+	public override void LoadFromDict(Dictionary<string, object> jobCollectionDict)
+	{
+		base.LoadFromDict(jobCollectionDict);
+		ProductionRatePerSecond = TFUtils.LoadFix64FromFloat(jobCollectionDict, "production_rate");
+	}
+}
