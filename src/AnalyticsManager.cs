@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Reports the player's building upgrades to the analytics service, with the currencies held
-/// before and after.
+/// Reports the player's building upgrades, with the currencies held before and after, and level-ups
+/// to the analytics service.
 /// </summary>
 public class AnalyticsManager
 {
@@ -22,6 +22,14 @@ public class AnalyticsManager
 		parameters["target_level"] = TFUtils.LoadInt(job, "current_upgrade_level") + 1;
 		parameters["resources_after"] = TFUtils.TryLoadDict(returnData, "updated_resources");
 		Analytics.AnalyticsService.LogEvent("BuildingUpgradeStart", parameters);
+	}
+
+	/// <summary>
+	/// The player reached a level.
+	/// </summary>
+	public void LogPlayerLevelUp(int level)
+	{
+		Analytics.AnalyticsService.LogEvent("PlayerLevelUp", new Dictionary<string, object> { { "level", level } });
 	}
 
 	/// <summary>

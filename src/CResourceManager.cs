@@ -14,6 +14,11 @@ public class CResource
 
 	public string ResourceType { get; private set; }
 
+	/// <summary>
+	/// The amount changed (given the new amount).
+	/// </summary>
+	public event System.Action<int> onResourceUpdated;
+
 	private int amount;
 
 	public int GetAmount()
@@ -23,7 +28,12 @@ public class CResource
 
 	public void SetAmount(int newAmount)
 	{
+		bool changed = newAmount != amount;
 		amount = newAmount;
+		if (changed && onResourceUpdated != null)
+		{
+			onResourceUpdated(amount);
+		}
 	}
 }
 

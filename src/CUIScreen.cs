@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A screen of the UI (a HUD, a popup, an overlay), made by the UIManager from its prefab.
+/// A screen of the UI (a HUD, a popup, an overlay), made by the UIManager from its prefab and
+/// opened and closed by it through PushScreen and PopScreen.
 /// </summary>
 public class CUIScreen : MonoBehaviour
 {
@@ -37,4 +38,28 @@ public class CUIScreen : MonoBehaviour
 	/// What the screen was last pushed with (null for none).
 	/// </summary>
 	public ScreenInfo Info { get; set; }
+
+	/// <summary>
+	/// Called once, when the UIManager has made the screen.
+	/// </summary>
+	public virtual void Setup()
+	{
+	}
+
+	/// <summary>
+	/// Opens the screen with info; calls back once it is open.
+	/// </summary>
+	public virtual void PushScreen(ScreenInfo info, System.Action<CUIScreen> pushCompleteCallback)
+	{
+		gameObject.SetActive(true);
+		pushCompleteCallback(this);
+	}
+
+	/// <summary>
+	/// Closes the screen; calls back once it is closed.
+	/// </summary>
+	public virtual void PopScreen(System.Action<CUIScreen> popCompleteCallback)
+	{
+		popCompleteCallback(this);
+	}
 }

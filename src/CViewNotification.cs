@@ -36,8 +36,8 @@ public class CViewNotification : CActionRecord
 	}
 
 	/// <summary>
-	/// Does the record's action. True when it was started: it is not run again, and it stays in
-	/// the log until it is Handled. False tries again on a later frame.
+	/// Does the record's action. True when done: the log drops it. False tries again on a later
+	/// frame unless the record has set Handled.
 	/// </summary>
 	public virtual bool DoAction()
 	{

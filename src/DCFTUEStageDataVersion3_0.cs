@@ -26,6 +26,14 @@ public class DCFTUEStageDataVersion3_0 : DCDataManager<DCFTUEStageData>
 		get { return IsStageComplete("FTUE_TownHallUpgrade"); }
 	}
 
+	/// <summary>
+	/// The outpost intro stage ("FTUE_OutpostIntro") is done.
+	/// </summary>
+	public bool OutpostIntroComplete
+	{
+		get { return IsStageComplete("FTUE_OutpostIntro"); }
+	}
+
 	private bool IsStageComplete(string stageId)
 	{
 		CResource progress = DCGameManager.Instance.Player.ResourceManager.GetResource(stageId);

@@ -46,6 +46,14 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
+	/// The player's quests.
+	/// </summary>
+	public CQuestManager QuestManager
+	{
+		get { return Player.QuestManager; }
+	}
+
+	/// <summary>
 	/// Reports the player's upgrades to the analytics service.
 	/// </summary>
 	public AnalyticsManager AnalyticsManager { get; private set; }
@@ -177,7 +185,7 @@ public class DCGameManager : CGameManager
 	protected void Update()
 	{
 		UIManager.ManagedUpdate();
-		Player.PendingEventLogManager.ManagedUpdate();
+		Player.PendingEventLogManager.ManagedUpdate(Simulation.Time);
 		Simulation.ManagedUpdate();
 		GameState.ManagedUpdate();
 		ViewState.ManagedUpdate();

@@ -9,15 +9,37 @@ using UnityEngine;
 /// </summary>
 public class DCPlayer : CPlayer
 {
+	/// <summary>
+	/// The resources that hold how many buildings of each kind the outpost may have.
+	/// </summary>
+	public const string OUTPOST_POINTS_TOWER = "OutpostPoints_Tower";
+	public const string OUTPOST_POINTS_NEST = "OutpostPoints_Nest";
+	public const string OUTPOST_POINTS_SUPPORT = "OutpostPoints_Support";
+	public const string OUTPOST_POINTS_TRAP = "OutpostPoints_Trap";
+
 	public DCPlayer()
 	{
+		QuestManager = new CQuestManager();
+		BattleLogManager = new DCBattleLogManager();
 		Inventory = new DCCardInventory();
 		LoadoutManager = new DCLoadoutManager();
 		PendingEventLogManager = new PendingEventLogManager();
 		BuildingUpgradeManager = new CBuildingUpgradeManager();
 		OpponentManager = new DCOpponentManager();
 		ResourceCollectionManager = new CResourceCollectionManager();
+		// A change of XP may have reached a new level.
+		ResourceManager.GetResource("XP").onResourceUpdated += xp => PendingEventLogManager.AddActionRecord(new DCCheckLevelUpNotification());
 	}
+
+	/// <summary>
+	/// The player was told what shovels are for.
+	/// </summary>
+	public bool ShovelExplained { get; set; }
+
+	/// <summary>
+	/// The logs of the battles fought against the player.
+	/// </summary>
+	public DCBattleLogManager BattleLogManager { get; private set; }
 
 	/// <summary>
 	/// The card id of the player's gate.
@@ -61,7 +83,9 @@ public class DCPlayer : CPlayer
 	/// <summary>
 	/// Loads the player from the server's data: "resources" (XP and PlayerLevel among them),
 	/// "nickname", "cards" (each "id" and "level"), "gate_card_id", "map_layout",
-	/// "town_upgrade_data", "opponents" and "resource_collection_jobs".
+	/// "town_upgrade_data", "opponents", "resource_collection_jobs", "shovel_explained",
+	/// "defense_logs" and the events pending since the last session ("pending_events", each the
+	/// "type" of a notification and its "record_id"), which are queued.
 	/// </summary>
 	public override void LoadFromDict(Dictionary<string, object> playerData)
 	{
@@ -77,6 +101,13 @@ public class DCPlayer : CPlayer
 		BuildingUpgradeManager.LoadFromDict(playerData);
 		OpponentManager.TryLoadFromDict(playerData);
 		ResourceCollectionManager.LoadFromDict(playerData);
+		ShovelExplained = TFUtils.LoadBool(playerData, "shovel_explained", false);
+		BattleLogManager.LoadFromDict(playerData);
+		foreach (Dictionary<string, object> pending in TFUtils.LoadList<Dictionary<string, object>>(playerData, "pending_events"))
+		{
+			System.Type type = System.Type.GetType(TFUtils.LoadString(pending, "type"));
+			PendingEventLogManager.AddActionRecord((CActionRecord)System.Activator.CreateInstance(type, TFUtils.LoadInt(pending, "record_id")));
+		}
 		Debug.Log(string.Format("DCPlayer: {0}, level {1} ({2} XP), {3} cards, gate {4}, {5} opponents", Nickname, Level, XP, cards.Count, GateCardID, OpponentManager.OpponentList.Count));
 	}
 

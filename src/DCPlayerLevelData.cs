@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// One player level: the total XP that reaches it and the building limits it gives.
+/// One player level: the total XP that reaches it, the building limits and the rewards it gives.
 /// </summary>
 [Serializable]
 public class DCPlayerLevelData : DCLoadableData
@@ -15,6 +15,30 @@ public class DCPlayerLevelData : DCLoadableData
 	public int SupportPoints;
 	public int TrapPoints;
 	public int GateLevel;
+	/// <summary>
+	/// What reaching the level gives.
+	/// </summary>
+	public Reward[] LevelUpRewards = new Reward[0];
+
+	[Serializable]
+	public class Reward
+	{
+		public string Resource;
+		public int Amount;
+	}
+
+	public ResourceGob LevelUpRewardGob
+	{
+		get
+		{
+			ResourceGob gob = new ResourceGob();
+			foreach (Reward reward in LevelUpRewards)
+			{
+				gob.AddAmount(reward.Resource, reward.Amount);
+			}
+			return gob;
+		}
+	}
 
 	/// <summary>
 	/// Rows are found by their level number.

@@ -1,8 +1,67 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
 /// <summary>
-/// The town's HUD, the screen under everything else while the player looks at the town; toasts
-/// are shown on it.
+/// The town's HUD, the screen under everything else while the player looks at the town: the XP
+/// bar, the outpost button's badge and the overlay panel that toasts and flying rewards use.
 /// </summary>
 public class DCUITownHUD : CUIScreen
 {
 	public const string UI_SCREEN_ID = DCUIScreen.TownHUD;
+
+	public UIPanel overlayPanel;
+	public DCUINotificationBadge outpostButtonBadge;
+	/// <summary>
+	/// The share of the current level's XP reached.
+	/// </summary>
+	public UIProgressBar xpBar;
+	public UILabel xpLabel;
+	public float xpAnimDuration = 1f;
+
+	private int shownXP;
+
+	public override void Setup()
+	{
+		ShowXP(DCGameManager.Instance.Player.XP);
+	}
+
+	/// <summary>
+	/// Animates the XP bar from the XP shown to newXP over xpAnimDuration, then calls back.
+	/// </summary>
+	public void HandleXPUpdated(int newXP, Action callback)
+	{
+		StartCoroutine(AnimateXP(shownXP, newXP, callback));
+	}
+
+	private IEnumerator AnimateXP(int fromXP, int newXP, Action callback)
+	{
+		for (float time = 0f; time < xpAnimDuration; time += Time.deltaTime)
+		{
+			ShowXP(fromXP + Mathf.RoundToInt((newXP - fromXP) * time / xpAnimDuration));
+			yield return null;
+		}
+		ShowXP(newXP);
+		callback();
+	}
+
+	private void ShowXP(int xp)
+	{
+		PlayerLevelDataManager levels = DCGameManager.Instance.Player.PlayerLevelDataManager;
+		DCPlayerLevelData level = levels.GetDataForPlayerLevel(levels.GetPlayerLevelForXP(xp));
+		DCPlayerLevelData next = levels.GetDataForPlayerLevel(level.Level + 1);
+		shownXP = xp;
+		xpBar.value = next == null ? 1f : (float)(xp - level.XP) / (next.XP - level.XP);
+		xpLabel.text = xp.ToString();
+	}
+
+	/// <summary>
+	/// Opens the battle logs, showing those the filter picks.
+	/// </summary>
+	public void ShowBattleLogs(DCUIBattleLogScreen.Filter filter)
+	{
+		CUIScreen.ScreenInfo info = new CUIScreen.ScreenInfo();
+		info.Add("filter", filter);
+		DCGameManager.Instance.UIManager.QueuePush(DCUIBattleLogScreen.UI_SCREEN_ID, DCUIBattleLogScreen.UI_SCREEN_ID, info);
+	}
 }

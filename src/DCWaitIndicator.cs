@@ -18,4 +18,17 @@ public class DCWaitIndicator : CUIScreen
 	{
 		gameObject.SetActive(false);
 	}
+
+	/// <summary>
+	/// Shows the game's wait indicator, without a message.
+	/// </summary>
+	public static void ShowIndicator()
+	{
+		DCGameManager.Instance.UIManager.GetScreen<DCWaitIndicator>("WaitIndicator").Show(string.Empty);
+	}
+
+	public static void HideIndicator()
+	{
+		DCGameManager.Instance.UIManager.GetScreen<DCWaitIndicator>("WaitIndicator").Hide();
+	}
 }

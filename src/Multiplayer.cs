@@ -103,6 +103,22 @@ namespace Multiplayer
 			Send(callback, GameServer.Server.Instance.EndBattle(battleData));
 		}
 
+		/// <summary>
+		/// Gives the rewards of the levels reached since they were last collected.
+		/// </summary>
+		public static void CollectPlayerLevelUpRewards(Session session, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.CollectPlayerLevelUpRewards());
+		}
+
+		/// <summary>
+		/// Records whether the player was told what shovels are for.
+		/// </summary>
+		public static void ShovelExplainedChange(Session session, bool explained, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.ShovelExplainedChange(explained));
+		}
+
 		private static MultiplayerReplies replies;
 
 		private static void Send(MessageCallback callback, GameServer.Reply reply)

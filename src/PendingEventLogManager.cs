@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The player's log of pending events: notifications and queries waiting for their moment. Each
-/// frame (ManagedUpdate) every record that may run now (its game mode, top screen and substate)
-/// and says it should is run once; handled records are dropped, each told through
-/// HandledNotification.
+/// The player's log of pending events: notifications and queries waiting for their moment, run
+/// one at a time. Each frame (ManagedUpdate) the handled records are dropped, then the first
+/// record that may run now (its game mode, top screen and substate) and says it should is run; it
+/// is dropped once its DoAction returns true or it sets Handled. A dropped record is told through
+/// HandledNotification and onActionRecordHandled.
 /// </summary>
-public class PendingEventLogManager
+public class PendingEventLogManager : CIActionRecordManager
 {
 	private List<CActionRecord> records = new List<CActionRecord>();
 
@@ -16,10 +17,7 @@ public class PendingEventLogManager
 	/// </summary>
 	private List<CActionRecord> incoming = new List<CActionRecord>();
 
-	/// <summary>
-	/// Records whose action has started and that wait to be handled.
-	/// </summary>
-	private HashSet<CActionRecord> started = new HashSet<CActionRecord>();
+	public event CActionRecord.RecordDelegate onActionRecordHandled;
 
 	public void AddActionRecord(CActionRecord record)
 	{
@@ -28,7 +26,7 @@ public class PendingEventLogManager
 
 	/// <summary>
 	/// With handleThisFrame the record joins the log at once, so a record added while the log
-	/// runs (from an action or a server reply) is tried in the same frame.
+	/// runs (from an action or a server reply) may be run in the same frame.
 	/// </summary>
 	public void AddActionRecord(CActionRecord record, bool handleThisFrame)
 	{
@@ -40,6 +38,29 @@ public class PendingEventLogManager
 		{
 			AddActionRecord(record);
 		}
+	}
+
+	public void RemoveActionRecord(CActionRecord record)
+	{
+		records.Remove(record);
+		incoming.Remove(record);
+	}
+
+	public void SetActionRecords(List<CActionRecord> record)
+	{
+		ClearActionRecords();
+		records.AddRange(record);
+	}
+
+	public void ClearActionRecords()
+	{
+		records.Clear();
+		incoming.Clear();
+	}
+
+	public List<CActionRecord> CopyOfActionRecords()
+	{
+		return AllRecords();
 	}
 
 	/// <summary>
@@ -74,37 +95,38 @@ public class PendingEventLogManager
 	}
 
 	/// <summary>
-	/// Runs the records that may run now, then drops the handled ones.
+	/// Drops the handled records, then runs the first record that may and should run now.
 	/// </summary>
-	public void ManagedUpdate()
+	public void ManagedUpdate(FixedMath.Fix64 simTime)
 	{
 		records.AddRange(incoming);
 		incoming.Clear();
-
-		// Records added during the pass are appended, so the index loop reaches them too.
-		for (int i = 0; i < records.Count; i++)
+		foreach (CActionRecord record in records.FindAll(r => r.Handled))
 		{
-			CViewNotification notification = records[i] as CViewNotification;
-			if (notification == null || notification.Handled || started.Contains(notification) || !MayRunNow(notification))
-			{
-				continue;
-			}
-			if (notification.ShouldDoAction() && notification.DoAction())
-			{
-				started.Add(notification);
-			}
+			Drop(record);
 		}
 
-		List<CActionRecord> handled = records.FindAll(record => record.Handled);
-		records.RemoveAll(record => record.Handled);
-		foreach (CActionRecord record in handled)
+		CViewNotification next = (CViewNotification)records.Find(r => r is CViewNotification && MayRunNow((CViewNotification)r) && ((CViewNotification)r).ShouldDoAction());
+		if (next != null && (next.DoAction() || next.Handled))
 		{
-			started.Remove(record);
-			CViewNotification notification = record as CViewNotification;
-			if (notification != null)
-			{
-				notification.HandledNotification(notification);
-			}
+			Drop(next);
+		}
+	}
+
+	private void Drop(CActionRecord record)
+	{
+		if (!records.Remove(record))
+		{
+			return;
+		}
+		CViewNotification notification = record as CViewNotification;
+		if (notification != null)
+		{
+			notification.HandledNotification(notification);
+		}
+		if (onActionRecordHandled != null)
+		{
+			onActionRecordHandled(record);
 		}
 	}
 

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Makes the screens from their prefabs (Resources "Prefabs/UI/Screens/&lt;screen id&gt;") and
-/// keeps the stack of screens shown. Pushes are queued and carried out at the next
-/// ManagedUpdate, one frame at a time, as screens open.
+/// keeps the stack of screens shown. Pushes and pops are queued and carried out at the next
+/// ManagedUpdate, one a frame, through the screens' PushScreen and PopScreen.
 /// </summary>
 public class UIManager
 {
@@ -15,6 +15,11 @@ public class UIManager
 		public string Id;
 		public string ScreenName;
 		public CUIScreen.ScreenInfo Info;
+		/// <summary>
+		/// A pop down to the screen Id (itself too when Inclusive) instead of a push.
+		/// </summary>
+		public bool IsPop;
+		public bool Inclusive;
 	}
 
 	private Dictionary<string, CUIScreen> screens = new Dictionary<string, CUIScreen>();
@@ -44,6 +49,22 @@ public class UIManager
 		queue.Enqueue(new QueuedPush { Id = id, ScreenName = screenName, Info = info });
 	}
 
+	/// <summary>
+	/// Queues closing the screens above the one known by id, and that one too when inclusive.
+	/// </summary>
+	public void QueuePopTo(string id, bool inclusive)
+	{
+		queue.Enqueue(new QueuedPush { Id = id, IsPop = true, Inclusive = inclusive });
+	}
+
+	/// <summary>
+	/// The screen known by id is open, on top or under others.
+	/// </summary>
+	public bool ScreenInStack(string id)
+	{
+		return stack.Exists(screen => screen.Id == id);
+	}
+
 	public bool IsScreenQueueEmpty()
 	{
 		return queue.Count == 0;
@@ -58,7 +79,7 @@ public class UIManager
 	}
 
 	/// <summary>
-	/// Opens the next queued screen.
+	/// Opens or closes as the next queued push or pop says.
 	/// </summary>
 	public void ManagedUpdate()
 	{
@@ -67,6 +88,20 @@ public class UIManager
 			return;
 		}
 		QueuedPush push = queue.Dequeue();
+		if (push.IsPop)
+		{
+			int index = stack.FindLastIndex(open => open.Id == push.Id);
+			for (int i = stack.Count - 1; index >= 0 && i >= index + (push.Inclusive ? 0 : 1); i--)
+			{
+				stack[i].PopScreen(closed =>
+				{
+					stack.Remove(closed);
+					closed.gameObject.SetActive(false);
+					Debug.Log("UIManager: popped " + closed.Id);
+				});
+			}
+			return;
+		}
 		CUIScreen screen = LoadScreen(push.Id, push.ScreenName);
 		if (screen == null)
 		{
@@ -75,8 +110,7 @@ public class UIManager
 		screen.Info = push.Info;
 		stack.Remove(screen);
 		stack.Add(screen);
-		screen.gameObject.SetActive(true);
-		Debug.Log("UIManager: pushed " + push.Id);
+		screen.PushScreen(push.Info, opened => Debug.Log("UIManager: pushed " + opened.Id));
 	}
 
 	private CUIScreen LoadScreen(string id, string screenName)
@@ -98,6 +132,7 @@ public class UIManager
 		screen.name = id;
 		screen.Id = id;
 		screens[id] = screen;
+		screen.Setup();
 		return screen;
 	}
 }

@@ -137,15 +137,15 @@ public class PlayerTests
 		// The upgrade to level 3 takes one second of the server's clock; the client's follows the
 		// game's time from the last reply.
 		serverNow = serverNow.AddSeconds(2);
-		for (int i = 0; i < 90 && UnityEngine.Object.FindObjectOfType<DCUIMultipurposeToast>() == null; i++)
+		DCUIMultipurposeToast toast = null;
+		for (int i = 0; i < 90 && toast == null; i++)
 		{
 			Engine.RunFrame();
+			toast = System.Array.Find(UnityEngine.Object.FindObjectsOfType<DCUIMultipurposeToast>(), t => t.bodyLabel.text == "Lumber Mill Level 3");
 		}
 		Assert.Equal(3, mill.CurrentUpgradeLevel);
 		Assert.False(upgrades.GetUpgradeJob("bldg_lumbermill_0").UpgradeInProgress);
-		DCUIMultipurposeToast toast = UnityEngine.Object.FindObjectOfType<DCUIMultipurposeToast>();
 		Assert.NotNull(toast);
-		Assert.Equal("Lumber Mill Level 3", toast.bodyLabel.text);
 		Assert.Same(gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).transform, toast.transform.parent);
 		Assert.Empty(gm.Player.PendingEventLogManager.GetAllEventsOfType<DCBuildingUpgradedNotification>());
 	}

@@ -260,6 +260,8 @@ namespace GameServer
         // Every reply carries the server's time ("server_time", milliseconds since 1970).
         Reply Answer(bool success, Dictionary<string, object> data)
         {
+            SetLevelFromXP();
+            if (data.ContainsKey("updated_resources")) data["updated_resources"] = ResourcesCopy();
             data["server_time"] = NowMilliseconds;
             return new Reply { Success = success, Data = data };
         }

@@ -1,0 +1,7 @@
+/// <summary>
+/// The HUD of the outpost's edit state; toasts of the outpost are shown on it.
+/// </summary>
+public class DCUIOutpostEditHUD : CUIScreen
+{
+	public const string UI_SCREEN_ID = DCUIScreen.OutpostEditHUD;
+}

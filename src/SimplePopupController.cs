@@ -1,0 +1,34 @@
+using System;
+
+/// <summary>
+/// Shows the game's simple popups, a message or a prompt, on the "SimplePopup" screen.
+/// </summary>
+public class SimplePopupController : Singleton<SimplePopupController>
+{
+	/// <summary>
+	/// Shows a message from its title and body keys; OK closes it and calls back.
+	/// </summary>
+	public void ShowMessage(string titleKey, string bodyKey, Action onOk)
+	{
+		Show(LORNETIALocalization.Get(titleKey), LORNETIALocalization.Get(bodyKey), onOk, null, false);
+	}
+
+	/// <summary>
+	/// Asks the player; OK calls onConfirm, Cancel onCancel (when given). Both close it.
+	/// </summary>
+	public void ShowPrompt(string title, string description, Action onConfirm, Action onCancel = null)
+	{
+		Show(title, description, onConfirm, onCancel, true);
+	}
+
+	private void Show(string title, string body, Action onOk, Action onCancel, bool canCancel)
+	{
+		CUIScreen.ScreenInfo info = new CUIScreen.ScreenInfo();
+		info.Add("title", title);
+		info.Add("body", body);
+		info.Add("onOk", onOk);
+		info.Add("onCancel", onCancel);
+		info.Add("canCancel", canCancel);
+		DCGameManager.Instance.UIManager.QueuePush(SimplePopupScreen.UI_SCREEN_ID, SimplePopupScreen.UI_SCREEN_ID, info);
+	}
+}
