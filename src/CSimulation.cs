@@ -10,7 +10,13 @@ public class CSimulation
 	{
 		Time = Fix64.Zero;
 		Timestep = (Fix64)1 / (Fix64)30;
+		DropManager = new CDropManager();
 	}
+
+	/// <summary>
+	/// What falls in the world at its time.
+	/// </summary>
+	public CDropManager DropManager { get; private set; }
 
 	/// <summary>
 	/// Seconds of simulation since the start.
@@ -25,5 +31,6 @@ public class CSimulation
 	public virtual void ManagedUpdate()
 	{
 		Time = Time + Timestep;
+		DropManager.ManagedUpdate(Time);
 	}
 }

@@ -17,7 +17,7 @@ public class CViewEntity : CoreEntity.CoreEntity
 	public CViewEntity(CGameEntity gameEntity, CBlueprint viewBlueprint)
 	{
 		GameEntity = gameEntity;
-		EntityName = gameEntity.EntityName;
+		EntityName = ViewBlueprintName(gameEntity.EntityName);
 		Blueprint = viewBlueprint;
 
 		Transform parent = CGlobals.World_Root != null ? CGlobals.World_Root.transform : null;
@@ -41,6 +41,9 @@ public class CViewEntity : CoreEntity.CoreEntity
 
 	public CGameEntity GameEntity { get; private set; }
 
+	/// <summary>
+	/// The name of the view blueprint (the entity's name and "_view").
+	/// </summary>
 	public string EntityName { get; private set; }
 
 	public CBlueprint Blueprint { get; private set; }

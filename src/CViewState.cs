@@ -65,6 +65,15 @@ public class CViewState
 	}
 
 	/// <summary>
+	/// The entity reached a new level: its view is built again.
+	/// </summary>
+	public void HandleGameEntityUpgradeCompleted(CGameEntity gameEntity)
+	{
+		HandleEntityRemoved(gameEntity);
+		CreateViewEntity(gameEntity, gameState.CurrentModeFlags);
+	}
+
+	/// <summary>
 	/// Ticks every view (each follows its entity, then its decorators run).
 	/// </summary>
 	public void ManagedUpdate()

@@ -27,6 +27,22 @@ public class DCFTUEStageDataVersion3_0 : DCDataManager<DCFTUEStageData>
 	}
 
 	/// <summary>
+	/// The collect quest stage ("FTUE_QuestCollect") is done.
+	/// </summary>
+	public bool QuestCollectComplete
+	{
+		get { return IsStageComplete("FTUE_QuestCollect"); }
+	}
+
+	/// <summary>
+	/// The wood collecting stage ("FTUE_CollectWood") is done.
+	/// </summary>
+	public bool CollectWoodComplete
+	{
+		get { return IsStageComplete("FTUE_CollectWood"); }
+	}
+
+	/// <summary>
 	/// The outpost intro stage ("FTUE_OutpostIntro") is done.
 	/// </summary>
 	public bool OutpostIntroComplete

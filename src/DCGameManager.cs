@@ -64,6 +64,11 @@ public class DCGameManager : CGameManager
 	public CPathfinding Pathfinding { get; private set; }
 
 	/// <summary>
+	/// The player's taps on the world.
+	/// </summary>
+	public EntityInteractionController EntityInteractionController { get; private set; }
+
+	/// <summary>
 	/// The camera of the world-space UI; it mirrors the game camera.
 	/// </summary>
 	public CCamera WorldUICamera { get; private set; }
@@ -178,13 +183,15 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// One frame of the world: the next queued screen opens and the pending notifications run,
+	/// One frame of the world: the next queued screen opens, a tap on the world is handled, the
+	/// pending notifications run,
 	/// then the simulation ticks, every entity's decorators and the quad tree, the views and the
 	/// ground splats.
 	/// </summary>
 	protected void Update()
 	{
 		UIManager.ManagedUpdate();
+		EntityInteractionController.ManagedUpdate();
 		Player.PendingEventLogManager.ManagedUpdate(Simulation.Time);
 		Simulation.ManagedUpdate();
 		GameState.ManagedUpdate();
@@ -204,6 +211,9 @@ public class DCGameManager : CGameManager
 		GameModeManager = new GameModeManager();
 		base.Player = new DCPlayer();
 		Player.PlayerLevelDataManager = MiscDataManager.GetDataManager<PlayerLevelDataManager>();
+		// A building that reaches a new level is shown at it.
+		Player.BuildingUpgradeManager.onUpgradeCompleted += entity => ViewState.HandleGameEntityUpgradeCompleted(entity);
+		EntityInteractionController = new EntityInteractionController();
 		Pathfinding = new DCPathfinding();
 
 		DCGameCamera gameCamera = new GameObject("Game Camera").AddComponent<DCGameCamera>();

@@ -4,4 +4,6 @@
 public class DCUIOutpostEditHUD : CUIScreen
 {
 	public const string UI_SCREEN_ID = DCUIScreen.OutpostEditHUD;
+
+	public DCUIResourcesDisplay resourcesDisplay;
 }

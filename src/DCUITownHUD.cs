@@ -11,6 +11,7 @@ public class DCUITownHUD : CUIScreen
 	public const string UI_SCREEN_ID = DCUIScreen.TownHUD;
 
 	public UIPanel overlayPanel;
+	public DCUIResourcesDisplay resourcesDisplay;
 	public DCUINotificationBadge outpostButtonBadge;
 	/// <summary>
 	/// The share of the current level's XP reached.

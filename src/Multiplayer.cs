@@ -119,6 +119,23 @@ namespace Multiplayer
 			Send(callback, GameServer.Server.Instance.ShovelExplainedChange(explained));
 		}
 
+		/// <summary>
+		/// Collects what the building has produced ("updated_resources", "resource_collection_job",
+		/// "collected").
+		/// </summary>
+		public static void CollectResource(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.CollectResource(entityId));
+		}
+
+		/// <summary>
+		/// Removes the building from the player's town.
+		/// </summary>
+		public static void RemoveBuilding(Session session, string entityId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId));
+		}
+
 		private static MultiplayerReplies replies;
 
 		private static void Send(MessageCallback callback, GameServer.Reply reply)

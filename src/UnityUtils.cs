@@ -30,6 +30,25 @@ public static class UnityUtils
 	}
 
 	/// <summary>
+	/// Instantiates the prefab under parent at the local position and rotation.
+	/// </summary>
+	public static GameObject InstantiateAsChild(GameObject prefab, GameObject parent, Vector3 localPosition, Quaternion localRotation)
+	{
+		GameObject obj = InstantiateAsChild(prefab, parent);
+		obj.transform.localPosition = localPosition;
+		obj.transform.localRotation = localRotation;
+		return obj;
+	}
+
+	/// <summary>
+	/// As above, giving the new object's component T.
+	/// </summary>
+	public static T InstantiateAsChild<T>(GameObject prefab, GameObject parent, Vector3 localPosition, Quaternion localRotation) where T : Component
+	{
+		return InstantiateAsChild(prefab, parent, localPosition, localRotation).GetComponent<T>();
+	}
+
+	/// <summary>
 	/// Instantiates the prefab as a child of this transform.
 	/// </summary>
 	public static GameObject InstantiateAsChild(this Transform parent, GameObject prefab)

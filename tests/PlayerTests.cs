@@ -76,8 +76,8 @@ public class PlayerTests
 		CResourceCollectionManager manager = new CResourceCollectionManager();
 		manager.LoadFromDict(new Dictionary<string, object> { { "resource_collection_jobs", new List<object>
 		{
-			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "a" }, { "resource_name", "SOFT_2" }, { "production_rate", 10.0 }, { "claims", 4 } },
-			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "b" }, { "resource_name", "SOFT_1" }, { "production_rate", 3.0 }, { "claims", 0 } },
+			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "a" }, { "resource_name", "SOFT_2" }, { "production_rate", 10.0 }, { "claims", 4 }, { "last_collection_time", 0L }, { "capacity", 100 }, { "storage_limit", 100 } },
+			new Dictionary<string, object> { { "handler", "normal_tribute" }, { "entity_id", "b" }, { "resource_name", "SOFT_1" }, { "production_rate", 3.0 }, { "claims", 0 }, { "last_collection_time", 0L }, { "capacity", 100 }, { "storage_limit", 100 } },
 			new Dictionary<string, object> { { "handler", "unknown" }, { "entity_id", "c" }, { "resource_name", "SOFT_1" } },
 		} } });
 

@@ -1,0 +1,57 @@
+// Stand-in for the game's server (absent here; no network): the town's resource collection and building removal, worked out from the save.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+    /// <summary>
+    /// A collection job ("resource_collection_jobs") produces "production_rate" a second of its
+    /// "resource_name" since "last_collection_time" (milliseconds since 1970), up to
+    /// "capacity"; collecting gives what the player's "storage_limit" has room for.
+    /// </summary>
+    public sealed partial class Server
+    {
+        public Reply CollectResource(string entityId)
+        {
+            Dictionary<string, object> job = CollectionJobs().FirstOrDefault(j => (string)j["entity_id"] == entityId);
+            if (job == null) return Fail(BLUEPRINT_NOT_FOUND, "no collection job for " + entityId);
+            string resource = (string)job["resource_name"];
+            double seconds = (NowMilliseconds - Convert.ToInt64(job["last_collection_time"])) / 1000.0;
+            int produced = Math.Min((int)Math.Floor(Convert.ToDouble(job["production_rate"]) * seconds), Convert.ToInt32(job["capacity"]));
+            int collected = Math.Max(Math.Min(produced, Convert.ToInt32(job["storage_limit"]) - Amount(resource)), 0);
+            resources[resource] = Amount(resource) + collected;
+            job["last_collection_time"] = NowMilliseconds;
+            return Answer(true, new Dictionary<string, object>
+            {
+                { "updated_resources", ResourcesCopy() },
+                { "resource_collection_job", new Dictionary<string, object>(job) },
+                { "collected", collected },
+            });
+        }
+
+        /// <summary>
+        /// Removes the building "name_N" (the N-th of that name in the layout) with its upgrade and
+        /// collection jobs.
+        /// </summary>
+        public Reply RemoveBuilding(string entityId)
+        {
+            int split = entityId.LastIndexOf('_');
+            int index;
+            if (split < 0 || !int.TryParse(entityId.Substring(split + 1), out index)) return Fail(INVALID_INPUT, "bad entity id " + entityId);
+            var buildings = (List<object>)((Dictionary<string, object>)save["map_layout"])["buildings"];
+            object building = buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(index).FirstOrDefault();
+            if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId);
+            buildings.Remove(building);
+            jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
+            ((List<object>)save["town_upgrade_data"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
+            ((List<object>)save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
+            return Answer(true, new Dictionary<string, object> { { "removed_entity_id", entityId } });
+        }
+
+        IEnumerable<Dictionary<string, object>> CollectionJobs()
+        {
+            return ((List<object>)save["resource_collection_jobs"]).Cast<Dictionary<string, object>>();
+        }
+    }
+}
