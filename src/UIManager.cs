@@ -35,9 +35,12 @@ public class UIManager
 		return LoadScreen(id, id) as T;
 	}
 
+	/// <summary>
+	/// The screen known by id while it is open (in the stack).
+	/// </summary>
 	public bool TryGetScreen<T>(string id, out T screen) where T : CUIScreen
 	{
-		screen = GetScreen<T>(id);
+		screen = stack.Find(open => open.Id == id) as T;
 		return screen != null;
 	}
 
