@@ -45,7 +45,8 @@ public abstract class BlueprintParserEntity : BlueprintParser
 
 /// <summary>
 /// View entity blueprints: the view decorators ("View Decorators" column, kept as "Decorators"),
-/// the prefab name the view is made from, and the sprite colour and fades.
+/// the prefab name the view is made from, the interact strip prefab shown when it is selected,
+/// and the sprite colour and fades.
 /// </summary>
 public abstract class BlueprintParserEntityView : BlueprintParserEntity
 {
@@ -62,6 +63,7 @@ public abstract class BlueprintParserEntityView : BlueprintParserEntity
 	{
 		base.PopulateData(dict);
 		AddString(dict, "Prefab");
+		AddString(dict, "Interact Strip");
 		AddColor32(dict, "SpriteColor");
 		AddFloat(dict, "FadeInStart");
 		AddFloat(dict, "FadeInLength");

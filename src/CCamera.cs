@@ -42,6 +42,26 @@ public class CCamera : MonoBehaviour
 		Camera created = UnityCamera;
 	}
 
+	/// <summary>
+	/// The ray through the middle of the view.
+	/// </summary>
+	public Ray CameraCenterRay
+	{
+		get { return ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f)); }
+	}
+
+	/// <summary>
+	/// The ray through a point of the view (0..1 across it), from the camera's near side.
+	/// </summary>
+	public Ray ViewportPointToRay(Vector3 viewportPoint)
+	{
+		Vector3 near = UnityCamera.ViewportToWorldPoint(new Vector3(viewportPoint.x, viewportPoint.y, 0f));
+		Ray ray = new Ray();
+		ray.origin = near;
+		ray.direction = UnityCamera.ViewportToWorldPoint(new Vector3(viewportPoint.x, viewportPoint.y, 1f)) - near;
+		return ray;
+	}
+
 	public Vector3 Position
 	{
 		get { return transform.position; }

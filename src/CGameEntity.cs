@@ -52,7 +52,7 @@ public class CGameEntity : CoreEntity.CoreEntity
 			string displayName;
 			if (blueprint.TryGetDatum<string>("Display Name", out displayName))
 			{
-				DisplayName = displayName;
+				DisplayName = LORNETIALocalization.Get(displayName);
 			}
 		}
 		if (DisplayName == null)
@@ -65,6 +65,9 @@ public class CGameEntity : CoreEntity.CoreEntity
 
 	public string EntityName { get; private set; }
 
+	/// <summary>
+	/// The name shown to the player (the blueprint's "Display Name", localized).
+	/// </summary>
 	public string DisplayName { get; private set; }
 
 	/// <summary>

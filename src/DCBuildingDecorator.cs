@@ -42,8 +42,7 @@ public class DCBuildingDecorator : CGameEntityDecorator
 	public void UpdateTilePosition(DCGridTile tile)
 	{
 		RootTile = tile;
-		FixVector3 toMiddle = new FixVector3((Fix64)(long)(Footprint.Width - 1), Fix64.Zero, (Fix64)(long)(Footprint.Length - 1)) * (DCGrid.TileSize * Fix64.Half);
-		GameEntity.Warp(tile.Center + toMiddle, GameEntity.Rotation);
+		GameEntity.Warp(tile.Center + DCGrid.MiddleOffset(Footprint), GameEntity.Rotation);
 	}
 
 	/// <summary>

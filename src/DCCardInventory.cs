@@ -31,6 +31,22 @@ public class DCCardInventory
 	}
 
 	/// <summary>
+	/// Every card the player has that is a T.
+	/// </summary>
+	public List<T> GetIds<T>() where T : DCCardIdentity
+	{
+		List<T> ids = new List<T>();
+		foreach (DCCardIdentity card in cards.Values)
+		{
+			if (card is T)
+			{
+				ids.Add((T)card);
+			}
+		}
+		return ids;
+	}
+
+	/// <summary>
 	/// The card with the id as a T, or null when the player has none or it is not a T.
 	/// </summary>
 	public T GetId<T>(string cardId) where T : DCCardIdentity

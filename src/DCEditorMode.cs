@@ -9,6 +9,16 @@ public class DCEditorMode : CGameMode
 	{
 	}
 
+	/// <summary>
+	/// The edited map has changes not saved yet.
+	/// </summary>
+	public bool IsDirty { get; private set; }
+
+	public void SetDirty()
+	{
+		IsDirty = true;
+	}
+
 	public override void Enter(Dictionary<string, object> modeData)
 	{
 		base.Enter(modeData);

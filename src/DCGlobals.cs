@@ -18,6 +18,14 @@ public static class DCGlobals
 	public static DCSettings Settings { get; private set; }
 
 	/// <summary>
+	/// The interact strip shows the map editor's buttons (in the editor mode).
+	/// </summary>
+	public static bool ShowEditorModeInteractStrip
+	{
+		get { return DCGameManager.Instance != null && DCGameManager.Instance.InEditorMode; }
+	}
+
+	/// <summary>
 	/// Reads the settings file.
 	/// </summary>
 	public static void Load()

@@ -98,6 +98,46 @@ public class DCGrid
 		}
 	}
 
+	/// <summary>
+	/// From the centre of a footprint's root tile to the middle of the footprint.
+	/// </summary>
+	public static FixVector3 MiddleOffset(Footprint footprint)
+	{
+		return new FixVector3((Fix64)(long)(footprint.Width - 1), Fix64.Zero, (Fix64)(long)(footprint.Length - 1)) * (TileSize * Fix64.Half);
+	}
+
+	/// <summary>
+	/// The root tile, nearest to position by the middle of the footprint, from which the footprint
+	/// lies on the grid on empty tiles that are valid for the entity (a nest stands on no
+	/// Restrict_Nest tile); null when the footprint fits nowhere.
+	/// </summary>
+	public DCGridTile GetClosestEmptyValidTile(FixVector3 position, Footprint footprint, CGameEntity entity)
+	{
+		bool isNest = DCBuildingCategoryUtil.GetFromEntity(entity) == DCBuildingCategory.Nest;
+		FixVector3 toMiddle = MiddleOffset(footprint);
+		DCGridTile closest = null;
+		Fix64 closestDistance = Fix64.Zero;
+		foreach (DCGridTile root in tiles)
+		{
+			if (root.Column + footprint.Width > Width || root.Row + footprint.Length > Length)
+			{
+				continue;
+			}
+			if (!GetTilesInArea(root, footprint, true).TrueForAll(tile => tile.IsEmpty && !(isNest && (tile.Flags & DCGridTile.TileFlags.Restrict_Nest) != 0)))
+			{
+				continue;
+			}
+			FixVector3 offset = root.Center + toMiddle - position;
+			Fix64 distance = offset.x * offset.x + offset.z * offset.z;
+			if (closest == null || distance < closestDistance)
+			{
+				closest = root;
+				closestDistance = distance;
+			}
+		}
+		return closest;
+	}
+
 	private List<DCGridTile> GetTilesInArea(DCGridTile rootTile, Footprint footprint, bool clipToGrid)
 	{
 		List<DCGridTile> area = new List<DCGridTile>();

@@ -113,8 +113,8 @@ public class DCPlayer : CPlayer
 
 	/// <summary>
 	/// The card of its kind, told by its blueprint: a gate card ("Building Name", which it spawns
-	/// at its level), an airdrop card ("Spawn Type"), a hero card (a unit, "IsAirUnit"), else a
-	/// plain card.
+	/// at its level), an airdrop card ("Spawn Type"), a hero card (a unit, "IsAirUnit"), a building
+	/// card (a building, "BuildingFootprint"), else a plain card.
 	/// </summary>
 	private static DCCardIdentity NewCard(string id, int level)
 	{
@@ -132,6 +132,10 @@ public class DCPlayer : CPlayer
 		if (blueprint.DatumExists("IsAirUnit"))
 		{
 			return new DCHeroCardIdentity(id, level, spawnsItself);
+		}
+		if (blueprint.DatumExists("BuildingFootprint"))
+		{
+			return new DCBuildingCardIdentity(id, level, spawnsItself);
 		}
 		return new DCCardIdentity(id, level, spawnsItself);
 	}

@@ -62,7 +62,11 @@ public class EntityInteractionController
 		gameEntity.DestroyImmediate();
 	}
 
-	private void Select(CViewEntity viewEntity)
+	/// <summary>
+	/// The view becomes the selected one (null: none); the interactable decorators of the one
+	/// before and of the new one are told.
+	/// </summary>
+	public void Select(CViewEntity viewEntity)
 	{
 		if (viewEntity == SelectedEntity)
 		{

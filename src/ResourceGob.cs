@@ -52,6 +52,19 @@ public class ResourceGob
 		return result;
 	}
 
+	/// <summary>
+	/// Each amount divided by divisor, rounded down (half a cost is what a cancel refunds).
+	/// </summary>
+	public static ResourceGob operator /(ResourceGob a, int divisor)
+	{
+		ResourceGob result = new ResourceGob();
+		foreach (KeyValuePair<string, int> kvp in a.amounts)
+		{
+			result.amounts[kvp.Key] = kvp.Value / divisor;
+		}
+		return result;
+	}
+
 	public override string ToString()
 	{
 		List<string> parts = new List<string>();

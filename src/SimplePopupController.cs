@@ -21,6 +21,14 @@ public class SimplePopupController : Singleton<SimplePopupController>
 		Show(title, description, onConfirm, onCancel, true);
 	}
 
+	/// <summary>
+	/// Asks whether to rush the job's upgrade, showing what it costs now; OK calls onConfirm.
+	/// </summary>
+	public void ShowRushBuildingUpgradePrompt(string title, string description, Action onConfirm, CBuildingUpgradeJob job, string callerTag)
+	{
+		ShowPrompt(title, description + "\n\n" + AnalyticsManager.HardCurrency + ": " + job.RemainingRushCost, onConfirm);
+	}
+
 	private void Show(string title, string body, Action onOk, Action onCancel, bool canCancel)
 	{
 		CUIScreen.ScreenInfo info = new CUIScreen.ScreenInfo();

@@ -50,6 +50,14 @@ public class UpgradeManager : DataManager<UpgradeLevelData>
 	/// The value of key for upgrading entityName to level; default(T) (0) when the table does not
 	/// give it (also for a level past the last one).
 	/// </summary>
+	/// <summary>
+	/// The table has no level above this one for the entity.
+	/// </summary>
+	public bool IsFullyUpgraded(string entityName, int level)
+	{
+		return GetBlueprint(entityName + "@" + (level + 1)) == null;
+	}
+
 	public T GetValue<T>(string entityName, string key, int level)
 	{
 		T value;

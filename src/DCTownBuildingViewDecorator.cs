@@ -1,0 +1,9 @@
+/// <summary>
+/// Marks the view of a building of the player's town (the strip's upgrade buttons are for these).
+/// </summary>
+public class DCTownBuildingViewDecorator : CViewEntityDecorator
+{
+	public DCTownBuildingViewDecorator(CViewEntity toDecorate) : base(toDecorate)
+	{
+	}
+}
