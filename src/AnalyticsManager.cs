@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Reports the player's building upgrades, with the currencies held before and after, and level-ups
-/// to the analytics service.
+/// Reports the player's building upgrades (with the currencies held before and after), level-ups,
+/// gacha packs, new cards and daily rewards to the analytics service.
 /// </summary>
 public class AnalyticsManager
 {
@@ -30,6 +30,38 @@ public class AnalyticsManager
 	public void LogPlayerLevelUp(int level)
 	{
 		Analytics.AnalyticsService.LogEvent("PlayerLevelUp", new Dictionary<string, object> { { "level", level } });
+	}
+
+	/// <summary>
+	/// A gacha pack of the offer was bought.
+	/// </summary>
+	public void LogGachaDigSite(string offerId)
+	{
+		Analytics.AnalyticsService.LogEvent("GachaDigSite", new Dictionary<string, object> { { "offer_id", offerId } });
+	}
+
+	/// <summary>
+	/// A card was found for the first time, in a pack of the offer.
+	/// </summary>
+	public void LogNewCard(string cardName, string offerId)
+	{
+		Analytics.AnalyticsService.LogEvent("NewCard", new Dictionary<string, object> { { "card", cardName }, { "offer_id", offerId } });
+	}
+
+	/// <summary>
+	/// The day's daily reward was claimed.
+	/// </summary>
+	public void LogDailyRewardClaimed(DCDailyRewards reward)
+	{
+		Analytics.AnalyticsService.LogEvent("DailyRewardClaimed", new Dictionary<string, object> { { "reward_id", reward.RewardId }, { "day", reward.DayNumber } });
+	}
+
+	/// <summary>
+	/// A daily reward opened a gacha pack.
+	/// </summary>
+	public void LogGachaDailyReward(string gachaId)
+	{
+		Analytics.AnalyticsService.LogEvent("GachaDailyReward", new Dictionary<string, object> { { "gacha_id", gachaId } });
 	}
 
 	/// <summary>

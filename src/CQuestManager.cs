@@ -11,6 +11,21 @@ public class CQuestManager
 	/// </summary>
 	public int QuestCompletionNotificationsShown { get; private set; }
 
+	/// <summary>
+	/// Copies of each card found in gacha packs, by card.
+	/// </summary>
+	public System.Collections.Generic.Dictionary<string, int> GachaCardsFound = new System.Collections.Generic.Dictionary<string, int>();
+
+	/// <summary>
+	/// A gacha pack gave count copies of the card (quests that ask for cards count them).
+	/// </summary>
+	public void GachaUpdated(int count, string cardName)
+	{
+		int found;
+		GachaCardsFound.TryGetValue(cardName, out found);
+		GachaCardsFound[cardName] = found + count;
+	}
+
 	public void FinishedShowingQuestCompletionNotification()
 	{
 		QuestCompletionNotificationsShown++;

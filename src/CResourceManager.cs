@@ -26,6 +26,14 @@ public class CResource
 		return amount;
 	}
 
+	/// <summary>
+	/// The resource's icon sprite (its type's "SpriteRef").
+	/// </summary>
+	public string GetSpriteName()
+	{
+		return DCGameManager.Instance.MiscDataManager.GetDataManager<DCResourceTypesDataManager>().GetSpriteRef(ResourceType);
+	}
+
 	public void SetAmount(int newAmount)
 	{
 		bool changed = newAmount != amount;
@@ -65,6 +73,22 @@ public class CResourceManager
 		CResource resource;
 		resources.TryGetValue(resourceType, out resource);
 		return resource;
+	}
+
+	/// <summary>
+	/// The player holds at least each amount of the bundle.
+	/// </summary>
+	public bool HasSufficientResources(ResourceGob needed)
+	{
+		foreach (string resourceType in needed.GetResourceTypes())
+		{
+			CResource resource = GetResource(resourceType);
+			if ((resource != null ? resource.GetAmount() : 0) < needed.GetAmount(resourceType))
+			{
+				return false;
+			}
+		}
+		return true;
 	}
 
 	/// <summary>

@@ -73,4 +73,12 @@ public class DCDailyRewardsTemplateManager : DCDataManager<DCDailyRewardsTemplat
         // handling asset loading through the Loading Manager
         Singleton<LoadingManager>.Instance.Add(this);
     }
+
+    /// <summary>
+    /// The days in the table's order.
+    /// </summary>
+    public DCDailyRewardsTemplateData[] Days
+    {
+        get { return DatabaseArray; }
+    }
 }

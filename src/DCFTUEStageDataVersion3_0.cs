@@ -50,6 +50,22 @@ public class DCFTUEStageDataVersion3_0 : DCDataManager<DCFTUEStageData>
 		get { return IsStageComplete("FTUE_OutpostIntro"); }
 	}
 
+	/// <summary>
+	/// The gem store stage ("FTUE_GemStore") is done.
+	/// </summary>
+	public bool GemStoreFTUEComplete
+	{
+		get { return IsStageComplete("FTUE_GemStore"); }
+	}
+
+	/// <summary>
+	/// Every stage of the tutorial is done.
+	/// </summary>
+	public bool FTUEComplete
+	{
+		get { return Array.TrueForAll(DatabaseArray, stage => IsStageComplete(stage.ID)); }
+	}
+
 	private bool IsStageComplete(string stageId)
 	{
 		CResource progress = DCGameManager.Instance.Player.ResourceManager.GetResource(stageId);

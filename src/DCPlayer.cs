@@ -27,8 +27,28 @@ public class DCPlayer : CPlayer
 		BuildingUpgradeManager = new CBuildingUpgradeManager();
 		OpponentManager = new DCOpponentManager();
 		ResourceCollectionManager = new CResourceCollectionManager();
+		CardGachaJobManager = new DCCardGachaJobManager();
+		DailyRewardManager = new DCDailyRewardManager();
 		// A change of XP may have reached a new level.
 		ResourceManager.GetResource("XP").onResourceUpdated += xp => PendingEventLogManager.AddActionRecord(new DCCheckLevelUpNotification());
+	}
+
+	/// <summary>
+	/// The timers of the gacha offers.
+	/// </summary>
+	public DCCardGachaJobManager CardGachaJobManager { get; private set; }
+
+	/// <summary>
+	/// The daily reward days and the day to collect next.
+	/// </summary>
+	public DCDailyRewardManager DailyRewardManager { get; private set; }
+
+	/// <summary>
+	/// The level of the player's dig site, which decides the gacha packs offered.
+	/// </summary>
+	public int DigSiteLevel
+	{
+		get { return BuildingUpgradeManager.GetCurrentUpgradeLevel("bldg_digsite"); }
 	}
 
 	/// <summary>
@@ -82,9 +102,9 @@ public class DCPlayer : CPlayer
 
 	/// <summary>
 	/// Loads the player from the server's data: "resources" (XP and PlayerLevel among them),
-	/// "nickname", "cards" (each "id" and "level"), "gate_card_id", "map_layout",
+	/// "nickname", "cards" (each "id", "level" and "xp"), "gate_card_id", "map_layout",
 	/// "town_upgrade_data", "opponents", "resource_collection_jobs", "shovel_explained",
-	/// "defense_logs" and the events pending since the last session ("pending_events", each the
+	/// "defense_logs", "timed_gacha_jobs", "daily_reward" (whose notice is queued) and the events pending since the last session ("pending_events", each the
 	/// "type" of a notification and its "record_id"), which are queued.
 	/// </summary>
 	public override void LoadFromDict(Dictionary<string, object> playerData)
@@ -94,7 +114,9 @@ public class DCPlayer : CPlayer
 		List<Dictionary<string, object>> cards = TFUtils.LoadList<Dictionary<string, object>>(playerData, "cards");
 		foreach (Dictionary<string, object> card in cards)
 		{
-			Inventory.Add(NewCard(TFUtils.LoadString(card, "id"), TFUtils.LoadInt(card, "level")));
+			DCCardIdentity identity = NewCard(TFUtils.LoadString(card, "id"), TFUtils.LoadInt(card, "level"));
+			identity.XP = TFUtils.LoadInt(card, "xp", 0);
+			Inventory.Add(identity);
 		}
 		GateCardID = TFUtils.TryLoadString(playerData, "gate_card_id", null);
 		MapLayout = TFUtils.LoadDict(playerData, "map_layout");
@@ -103,6 +125,9 @@ public class DCPlayer : CPlayer
 		ResourceCollectionManager.LoadFromDict(playerData);
 		ShovelExplained = TFUtils.LoadBool(playerData, "shovel_explained", false);
 		BattleLogManager.LoadFromDict(playerData);
+		CardGachaJobManager.LoadFromDict(playerData);
+		DailyRewardManager.LoadFromDict(playerData);
+		PendingEventLogManager.AddActionRecord(new DCDailyRewardsNotification(DailyRewardManager.NextRewardTime));
 		foreach (Dictionary<string, object> pending in TFUtils.LoadList<Dictionary<string, object>>(playerData, "pending_events"))
 		{
 			System.Type type = System.Type.GetType(TFUtils.LoadString(pending, "type"));

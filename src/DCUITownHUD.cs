@@ -12,6 +12,7 @@ public class DCUITownHUD : CUIScreen
 
 	public UIPanel overlayPanel;
 	public DCUIResourcesDisplay resourcesDisplay;
+	public DCUIDailyRewardButton dailyRewardButtons;
 	public DCUINotificationBadge outpostButtonBadge;
 	/// <summary>
 	/// The share of the current level's XP reached.
@@ -25,6 +26,7 @@ public class DCUITownHUD : CUIScreen
 	public override void Setup()
 	{
 		ShowXP(DCGameManager.Instance.Player.XP);
+		resourcesDisplay.Init();
 	}
 
 	/// <summary>
@@ -54,6 +56,14 @@ public class DCUITownHUD : CUIScreen
 		shownXP = xp;
 		xpBar.value = next == null ? 1f : (float)(xp - level.XP) / (next.XP - level.XP);
 		xpLabel.text = xp.ToString();
+	}
+
+	/// <summary>
+	/// The daily reward button's badge shows whether a reward is ready.
+	/// </summary>
+	public void UpdateDailyRewardBadge()
+	{
+		dailyRewardButtons.badge.SetActive(DCGameManager.Instance.Player.DailyRewardManager.isDailyRewardReady);
 	}
 
 	/// <summary>

@@ -14,6 +14,14 @@ public static class LORNETIALocalization
 	/// <summary>
 	/// A key missing from the table comes back as itself, so untranslated text stays readable.
 	/// </summary>
+	/// <summary>
+	/// The key's text with its {0}, {1}... filled in from args.
+	/// </summary>
+	public static string GetWithArgs(string key, params object[] args)
+	{
+		return string.Format(Get(key), args);
+	}
+
 	public static string Get(string key)
 	{
 		if (table == null)

@@ -4,7 +4,7 @@ using System.IO;
 
 /// <summary>
 /// Creates and holds the game's data tables other than the blueprints (store, daily rewards,
-/// battle-log cards, tutorial stages, resource types, player levels). Each table registers with
+/// battle-log cards, tutorial stages, resource types, player levels, gacha offers). Each table registers with
 /// the LoadingManager as it is made; callers find it by its type.
 /// </summary>
 public class MiscDataManager
@@ -21,6 +21,7 @@ public class MiscDataManager
 		DCResourceTypesDataManager resourceTypes = new DCResourceTypesDataManager(Path.Combine("Blueprints", "db_ResourceTypes.json"));
 		Add(resourceTypes);
 		Add(new PlayerLevelDataManager(Path.Combine("Blueprints", "db_PlayerLevels.json")));
+		Add(new DCGachaEventDataManager(Path.Combine("Blueprints", "db_GachaEvents.json")));
 
 		// Store packages name their currencies by resource type.
 		store.AddDependency(resourceTypes);

@@ -136,6 +136,32 @@ namespace Multiplayer
 			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId));
 		}
 
+		/// <summary>
+		/// Opens a pack of the gacha offer (free when a daily reward opens it): "card_list" (each
+		/// "card_name" and "count"), "updated_resources", "rewards", "timed_gacha_job".
+		/// </summary>
+		public static void CollectTimedGacha(Session session, string gachaOfferId, MessageCallback callback, bool isDailyReward)
+		{
+			Send(callback, GameServer.Server.Instance.CollectTimedGacha(gachaOfferId, isDailyReward));
+		}
+
+		/// <summary>
+		/// Upgrades the card with its XP: the reply's "card" is the card after it.
+		/// </summary>
+		public static void UpgradeCard(Session session, string cardId, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.UpgradeCard(cardId));
+		}
+
+		/// <summary>
+		/// Collects today's daily reward (chosenResource for a day that gives one of its rewards):
+		/// "updated_resources", "daily_reward".
+		/// </summary>
+		public static void CollectDailyReward(Session session, string rewardId, string chosenResource, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.CollectDailyReward(rewardId, chosenResource));
+		}
+
 		private static MultiplayerReplies replies;
 
 		private static void Send(MessageCallback callback, GameServer.Reply reply)

@@ -17,6 +17,17 @@ public class ResourceGob
 		amounts[resourceType] = GetAmount(resourceType) + amount;
 	}
 
+	/// <summary>
+	/// Adds the amounts of a server dictionary (type to amount).
+	/// </summary>
+	public void LoadFromDict(Dictionary<string, object> dict)
+	{
+		foreach (string resourceType in dict.Keys)
+		{
+			AddAmount(resourceType, TFUtils.LoadInt(dict, resourceType));
+		}
+	}
+
 	public int GetAmount(string resourceType)
 	{
 		int amount;

@@ -29,6 +29,15 @@ public class SimplePopupController : Singleton<SimplePopupController>
 		ShowPrompt(title, description + "\n\n" + AnalyticsManager.HardCurrency + ": " + job.RemainingRushCost, onConfirm);
 	}
 
+	/// <summary>
+	/// Tells the player what is missing for a purchase (the cost, of which amount is the price);
+	/// OK closes it.
+	/// </summary>
+	public void ShowResourcesMissingPurchasePrompt(string title, string description, ResourceGob cost, int amount)
+	{
+		Show(title, description + "\n\n" + cost, null, null, false);
+	}
+
 	private void Show(string title, string body, Action onOk, Action onCancel, bool canCancel)
 	{
 		CUIScreen.ScreenInfo info = new CUIScreen.ScreenInfo();

@@ -61,6 +61,23 @@ public class UIManager
 	}
 
 	/// <summary>
+	/// Queues closing the screen on top (the one on top when the pop is carried out).
+	/// </summary>
+	public void QueuePop()
+	{
+		queue.Enqueue(new QueuedPush { IsPop = true, Inclusive = true });
+	}
+
+	/// <summary>
+	/// Draws the screen over the other screens (onTop) by making it the last of its parent's
+	/// children, or under them.
+	/// </summary>
+	public void EnforceScreenRenderDepth(CUIScreen screen, bool onTop)
+	{
+		screen.transform.SetSiblingIndex(onTop ? screen.transform.parent.childCount - 1 : 0);
+	}
+
+	/// <summary>
 	/// The screen known by id is open, on top or under others.
 	/// </summary>
 	public bool ScreenInStack(string id)
@@ -93,7 +110,7 @@ public class UIManager
 		QueuedPush push = queue.Dequeue();
 		if (push.IsPop)
 		{
-			int index = stack.FindLastIndex(open => open.Id == push.Id);
+			int index = push.Id == null ? stack.Count - 1 : stack.FindLastIndex(open => open.Id == push.Id);
 			for (int i = stack.Count - 1; index >= 0 && i >= index + (push.Inclusive ? 0 : 1); i--)
 			{
 				stack[i].PopScreen(closed =>

@@ -51,11 +51,24 @@ public class UpgradeManager : DataManager<UpgradeLevelData>
 	/// give it (also for a level past the last one).
 	/// </summary>
 	/// <summary>
+	/// The highest level the table has for the entity (or card).
+	/// </summary>
+	public int GetMaxUpgradeLevel(string entityName)
+	{
+		int level = 1;
+		while (GetBlueprint(entityName + "@" + (level + 1)) != null)
+		{
+			level++;
+		}
+		return level;
+	}
+
+	/// <summary>
 	/// The table has no level above this one for the entity.
 	/// </summary>
 	public bool IsFullyUpgraded(string entityName, int level)
 	{
-		return GetBlueprint(entityName + "@" + (level + 1)) == null;
+		return level >= GetMaxUpgradeLevel(entityName);
 	}
 
 	public T GetValue<T>(string entityName, string key, int level)

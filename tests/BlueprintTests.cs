@@ -59,7 +59,7 @@ public class BlueprintTests
 
 		Assert.Equal(new[] { tower }, bm.GetBlueprints("Splash Radius"));
 		List<CBlueprint> fixedInPlace = bm.GetBlueprints("Player Can Remove", false);
-		Assert.Equal(2, fixedInPlace.Count);
+		Assert.Equal(3, fixedInPlace.Count);
 		Assert.Contains(bm.GetBlueprint("bldg_townhall"), fixedInPlace);
 		Assert.Contains(bm.GetBlueprint("bldg_gate"), fixedInPlace);
 

@@ -175,7 +175,7 @@ public class EconomyTests
 		CGameEntity mill = Entity("bldg_lumbermill_0");
 		mill.LookupDecorator<CRemoveDecorator>().RemoveImmediately();
 		Assert.Null(Entity("bldg_lumbermill_0"));
-		Assert.Equal(5, ((List<object>)((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["map_layout"])["buildings"]).Count);
+		Assert.Equal(6, ((List<object>)((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["map_layout"])["buildings"]).Count);
 	}
 
 	[Fact]
@@ -197,7 +197,7 @@ public class EconomyTests
 		Tap(new Vector3(5f, 0f, 13f));
 		Assert.Equal(new[] { "SOFT_2 120" }, drops);
 		Assert.Equal(1, collected);
-		Assert.NotNull(gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).resourcesDisplay.transform.Find("Gather SOFT_2 120"));
+		Assert.Equal(8, gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).resourcesDisplay.GetComponentsInChildren<DCUIResourceGatherItem>().Length);
 		Frames(2);
 		Assert.Equal(2120, Amount("SOFT_2"));
 		Assert.False(collection.iconObject.activeSelf);

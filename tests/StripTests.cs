@@ -69,7 +69,9 @@ public class StripTests
 		Select("bldg_tower_0");
 		Assert.Equal(new[] { "DefenderSlot", "Info", "Store", "Upgrade" }, Visible());
 		Select("bldg_townhall_0");
-		Assert.Equal(new[] { "CardCollection", "CardGacha", "Info", "QuestBoard", "Store", "Upgrade" }, Visible());
+		Assert.Equal(new[] { "CardCollection", "Info", "QuestBoard", "Store", "Upgrade" }, Visible());
+		Select("bldg_digsite_0");
+		Assert.Equal(new[] { "CardGacha", "Info", "Store", "Upgrade" }, Visible());
 
 		gm.GameModeManager.ChangeGameMode(DCModeType.Editor, null);
 		Select("bldg_tower_0");
@@ -187,7 +189,7 @@ public class StripTests
 		Select("bldg_townhall_0");
 		Click("CardCollection");
 		Assert.Equal("bldg_townhall", gm.UIManager.TopScreen().Info.Get<string>("EntityName"));
-		Select("bldg_townhall_0");
+		Select("bldg_digsite_0");
 		Click("CardGacha");
 		Assert.Equal(1, gm.UIManager.TopScreen().Info.Get<int>("Entity Level"));
 		foreach (string[] button in new[] { new[] { "bldg_townhall_0", "QuestBoard", "QuestBoard" }, new[] { "bldg_townhall_0", "Store", "Store" }, new[] { "train_car_basic_0", "TrainStation", "TrainStation" } })

@@ -114,6 +114,14 @@ namespace UnityEngine
 
         public int childCount { get { return m_Children.Count; } }
 
+        /// <summary>Moves the transform to the index among its siblings (clamped); the last is drawn over the others.</summary>
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) return;
+            m_Parent.m_Children.Remove(this);
+            m_Parent.m_Children.Insert(System.Math.Max(0, System.Math.Min(index, m_Parent.m_Children.Count)), this);
+        }
+
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
