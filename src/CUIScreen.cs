@@ -47,11 +47,11 @@ public class CUIScreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Opens the screen with info; calls back once it is open.
+	/// Opens the screen with info (the UIManager has shown its object); calls back once it is
+	/// open.
 	/// </summary>
 	public virtual void PushScreen(ScreenInfo info, System.Action<CUIScreen> pushCompleteCallback)
 	{
-		gameObject.SetActive(true);
 		pushCompleteCallback(this);
 	}
 

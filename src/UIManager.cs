@@ -130,6 +130,7 @@ public class UIManager
 		screen.Info = push.Info;
 		stack.Remove(screen);
 		stack.Add(screen);
+		screen.gameObject.SetActive(true);
 		screen.PushScreen(push.Info, opened => Debug.Log("UIManager: pushed " + opened.Id));
 	}
 

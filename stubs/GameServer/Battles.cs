@@ -20,14 +20,14 @@ namespace GameServer
 
         public Reply Login()
         {
-            return Answer(true, new Dictionary<string, object> { { "user_id", save["user_id"] }, { "player", PlayerData } });
+            return Answer(true, new Dictionary<string, object> { { "user_id", Save["user_id"] }, { "player", PlayerData } });
         }
 
         public Reply StartPVPBattle(string userId, bool isScouting, bool allowPartialResources)
         {
             Dictionary<string, object> opponent = Opponents().FirstOrDefault(o => userId != null && userId.Equals(o.ContainsKey("UserID") ? o["UserID"] : null));
             object layout;
-            if (opponent == null || !((Dictionary<string, object>)save["opponent_layouts"]).TryGetValue(userId, out layout))
+            if (opponent == null || !((Dictionary<string, object>)Save["opponent_layouts"]).TryGetValue(userId, out layout))
                 return Fail(PLAYER_NOT_FOUND, "no player " + userId);
             Reply error = Stake(isScouting, allowPartialResources);
             if (error != null) return error;
@@ -72,7 +72,7 @@ namespace GameServer
 
         IEnumerable<Dictionary<string, object>> Opponents()
         {
-            return ((List<object>)save["opponents"]).OfType<Dictionary<string, object>>();
+            return ((List<object>)Save["opponents"]).OfType<Dictionary<string, object>>();
         }
 
         Reply Stake(bool isScouting, bool allowPartialResources)

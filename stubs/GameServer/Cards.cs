@@ -35,7 +35,7 @@ namespace GameServer
         {
             Dictionary<string, object> offer = Table("db_GachaEvents.json").FirstOrDefault(o => (string)o["ID"] == offerId);
             if (offer == null) return Fail(BLUEPRINT_NOT_FOUND, "no gacha " + offerId);
-            Dictionary<string, object> job = Rows(save["timed_gacha_jobs"]).FirstOrDefault(j => (string)j["gacha_offer_id"] == offerId);
+            Dictionary<string, object> job = Rows(Save["timed_gacha_jobs"]).FirstOrDefault(j => (string)j["gacha_offer_id"] == offerId);
             if (!isDailyReward && job != null && Convert.ToInt64(job["next_available_time"]) > NowMilliseconds) return Fail(INVALID_INPUT, offerId + " is not available yet");
 
             Dictionary<string, object> digsite = jobs.FirstOrDefault(j => (string)j["entity_id"] == "bldg_digsite_0");
@@ -56,7 +56,7 @@ namespace GameServer
             }
             while (drawn.Count < Convert.ToInt32(pack["TotalCards"])) drawn.Add(table[random.Next(table.Count)]);
 
-            List<Dictionary<string, object>> cards = Rows(save["cards"]);
+            List<Dictionary<string, object>> cards = Rows(Save["cards"]);
             foreach (string card in drawn)
             {
                 Dictionary<string, object> owned = cards.FirstOrDefault(c => (string)c["id"] == card);
@@ -78,7 +78,7 @@ namespace GameServer
 
         public Reply UpgradeCard(string cardId)
         {
-            Dictionary<string, object> card = Rows(save["cards"]).FirstOrDefault(c => (string)c["id"] == cardId);
+            Dictionary<string, object> card = Rows(Save["cards"]).FirstOrDefault(c => (string)c["id"] == cardId);
             if (card == null) return Fail(BLUEPRINT_NOT_FOUND, "no card " + cardId);
             int level = Convert.ToInt32(card["level"]), xp = card.ContainsKey("xp") ? Convert.ToInt32(card["xp"]) : 0;
             int needed = upgrades.Value(cardId, "UpgradeXP", level);
@@ -91,7 +91,7 @@ namespace GameServer
 
         public Reply CollectDailyReward(string rewardId, string chosenResource)
         {
-            var daily = (Dictionary<string, object>)save["daily_reward"];
+            var daily = (Dictionary<string, object>)Save["daily_reward"];
             List<Dictionary<string, object>> days = Table("db_DailyRewards.json");
             int index = Convert.ToInt32(daily["next_collection_index"]);
             if ((string)days[index]["ID"] != rewardId) return Fail(INVALID_INPUT, rewardId + " is not today's reward");

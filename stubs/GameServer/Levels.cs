@@ -50,7 +50,7 @@ namespace GameServer
 
         public Reply ShovelExplainedChange(bool explained)
         {
-            save["shovel_explained"] = explained;
+            Save["shovel_explained"] = explained;
             return Answer(true, new Dictionary<string, object> { { "shovel_explained", explained } });
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (absent here; no network): runs in the same process, keeps one player save seeded from player_seed.json beside it, and answers each call from the save and the game's upgrade data. Login and battles are in Battles.cs.
+// Stand-in for the game's server (absent here; no network): runs in the same process, keeps one player save seeded from player_seed.json beside it, and answers each call from the save and the game's upgrade data. Login, battles, levels, the town and the cards are in the other files of this folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,7 +41,8 @@ namespace GameServer
         /// <summary>Stand-in only: the server's clock (a test may move it).</summary>
         public Func<DateTime> Clock = () => DateTime.UtcNow;
 
-        readonly Dictionary<string, object> save;
+        /// <summary>Stand-in only: the live save but for its resources and upgrade jobs (a test may change it).</summary>
+        public readonly Dictionary<string, object> Save;
         readonly Dictionary<string, int> resources = new Dictionary<string, int>();
         readonly List<Dictionary<string, object>> jobs = new List<Dictionary<string, object>>();
         readonly UpgradeData upgrades = new UpgradeData();
@@ -49,10 +50,10 @@ namespace GameServer
         Server()
         {
             string path = Path.Combine(AppContext.BaseDirectory, "GameServer", "player_seed.json");
-            save = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
-            foreach (var pair in (Dictionary<string, object>)save["resources"])
+            Save = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
+            foreach (var pair in (Dictionary<string, object>)Save["resources"])
                 resources[pair.Key] = Convert.ToInt32(pair.Value);
-            foreach (object job in (List<object>)save["town_upgrade_data"])
+            foreach (object job in (List<object>)Save["town_upgrade_data"])
                 jobs.Add((Dictionary<string, object>)job);
         }
 
@@ -61,8 +62,8 @@ namespace GameServer
         {
             get
             {
-                save["resources"] = ResourcesCopy();
-                var data = (Dictionary<string, object>)MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(save));
+                Save["resources"] = ResourcesCopy();
+                var data = (Dictionary<string, object>)MiniJSON.Json.Deserialize(MiniJSON.Json.Serialize(Save));
                 data.Remove("opponent_layouts");
                 return data;
             }
