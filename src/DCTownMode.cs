@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The player's town. Entering it builds the town with DCTownGameStateLoader from the town
 /// environment (Assets/Resources/Environments/Town) and the player's map layout, then lists the
-/// entities built.
+/// entities built; the world map (DCTownEnvironment) stands around it.
 /// </summary>
 public class DCTownMode : CGameMode
 {
@@ -18,8 +18,17 @@ public class DCTownMode : CGameMode
 	{
 	}
 
+	private GameObject worldMap;
+
 	public DCTownMode() : base((int)DCModeType.Town)
 	{
+	}
+
+	public override void Exit()
+	{
+		base.Exit();
+		UnityEngine.Object.Destroy(worldMap);
+		DCGameManager.Instance.ViewState.Environment = null;
 	}
 
 	public override void Enter(Dictionary<string, object> modeData)
@@ -35,6 +44,8 @@ public class DCTownMode : CGameMode
 		DCGameState gameState = DCGameManager.Instance.GameState;
 		gameState.Grid.Setup(townData.grid.width, townData.grid.length);
 		new DCTownGameStateLoader().Load(gameState, new DCEnvironment(townData), mapLayout);
+		worldMap = UnityUtils.InstantiateAsChild(Resources.Load<GameObject>(DCTownEnvironment.WorldMapPath), CGlobals.World_Root);
+		DCGameManager.Instance.ViewState.Environment = new DCTownEnvironment(worldMap.GetComponent<DCWorldMapEnvironment>());
 
 		StringBuilder log = new StringBuilder();
 		log.AppendFormat("DCTownMode: town built, {0} entities", gameState.Entities.Count);

@@ -19,7 +19,7 @@ public class GameModeManager
 		modeFactories[(int)DCModeType.Town] = () => new DCTownMode();
 		modeFactories[(int)DCModeType.Outpost] = () => new DCOutpostMode();
 		modeFactories[(int)DCModeType.AttackerCombat] = () => new DCAttackMode((int)DCModeType.AttackerCombat);
-		modeFactories[(int)DCModeType.Scout] = () => new DCAttackMode((int)DCModeType.Scout);
+		modeFactories[(int)DCModeType.Scout] = () => new DCScoutMode();
 		modeFactories[(int)DCModeType.Replay] = () => new DCReplayMode();
 		modeFactories[(int)DCModeType.Editor] = () => new DCEditorMode();
 	}

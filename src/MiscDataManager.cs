@@ -4,7 +4,7 @@ using System.IO;
 
 /// <summary>
 /// Creates and holds the game's data tables other than the blueprints (store, daily rewards,
-/// battle-log cards, tutorial stages, resource types, player levels, gacha offers). Each table registers with
+/// battle-log cards, tutorial stages, resource types, player levels, gacha offers, map nodes). Each table registers with
 /// the LoadingManager as it is made; callers find it by its type.
 /// </summary>
 public class MiscDataManager
@@ -22,6 +22,7 @@ public class MiscDataManager
 		Add(resourceTypes);
 		Add(new PlayerLevelDataManager(Path.Combine("Blueprints", "db_PlayerLevels.json")));
 		Add(new DCGachaEventDataManager(Path.Combine("Blueprints", "db_GachaEvents.json")));
+		Add(new DCMapNodeTemplateDataManager(Path.Combine("Blueprints", "db_MapNodeTemplates.json")));
 
 		// Store packages name their currencies by resource type.
 		store.AddDependency(resourceTypes);

@@ -162,6 +162,14 @@ namespace Multiplayer
 			Send(callback, GameServer.Server.Instance.CollectDailyReward(rewardId, chosenResource));
 		}
 
+		/// <summary>
+		/// The leaderboard ("leaderboard": a row per player, best first).
+		/// </summary>
+		public static void GetLeaderboard(Session session, MessageCallback callback)
+		{
+			Send(callback, GameServer.Server.Instance.GetLeaderboard());
+		}
+
 		private static MultiplayerReplies replies;
 
 		private static void Send(MessageCallback callback, GameServer.Reply reply)

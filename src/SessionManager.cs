@@ -12,13 +12,25 @@ public class SessionManager : Singleton<SessionManager>
 	public Multiplayer.Session theSession = new Multiplayer.Session();
 
 	/// <summary>
+	/// The signed-in player's id (null before login).
+	/// </summary>
+	public string PlayerID { get; private set; }
+
+	/// <summary>
 	/// Logs the player in to the game server; the callback gets the reply ("user_id", and the
 	/// player's data under "player").
 	/// </summary>
 	public void Login(MessageCallback callback)
 	{
 		Debug.Log("SessionManager: logging in");
-		Multiplayer.Multiplayer.Login(theSession, callback);
+		Multiplayer.Multiplayer.Login(theSession, (success, data) =>
+		{
+			if (success)
+			{
+				PlayerID = TFUtils.LoadString(data, "user_id");
+			}
+			callback(success, data);
+		});
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ namespace GameServer
     /// <summary>
     /// The save's "opponents" are the client's opponent entries ("OpponentType", "UserID" of a
     /// player, "DisplayName", the rewards "Soft1RewardAmount"... and "MedalAmount"), and
-    /// "opponent_layouts" the other players' outposts by user id. A battle start stakes
+    /// "opponent_layouts" the other players' outposts by user id (any of them may be battled). A battle start stakes
     /// <see cref="BattleCostPerLevel"/> SOFT_1 a player level (none to scout; with partial
     /// resources the missing SOFT_1 is paid in HARD_1, one per ten, rounded up); a battle ended
     /// with "victory" wins the opponent's rewards and medals ("Medal"); a battle against a layout
@@ -25,9 +25,8 @@ namespace GameServer
 
         public Reply StartPVPBattle(string userId, bool isScouting, bool allowPartialResources)
         {
-            Dictionary<string, object> opponent = Opponents().FirstOrDefault(o => userId != null && userId.Equals(o.ContainsKey("UserID") ? o["UserID"] : null));
             object layout;
-            if (opponent == null || !((Dictionary<string, object>)Save["opponent_layouts"]).TryGetValue(userId, out layout))
+            if (userId == null || !((Dictionary<string, object>)Save["opponent_layouts"]).TryGetValue(userId, out layout))
                 return Fail(PLAYER_NOT_FOUND, "no player " + userId);
             Reply error = Stake(isScouting, allowPartialResources);
             if (error != null) return error;
@@ -68,6 +67,19 @@ namespace GameServer
                 }
             }
             return Answer(true, new Dictionary<string, object> { { "updated_resources", ResourcesCopy() }, { "rewards", rewards } });
+        }
+
+        /// <summary>
+        /// The player and the other players ("leaderboard_players", each "player_id",
+        /// "player_name", "player_level", "player_medal_count"), most medals first, ranked from 1.
+        /// </summary>
+        public Reply GetLeaderboard()
+        {
+            var rows = ((List<object>)Save["leaderboard_players"]).Cast<Dictionary<string, object>>().Select(p => new Dictionary<string, object>(p)).ToList();
+            rows.Add(new Dictionary<string, object> { { "player_id", Save["user_id"] }, { "player_name", Save["nickname"] }, { "player_level", Amount("PlayerLevel").ToString() }, { "player_medal_count", Amount("Medal") } });
+            rows = rows.OrderByDescending(r => Convert.ToInt32(r["player_medal_count"])).ToList();
+            for (int i = 0; i < rows.Count; i++) rows[i]["player_rank"] = (i + 1).ToString();
+            return Answer(true, new Dictionary<string, object> { { "leaderboard", rows.Cast<object>().ToList() } });
         }
 
         IEnumerable<Dictionary<string, object>> Opponents()

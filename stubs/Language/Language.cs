@@ -5,7 +5,8 @@ using System.IO;
 /// <summary>The languages the game has a key table for.</summary>
 public enum LanguageCode
 {
-    English
+    English,
+    Spanish
 }
 
 public static class Language
@@ -14,6 +15,13 @@ public static class Language
 
     /// <summary>The language the texts are in.</summary>
     public static LanguageCode CurrentLanguage { get; private set; }
+
+    /// <summary>The game's texts are in the language from now on.</summary>
+    public static void SwitchLanguage(LanguageCode language)
+    {
+        CurrentLanguage = language;
+        table = null;
+    }
 
     /// <summary>The key's text; a key missing from the table comes back as itself.</summary>
     public static string Get(string key)
