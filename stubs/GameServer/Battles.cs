@@ -71,12 +71,13 @@ namespace GameServer
 
         /// <summary>
         /// The player and the other players ("leaderboard_players", each "player_id",
-        /// "player_name", "player_level", "player_medal_count"), most medals first, ranked from 1.
+        /// "player_name", "player_level", "player_medal_count", "player_medal_reward"), most medals
+        /// first, ranked from 1.
         /// </summary>
         public Reply GetLeaderboard()
         {
             var rows = ((List<object>)Save["leaderboard_players"]).Cast<Dictionary<string, object>>().Select(p => new Dictionary<string, object>(p)).ToList();
-            rows.Add(new Dictionary<string, object> { { "player_id", Save["user_id"] }, { "player_name", Save["nickname"] }, { "player_level", Amount("PlayerLevel").ToString() }, { "player_medal_count", Amount("Medal") } });
+            rows.Add(new Dictionary<string, object> { { "player_id", Save["user_id"] }, { "player_name", Save["nickname"] }, { "player_level", Amount("PlayerLevel").ToString() }, { "player_medal_count", Amount("Medal") }, { "player_medal_reward", 0 } });
             rows = rows.OrderByDescending(r => Convert.ToInt32(r["player_medal_count"])).ToList();
             for (int i = 0; i < rows.Count; i++) rows[i]["player_rank"] = (i + 1).ToString();
             return Answer(true, new Dictionary<string, object> { { "leaderboard", rows.Cast<object>().ToList() } });
