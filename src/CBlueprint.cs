@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using FixedMath;
 
 /// <summary>
 /// The data of one entity, view or card kind, loaded from the blueprint tables: values (datums)
@@ -26,7 +27,7 @@ public class CBlueprint
 
 	/// <summary>
 	/// Throws when the key is missing or the value is not a T; numbers held as another number
-	/// type (e.g. a long read from JSON) are converted.
+	/// type (e.g. a long read from JSON) are converted, and a number or its text to a Fix64.
 	/// </summary>
 	public T GetDatum<T>(string key)
 	{
@@ -46,7 +47,8 @@ public class CBlueprint
 
 	/// <summary>
 	/// False, with the default value, when the key is missing or the value is not a T; as in
-	/// GetDatum, a number held as another number type is converted.
+	/// GetDatum, a number held as another number type is converted (and a number or its text to a
+	/// Fix64).
 	/// </summary>
 	public bool TryGetDatum<T>(string key, out T value)
 	{
@@ -92,6 +94,12 @@ public class CBlueprint
 		if (datum == null && default(T) == null)
 		{
 			value = default(T);
+			return true;
+		}
+		Fix64TypeConverter toFix64 = new Fix64TypeConverter();
+		if (typeof(T) == typeof(Fix64) && datum != null && toFix64.CanConvertFrom(datum.GetType()))
+		{
+			value = (T)toFix64.ConvertFrom(null, CultureInfo.InvariantCulture, datum);
 			return true;
 		}
 		if (datum != null && IsNumber(datum.GetType()) && IsNumber(typeof(T)))

@@ -18,6 +18,17 @@ public class CSimulation
 	/// </summary>
 	public CDropManager DropManager { get; private set; }
 
+	private System.Random random = new System.Random(1);
+
+	/// <summary>
+	/// The simulation's next random draw, from 0 up to 1; the same from the same start, so a run
+	/// repeats.
+	/// </summary>
+	public Fix64 NextFraction()
+	{
+		return (Fix64)random.Next(1 << 16) / (Fix64)(1 << 16);
+	}
+
 	/// <summary>
 	/// Seconds of simulation since the start.
 	/// </summary>

@@ -71,6 +71,15 @@ public class UpgradeManager : DataManager<UpgradeLevelData>
 		return level >= GetMaxUpgradeLevel(entityName);
 	}
 
+	/// <summary>
+	/// The table gives the key at the entity's level.
+	/// </summary>
+	public bool ValueExists(string entityName, string key, int level)
+	{
+		CBlueprint blueprint = GetBlueprint(entityName + "@" + level);
+		return blueprint != null && blueprint.DatumExists(key);
+	}
+
 	public T GetValue<T>(string entityName, string key, int level)
 	{
 		T value;
