@@ -26,10 +26,21 @@ public abstract class BlueprintParserEntity : BlueprintParser
 	}
 
 	/// <summary>
-	/// The attack shapes the projectile manager and the AI read from an attacker's blueprint.
+	/// The attack shapes the projectile manager and the AI read from an attacker's blueprint, and
+	/// what its battle decorators read: sight, speed, flight, healing, splash size, behaviour.
 	/// </summary>
 	protected void AddAttackData(Dictionary<string, object> dict)
 	{
+		AddFix64(dict, "Vision Range");
+		AddFix64(dict, "Speed");
+		AddFix64(dict, "Flight Height");
+		AddFix64(dict, "Heal Radius");
+		AddFix64(dict, "Heal Amount");
+		AddFix64(dict, "Heal Interval");
+		AddInt(dict, "Splash Absorb Size");
+		AddBool(dict, "Die On Attack");
+		AddString(dict, "Spawn Entity");
+		AddStringList(dict, "Behavior", "Behavior");
 		AddFix64(dict, "Splash Radius");
 		AddFix64(dict, "Splash Length");
 		AddFix64(dict, "Splash Width");

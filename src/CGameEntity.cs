@@ -20,6 +20,10 @@ public class CGameEntity : CoreEntity.CoreEntity
 	{
 		public const uint Friendly = CGlobals.EntityFlag_GameSpecific_3;
 		public const uint Enemy = CGlobals.EntityFlag_GameSpecific_4;
+		/// <summary>
+		/// A unit (a hero or a monster), as opposed to a building.
+		/// </summary>
+		public const uint Unit = CGlobals.EntityFlag_GameSpecific_1;
 	}
 
 	private FixVector3 position;

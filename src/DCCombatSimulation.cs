@@ -1,22 +1,114 @@
 using System.Collections.Generic;
+using FixedMath;
 
 /// <summary>
-/// The simulation of a battle: the train's cars stand on the battlefield.
+/// The simulation of a battle: the train's cars stand on the battlefield, and the projectiles fly.
 /// </summary>
 public class DCCombatSimulation : CSimulation
 {
 	public List<CGameEntity> TrainBuildings = new List<CGameEntity>();
+
+	public DCProjectileManager ProjectileManager = new DCProjectileManager();
+
+	public override void ManagedUpdate()
+	{
+		base.ManagedUpdate();
+		ProjectileManager.ManagedUpdate();
+	}
 }
 
 /// <summary>
-/// The simulation of an attack: the attacker's deployables and the enemy's headquarters (its
-/// gate).
+/// How a battle ended.
+/// </summary>
+public enum DCCombatResult
+{
+	Victory,
+	Defeat
+}
+
+/// <summary>
+/// The simulation of an attack: the attacker's deployables and energy (one more every
+/// secondsPerEnergy up to energyMax; a deploy costs the card's "Energy Cost"), the enemy's
+/// headquarters (its gate), and the round's time. The attack is won when the headquarters falls,
+/// and lost when the time is up or every deployable is used and every deployed unit is gone.
 /// </summary>
 public class DCAttackSimulation : DCCombatSimulation
 {
 	public DCDeploymentManager attackerDeploymentMgr = new DCDeploymentManager();
 
 	public CGameEntity EnemyHQ;
+
+	public AttackerCombatStage Stage;
+
+	public int Energy { get; private set; }
+
+	/// <summary>
+	/// The battle is being fought (not before its battlefield is ready, nor after its end).
+	/// </summary>
+	public bool Running { get; set; }
+
+	public DCCombatResult? Result { get; private set; }
+
+	private List<CGameEntity> deployed = new List<CGameEntity>();
+	private Fix64 nextEnergy;
+
+	public DCAttackSimulation(AttackerCombatStage stage)
+	{
+		Stage = stage;
+		Energy = stage.energyMax;
+	}
+
+	/// <summary>
+	/// Puts the deployable's units on the battlefield at the point, on the attacker's side;
+	/// false (and nothing deployed) when it was used already or the energy is short.
+	/// </summary>
+	public bool Deploy(DCDeployable deployable, FixVector3 point)
+	{
+		int cost;
+		DCGameManager.Instance.BlueprintManager.GetBlueprint(deployable.identity.ID).TryGetDatum<int>("Energy Cost", out cost);
+		if (!Running || !attackerDeploymentMgr.GetDeployables().Contains(deployable) || Energy < cost)
+		{
+			return false;
+		}
+		Energy -= cost;
+		attackerDeploymentMgr.GetDeployables().Remove(deployable);
+		foreach (DCCardIdentity.SpawnEntityInfo spawn in deployable.identity.GetSpawnInfos())
+		{
+			deployed.Add(DCGameManager.Instance.GameState.CreateNewEntity((int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit), spawn.name, point, FixQuaternion.identity, spawn.level));
+		}
+		return true;
+	}
+
+	public override void ManagedUpdate()
+	{
+		base.ManagedUpdate();
+		if (!Running)
+		{
+			return;
+		}
+		if (Time >= nextEnergy)
+		{
+			Energy = System.Math.Min(Energy + 1, Stage.energyMax);
+			nextEnergy = Time + Stage.secondsPerEnergy;
+		}
+		if (EnemyHQ == null || EnemyHQ.Destroyed)
+		{
+			End(DCCombatResult.Victory);
+		}
+		else if (Time >= Stage.roundTime || (attackerDeploymentMgr.GetDeployables().Count == 0 && deployed.TrueForAll(unit => unit.Destroyed)))
+		{
+			End(DCCombatResult.Defeat);
+		}
+	}
+
+	public void End(DCCombatResult result)
+	{
+		if (Running)
+		{
+			Running = false;
+			Result = result;
+		}
+	}
 }
 
 /// <summary>
@@ -28,7 +120,7 @@ public class DCDeployable
 }
 
 /// <summary>
-/// The attacker's deployables, in the order of the loadout.
+/// The attacker's deployables not used yet, in the order of the loadout.
 /// </summary>
 public class DCDeploymentManager
 {

@@ -248,8 +248,7 @@ public abstract class DCDashDecorator : CGameEntityDecorator
 
         public override string OnStateUpdate()
         {
-            // Idle only waits for a path. Nothing shown clears the path again, so once it is set
-            // idle moves on every time it is updated.
+            // Idle only waits for a path; leaving traveling clears it again.
             return decorator.path == null ? "running" : "success";
         }
 
@@ -353,6 +352,9 @@ public abstract class DCDashDecorator : CGameEntityDecorator
             {
                 health.Evasion.bonus -= evasionBonus;
             }
+            // The dash is spent: idle waits for a new path, after the cooldown.
+            decorator.path = null;
+            decorator.cooldownEnd = DCGameManager.Instance.Simulation.Time + decorator.cooldownTime;
         }
     }
 }

@@ -7,8 +7,18 @@ public class DCDeveloperHotspot : MonoBehaviour
 	public bool isCustom = false;
 	protected string message;
 
+	/// <summary>
+	/// A tap (counted) forces the battle's end: a defeat from a custom hotspot (each counted in
+	/// customCount), else a victory.
+	/// </summary>
 	void OnMouseDown()
 	{
+		tapCount++;
+		if (isCustom)
+		{
+			customCount++;
+		}
+		ForceCombatResult(isCustom ? DCCombatResult.Defeat : DCCombatResult.Victory);
 	}
 
 	protected void ForceCombatResult(DCCombatResult result)

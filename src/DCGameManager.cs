@@ -64,6 +64,17 @@ public class DCGameManager : CGameManager
 	public CPathfinding Pathfinding { get; private set; }
 
 	/// <summary>
+	/// The simulation runs from now on (a battle's, or the town's again); the one before is given
+	/// back.
+	/// </summary>
+	public CSimulation UseSimulation(CSimulation simulation)
+	{
+		CSimulation before = Simulation;
+		Simulation = simulation;
+		return before;
+	}
+
+	/// <summary>
 	/// The player's taps on the world.
 	/// </summary>
 	public EntityInteractionController EntityInteractionController { get; private set; }

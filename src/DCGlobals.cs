@@ -62,6 +62,14 @@ public static class DCGlobals
 	/// <summary>
 	/// Swaps the Friendly and Enemy bits of the entity's flags.
 	/// </summary>
+	/// <summary>
+	/// The entity's team flag: Friendly (16), Enemy, or 0 for none.
+	/// </summary>
+	public static int GetTeamFlag(CGameEntity entity)
+	{
+		return (int)(entity.Flags & (CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Enemy));
+	}
+
 	public static void InvertTeamFlag(CGameEntity entity)
 	{
 		int flags = (int)entity.Flags;

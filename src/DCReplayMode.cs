@@ -18,4 +18,9 @@ public class DCReplayMode : DCAttackMode
 	}
 
 	public ReplayData CachedReplayData { get; set; }
+
+	protected override bool StartsBattle
+	{
+		get { return false; }
+	}
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A look at the selected opponent's base before a battle: its layout comes with the server's
-/// battle start (a scout costs nothing) and is loaded on the opponent's battlefield; back to town
-/// when the server refuses.
+/// battle start (a scout costs nothing) and is loaded on the opponent's battlefield, and unless
+/// the opponent is only to visit the attack on it follows; back to town when the server refuses.
 /// </summary>
 public class DCScoutMode : CGameMode
 {
@@ -35,5 +35,9 @@ public class DCScoutMode : CGameMode
 		}
 		new DCOutpostGameStateLoader().Load(DCGameManager.Instance.GameState, new DCEnvironment(Resources.Load<AttackSceneData>(EnvironmentPath)), Opponent.RetrieveMapLayout());
 		Debug.Log("DCScoutMode: scouting " + Opponent.PlayerDisplayName + ", " + DCGameManager.Instance.GameState.Entities.Count + " entities");
+		if (!Opponent.VisitOnly)
+		{
+			DCGameManager.Instance.GameModeManager.ChangeGameMode(DCModeType.AttackerCombat, null);
+		}
 	}
 }

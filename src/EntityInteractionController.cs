@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The player's taps on the world (through CInput): a tap picks the entity whose box holds the
 /// point of the ground under it, selects it and passes the click to its interactable view
-/// decorators; a tap on the bare ground clears the selection.
+/// decorators; a tap on the bare ground clears the selection. In a battle, a tap deploys there.
 /// </summary>
 public class EntityInteractionController
 {
@@ -22,6 +22,12 @@ public class EntityInteractionController
 		DCGameCamera camera = (DCGameCamera)DCGameManager.Instance.ActiveCamera;
 		Vector3 tap = CInput.InputPosition;
 		Vector3 ground = camera.GetGroundPlaneIntersectionOfRay(camera.ViewportPointToRay(new Vector3(tap.x / Screen.width, tap.y / Screen.height, 0f)));
+		DCAttackMode attack = DCGameManager.Instance.GameModeManager.CurrentGameMode as DCAttackMode;
+		if (attack != null && attack.Battle != null)
+		{
+			attack.HandleGroundTap((FixedMath.FixVector3)ground);
+			return;
+		}
 		CGameEntity tapped = DCGameManager.Instance.GameState.Entities.Find(entity => entity.BoundingBox.Contains((FixedMath.FixVector3)ground));
 		CViewEntity view = tapped != null ? DCGameManager.Instance.ViewState.FindViewEntity(tapped) : null;
 		if (view != null)

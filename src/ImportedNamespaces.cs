@@ -1,15 +1,13 @@
-// The namespaces of the game's shared libraries that DCUIDailyRewardController imports; it calls
-// nothing in them, so each holds only a marker to exist.
+// The namespaces of the game's shared libraries that some files import while calling nothing in
+// them (the daily reward screen, the area projectiles and the projectile spawner).
 namespace GarriBex.GameFlow
 {
-	internal static class Marker
-	{
-	}
 }
 
 namespace TFCommon
 {
-	internal static class Marker
-	{
-	}
+}
+
+namespace Velnonor.Client
+{
 }

@@ -72,7 +72,7 @@ public class QTNode
 
 	/// <summary>
 	/// The entities that may touch the bounds (those of the nodes the bounds reach) and that carry
-	/// any of the flags.
+	/// any of the flags (any entity for no flags).
 	/// </summary>
 	public List<CGameEntity> Retrieve(FixBounds bounds, int flags)
 	{
@@ -85,7 +85,7 @@ public class QTNode
 	{
 		for (int i = 0; i < objects.Count; i++)
 		{
-			if ((objects[i].Flags & flags) != 0)
+			if (flags == 0 || (objects[i].Flags & flags) != 0)
 			{
 				result.Add(objects[i]);
 			}

@@ -47,10 +47,6 @@ public class UpgradeManager : DataManager<UpgradeLevelData>
 	}
 
 	/// <summary>
-	/// The value of key for upgrading entityName to level; default(T) (0) when the table does not
-	/// give it (also for a level past the last one).
-	/// </summary>
-	/// <summary>
 	/// The highest level the table has for the entity (or card).
 	/// </summary>
 	public int GetMaxUpgradeLevel(string entityName)
@@ -80,6 +76,10 @@ public class UpgradeManager : DataManager<UpgradeLevelData>
 		return blueprint != null && blueprint.DatumExists(key);
 	}
 
+	/// <summary>
+	/// The value of key for upgrading entityName to level; default(T) (0) when the table does not
+	/// give it (also for a level past the last one).
+	/// </summary>
 	public T GetValue<T>(string entityName, string key, int level)
 	{
 		T value;

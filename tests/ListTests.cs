@@ -71,7 +71,7 @@ public class ListTests
 	}
 
 	[Fact]
-	public void OpponentListActivatesALocalOpponentAndShowsTheNodeTemplates()
+	public void OpponentListAttacksALocalOpponentAndShowsTheNodeTemplates()
 	{
 		DCUIOpponentListScreen list = Open<DCUIOpponentListScreen>("OpponentList");
 		DCUIMapNodeCard node = list.nodes.GetComponentInChildren<DCUIMapNodeCard>();
@@ -81,7 +81,7 @@ public class ListTests
 
 		local.activateButton.SendMessage("OnClick");
 		Frames(3);
-		Assert.IsType<DCScoutMode>(gm.GameModeManager.CurrentGameMode);
+		Assert.IsType<DCAttackMode>(gm.GameModeManager.CurrentGameMode);
 		Assert.Single(gm.GameState.GetEntitiesNamed("bldg_tower"));
 	}
 

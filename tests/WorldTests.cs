@@ -244,6 +244,7 @@ public class WorldTests
 		Assert.True(town.activeGO.activeSelf);
 		Assert.False(town.inactiveGO.activeSelf);
 
+		DCGameManager.Instance.Player.OpponentManager.LastSelectedOpponent = DCGameManager.Instance.Player.OpponentManager.OpponentList[0];
 		DCGameManager.Instance.GameModeManager.ChangeGameMode(DCModeType.AttackerCombat, null);
 		town.mode = DCActiveByGameMode.Mode.Outpost;
 		town.Apply();

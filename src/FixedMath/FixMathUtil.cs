@@ -6,6 +6,14 @@ namespace FixedMath
     public static class FixMathUtil
     {
         /// <summary>
+        /// The int as a Fix64.
+        /// </summary>
+        public static Fix64 AsFix64(this int value)
+        {
+            return (Fix64)value;
+        }
+
+        /// <summary>
         /// Largest whole number not greater than value, as an int (-0.5 gives -1).
         /// </summary>
         public static int FloorToInt(Fix64 value)

@@ -15,6 +15,11 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
+        public Vector3 normal { get { return m_Normal; } }
+
+        /// <summary>Signed distance from the plane to the point (positive on the normal's side).</summary>
+        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
+
         /// <summary>Distance along the ray to the plane; false when parallel or the plane is behind.</summary>
         public bool Raycast(Ray ray, out float enter)
         {

@@ -1,0 +1,216 @@
+using System.Collections.Generic;
+using FixedMath;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles: the attack fought to its end, the units' abilities, projectiles, the ally AI and the
+/// developer hotspot.
+/// </summary>
+public class BattleTests
+{
+	DCGameManager gm;
+
+	public BattleTests()
+	{
+		Start();
+	}
+
+	void Start()
+	{
+		Engine.Reset();
+		GameServer.Server.Reset();
+		gm = TestUtil.StartGame();
+		Frames(5);
+	}
+
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++) Engine.RunFrame();
+	}
+
+	void Tap(Vector3 point)
+	{
+		gm.ActiveCamera.Position = new Vector3(point.x, 20f, point.z - 10f);
+		gm.ActiveCamera.Rotation = Quaternion.Euler(60f, 0f, 0f);
+		Vector3 viewport = gm.ActiveCamera.UnityCamera.WorldToViewportPoint(point);
+		Vector2 position = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
+		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = position });
+		Frames(1);
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = position });
+		Frames(1);
+		Input.SetTouches();
+	}
+
+	/// <summary>Attacks the first opponent of the list and waits for its battlefield.</summary>
+	DCAttackMode Attack()
+	{
+		gm.Player.OpponentManager.LastSelectedOpponent = gm.Player.OpponentManager.OpponentList[0];
+		gm.GameModeManager.ChangeGameMode(DCModeType.AttackerCombat, null);
+		Frames(5);
+		return (DCAttackMode)gm.GameModeManager.CurrentGameMode;
+	}
+
+	string FightToTheEnd()
+	{
+		DCAttackMode mode = Attack();
+		Tap(new Vector3(8f, 0f, 4f));
+		int frames = 0;
+		while (gm.GameModeManager.CurrentGameMode == mode && frames++ < 4000) Engine.RunFrame();
+		return mode.Battle.Result + " at " + mode.Battle.Time + ", SOFT_1 " + gm.Player.ResourceManager.GetResource("SOFT_1").GetAmount();
+	}
+
+	[Fact]
+	public void ABattleIsFoughtToItsEndAndTheSameDeploymentsGiveTheSameResult()
+	{
+		string first = FightToTheEnd();
+		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
+		Start();
+		Assert.Equal(first, FightToTheEnd());
+		Assert.StartsWith("Victory at 44.8", first);
+		Assert.EndsWith("SOFT_1 2280", first);
+	}
+
+	const int FriendlyUnit = (int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit);
+
+	CGameEntity Spawn(string name, CGameEntity near, float back)
+	{
+		return gm.GameState.CreateNewEntity(FriendlyUnit, name, near.Position + new FixVector3(0f, 0f, -back), FixQuaternion.identity, 1);
+	}
+
+	[Fact]
+	public void ADashWindsUpTravelsToItsTargetAndCoolsDownAndAStunStopsIt()
+	{
+		Attack();
+		CGameEntity tower = gm.GameState.GetEntitiesNamed("bldg_tower")[0];
+		CGameEntity raptor = Spawn("hero_raptor", tower, 6f);
+		DCDashDecorator dash = raptor.LookupDecorator<DCDashDecorator>();
+		List<string> states = new List<string>();
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.RunFrame();
+			if (states.Count == 0 || states[states.Count - 1] != dash.CurrentStateId) states.Add(dash.CurrentStateId);
+		}
+		Assert.Equal(new[] { "windup", "traveling", "idle" }, states);
+		Assert.True(FixVector3.Distance(raptor.Position, tower.Position) < (FixedMath.Fix64)1);
+		Assert.False(dash.IsCooldownDone);
+
+		CGameEntity stunned = Spawn("hero_raptor", tower, 6f);
+		DCDashDecorator second = stunned.LookupDecorator<DCDashDecorator>();
+		Frames(2);
+		Assert.Equal("windup", second.CurrentStateId);
+		stunned.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)2, DCStunDecorator.StunStyle.Stun, stunned.Position, false);
+		FixVector3 held = stunned.Position;
+		Frames(30);
+		Assert.Equal("idle", second.CurrentStateId);
+		Assert.False(second.IsDashing);
+		Assert.Equal(held, stunned.Position);
+	}
+
+	[Fact]
+	public void ALungeWindsUpArcsHitsOnceByItsMultiplierAndLands()
+	{
+		Attack();
+		CGameEntity tower = gm.GameState.GetEntitiesNamed("bldg_tower")[0];
+		DCHealthDecorator health = tower.LookupDecorator<DCHealthDecorator>();
+		CGameEntity compy = Spawn("enemy_compy", tower, 4f);
+		DCLungeDecorator lunge = compy.LookupDecorator<DCLungeDecorator>();
+		List<string> events = new List<string>();
+		FixedMath.Fix64 before = health.Health, peak = compy.Position.y;
+		lunge.onLungeTakeoff += () => events.Add("takeoff");
+		lunge.onLungeDamageDealt += target => events.Add("hit " + target.EntityName + " " + (before - health.Health));
+		lunge.onLungeLanded += () => events.Add("landed");
+		for (int i = 0; i < 120 && !events.Contains("landed"); i++)
+		{
+			Engine.RunFrame();
+			if (compy.Position.y > peak) peak = compy.Position.y;
+		}
+		Assert.Equal(new[] { "takeoff", "hit bldg_tower 30", "landed" }, events);
+		Assert.True(peak >= (FixedMath.Fix64)0.5f);
+		Assert.Equal(DCLungeDecorator.LungeStateId.Idle, lunge.CurrentStateId);
+	}
+
+	CGameEntity SpawnAt(string name, float x, float z)
+	{
+		return gm.GameState.CreateNewEntity(FriendlyUnit, name, new FixVector3(x, 0f, z), FixQuaternion.identity, 1);
+	}
+
+	[Fact]
+	public void AFlyingUnitSteersToItsTargetAtFlightHeightAndReportsArrival()
+	{
+		Attack();
+		DCFlightNavigationDecorator flight = SpawnAt("hero_pteranodon", 14f, 3f).LookupDecorator<DCFlightNavigationDecorator>();
+		FixVector3 point = new FixVector3(12f, 0f, 1f);
+		int steps = 0;
+		do flight.MoveTowards(point); while (!flight.ArrivedAtTarget && ++steps < 60);
+		Assert.True(flight.ArrivedAtTarget);
+		Assert.Equal(point + new FixVector3(0f, 3f, 0f), flight.Target);
+		Assert.True(FixVector3.Distance(flight.GameEntity.Position, flight.Target) <= (FixedMath.Fix64)0.1f);
+	}
+
+	[Fact]
+	public void ASupportEnragesTheNearestAllyWithoutRageAtItsIntervalThenTargetsTheHurt()
+	{
+		Attack();
+		CGameEntity hurt = SpawnAt("hero_raptor", 15f, 0f), other = SpawnAt("hero_raptor", 12f, 0f);
+		foreach (CGameEntity raptor in new[] { hurt, other })
+			raptor.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)100, DCStunDecorator.StunStyle.Freeze, raptor.Position, false);
+		hurt.LookupDecorator<DCHealthDecorator>().AddDamage(other.Id, (FixedMath.Fix64)50);
+		DCCombatDecorator support = SpawnAt("hero_pteranodon", 14f, 3f).LookupDecorator<DCCombatDecorator>();
+		List<CGameEntity> targets = new List<CGameEntity>();
+		List<FixedMath.Fix64> times = new List<FixedMath.Fix64>();
+		for (int i = 0; i < 600 && targets.Count < 3; i++)
+		{
+			Engine.RunFrame();
+			if (support.target != null && (targets.Count == 0 || targets[targets.Count - 1] != support.target))
+			{
+				targets.Add(support.target);
+				times.Add(gm.Simulation.Time);
+			}
+		}
+		Assert.Equal(new[] { hurt, other, hurt }, targets);
+		Assert.True(other.LookupDecorator<DCStatusEffectsDecorator>().CheckActiveEffectName("DCRageEffect"));
+		Assert.True(times[2] - times[1] >= DCAIAlly.checkTargetsDelay);
+	}
+
+	[Fact]
+	public void ProjectilesOfEachSplashKindTravelHitTheNearestUpToTheirLimitAndAreRemoved()
+	{
+		DCAttackMode mode = Attack();
+		CGameEntity tower = gm.GameState.GetEntitiesNamed("bldg_tower")[0];
+		List<CGameEntity> pack = new List<CGameEntity>();
+		for (int i = 0; i < 4; i++) pack.Add(Spawn("hero_raptor", tower, 20f + 0.3f * i));
+		foreach (CGameEntity raptor in pack)
+			raptor.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)100, DCStunDecorator.StunStyle.Freeze, raptor.Position, false);
+		DCProjectileManager projectiles = mode.Battle.ProjectileManager;
+		List<DCProjectile> removed = new List<DCProjectile>();
+		projectiles.onProjectileDestroyed += removed.Add;
+		DCProjectile splash = projectiles.CreateProjectile(DCProjectileManager.ProjectileId.Splash, tower.Id, new DamageStats { damage = (FixedMath.Fix64)10 }, (FixedMath.Fix64)0.5f, pack[0].Id, pack[0].Position);
+		Frames(10);
+		Assert.Empty(removed);
+		Frames(10);
+		Assert.Equal(new[] { splash }, removed);
+		Assert.Equal(new[] { 290, 290, 290, 300 }, pack.ConvertAll(raptor => (int)raptor.LookupDecorator<DCHealthDecorator>().Health));
+
+		foreach (DCProjectileManager.ProjectileId kind in new[] { DCProjectileManager.ProjectileId.SplashMelee, DCProjectileManager.ProjectileId.StunSplash, DCProjectileManager.ProjectileId.FreezeSplashMelee, DCProjectileManager.ProjectileId.Stun, DCProjectileManager.ProjectileId.Simple })
+			Assert.NotNull(projectiles.CreateProjectile(kind, tower.Id, new DamageStats { damage = (FixedMath.Fix64)10 }, (FixedMath.Fix64)0.1f, pack[3].Id, pack[3].Position));
+		Frames(5);
+		Assert.Empty(projectiles.GetProjectiles());
+		Assert.Equal(280, (int)pack[3].LookupDecorator<DCHealthDecorator>().Health);
+	}
+
+	[Fact]
+	public void TheDeveloperHotspotWinsInAttackModeAndRefusesElsewhere()
+	{
+		DCDeveloperHotspot hotspot = new GameObject("Hotspot").AddComponent<DCDeveloperHotspot>();
+		hotspot.SendMessage("OnMouseDown");
+		Frames(2);
+		Assert.Equal("You can only do this from Attack Mode!", gm.UIManager.GetScreen<CUIGameMessageScreen>("GameMessage").messageLabel.text);
+
+		DCAttackMode mode = Attack();
+		hotspot.SendMessage("OnMouseDown");
+		Frames(5);
+		Assert.Equal(DCCombatResult.Victory, mode.Battle.Result);
+		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
+	}
+}
