@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
@@ -101,8 +102,9 @@ public class DCGameManager : CGameManager
 
 	/// <summary>
 	/// Loads the roots and the settings, creates the data managers (each registers with the
-	/// LoadingManager), reads the prefab manifest and starts the ground splats and blob shadows
-	/// with their atlases. The data itself loads from Start.
+	/// LoadingManager), reads the prefab manifest, starts the ground splats and blob shadows
+	/// with their atlases, and starts the sign-in, the local notifications and the memory
+	/// manager. The data itself loads from Start.
 	/// </summary>
 	protected override void Awake()
 	{
@@ -113,6 +115,9 @@ public class DCGameManager : CGameManager
 		DCGlobals.Load();
 		Debug.Log("DCGameManager: settings loaded from " + DCGlobals.SettingsPath);
 
+		// The count of blueprint tables done loading is static, so it outlives a game that an app
+		// unload reloads in the same process; this game's tables count from none.
+		DCEntityBlueprintDataManager.iPostProcessCount = 0;
 		BlueprintManager = new CBlueprintManager();
 		BlueprintManager.AddDataManager(new DCEntityBlueprintDataManager(Path.Combine("Blueprints", "db_EntityBlueprints.json")));
 		BlueprintManager.AddDataManager(new DCCardBlueprintDataManager(Path.Combine("Blueprints", "db_CardBlueprints.json")));
@@ -129,6 +134,12 @@ public class DCGameManager : CGameManager
 
 		CreateWorld();
 		CreateModesAndCameras();
+
+		// The device's services: sign-in, the reminders while the app is in the background, and
+		// the memory warnings.
+		FB.Init();
+		LORNETIASingleton<DCLocalNotificationManager>.GetInstance();
+		LORNETIASingleton<LORNETIAMemoryManager>.GetInstance();
 	}
 
 	/// <summary>

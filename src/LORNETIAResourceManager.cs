@@ -8,11 +8,27 @@ using UnityEngine;
 public class LORNETIAResourceManager : LORNETIASingleton<LORNETIAResourceManager>
 {
 	/// <summary>
+	/// The loads in flight; unused assets are unloaded only when none is (see
+	/// LORNETIAMemoryManager).
+	/// </summary>
+	public int currentlyLoadingCount;
+
+	/// <summary>
+	/// False: assets come from the Resources folder.
+	/// </summary>
+	public bool IsUsingAssetBundles()
+	{
+		return false;
+	}
+
+	/// <summary>
 	/// Null when nothing is at the path, as Resources.Load.
 	/// </summary>
 	public UnityEngine.Object LoadResource(string path)
 	{
+		currentlyLoadingCount++;
 		UnityEngine.Object resource = Resources.Load(path);
+		currentlyLoadingCount--;
 		if (resource == null)
 		{
 			Debug.LogWarning("LORNETIAResourceManager: no resource at " + path);

@@ -38,4 +38,13 @@ public static class PoolManager
 			Object.Destroy(obj);
 		}
 	}
+
+	/// <summary>
+	/// Forgets every pool and the instances they lent.
+	/// </summary>
+	public static void Clear()
+	{
+		pools.Clear();
+		owners.Clear();
+	}
 }

@@ -213,6 +213,13 @@ namespace UnityEngine
 
         // ================= application events =================
 
+        /// <summary>Stand-in only: the app goes to the background (true) or comes back (false), as the device reports it; every script on an active object gets OnApplicationPause.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.isDestroyed && mb.m_GameObject.activeInHierarchy) Send(mb, "OnApplicationPause", paused);
+        }
+
         // ================= objects and components =================
 
         internal static void AddSceneObject(GameObject go) { sceneObjects.Add(go); }
