@@ -44,11 +44,11 @@ namespace BehaviorTreeLib
 	/// Builds behaviour trees from their leaves' names: a tree is a selector that runs its leaves
 	/// in order until one does not fail. A leaf is a public static method of the leaves' class
 	/// taking the blackboard: an action (giving a StatusCode) or a condition (a bool, success when
-	/// true).
+	/// true). One for the game (a <see cref="DetachedSingleton{T}"/>).
 	/// </summary>
-	public static class BehaviorTreeManager
+	public class BehaviorTreeManager : DetachedSingleton<BehaviorTreeManager>
 	{
-		public static Func<Blackboard, StatusCode> BuildSelector(Type leaves, IEnumerable<string> leafNames)
+		public Func<Blackboard, StatusCode> BuildSelector(Type leaves, IEnumerable<string> leafNames)
 		{
 			List<Func<Blackboard, StatusCode>> children = new List<Func<Blackboard, StatusCode>>();
 			foreach (string leafName in leafNames)

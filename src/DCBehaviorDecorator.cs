@@ -18,7 +18,7 @@ public class DCBehaviorDecorator : CGameEntityDecorator
 	public override void LoadFromBlueprint(CBlueprint bp)
 	{
 		Board.Write(DCAICommon.Key_Entity, GameEntity);
-		tree = BehaviorTreeManager.BuildSelector(typeof(DCAIAlly), bp.GetDatum<List<string>>("Behavior"));
+		tree = BehaviorTreeManager.Instance.BuildSelector(typeof(DCAIAlly), bp.GetDatum<List<string>>("Behavior"));
 	}
 
 	/// <summary>
