@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The camera the player looks at the world through (DCGameManager.ActiveCamera).
 /// </summary>
-public class DCGameCamera : CCamera
+public class DCGameCamera : DCCamera
 {
 	/// <summary>
 	/// Where the ray meets the ground (y = 0); the ray's origin when it never does.

@@ -46,6 +46,14 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
+	/// The camera the player looks at the world through.
+	/// </summary>
+	public new DCCamera ActiveCamera
+	{
+		get { return (DCCamera)base.ActiveCamera; }
+	}
+
+	/// <summary>
 	/// The player's quests.
 	/// </summary>
 	public CQuestManager QuestManager
@@ -218,7 +226,7 @@ public class DCGameManager : CGameManager
 
 		DCGameCamera gameCamera = new GameObject("Game Camera").AddComponent<DCGameCamera>();
 		gameCamera.transform.SetParent(CGlobals.Persistent_Root.transform, false);
-		ActiveCamera = gameCamera;
+		base.ActiveCamera = gameCamera;
 		int uiLayers = (1 << LayerMask.NameToLayer(DCToggleDisplay.uiLayer)) | (1 << LayerMask.NameToLayer(DCToggleDisplay.uiWorldLayer));
 		gameCamera.UnityCamera.cullingMask = ~uiLayers;
 

@@ -57,6 +57,18 @@ public static class UnityUtils
 	}
 
 	/// <summary>
+	/// Puts the object and everything under it on the layer.
+	/// </summary>
+	public static void ChangeLayer(this GameObject go, int layer)
+	{
+		go.layer = layer;
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			go.transform.GetChild(i).gameObject.ChangeLayer(layer);
+		}
+	}
+
+	/// <summary>
 	/// The bounds that hold every renderer under go; a zero-size box at its position when it has
 	/// none.
 	/// </summary>
@@ -83,6 +95,38 @@ public static class UnityUtils
 	{
 		float u = 1f - t;
 		return (u * u) * points[0] + (2f * u * t) * points[1] + (t * t) * points[2];
+	}
+
+	/// <summary>
+	/// A smoother copy of the path: each segment is cut into pieces no longer than
+	/// maxSegmentLength, then, iterations times, every point but the two ends moves strength (0..1)
+	/// of the way to the middle of its two neighbours.
+	/// </summary>
+	public static List<Vector3> PathSmoothSimple(List<Vector3> path, float maxSegmentLength, float strength, int iterations)
+	{
+		List<Vector3> smoothed = new List<Vector3>();
+		if (path.Count == 0)
+		{
+			return smoothed;
+		}
+		smoothed.Add(path[0]);
+		for (int i = 1; i < path.Count; i++)
+		{
+			int pieces = maxSegmentLength > 0f ? Mathf.Max(1, Mathf.CeilToInt(Vector3.Distance(path[i - 1], path[i]) / maxSegmentLength)) : 1;
+			for (int j = 1; j <= pieces; j++)
+			{
+				smoothed.Add(Vector3.Lerp(path[i - 1], path[i], (float)j / pieces));
+			}
+		}
+		for (int n = 0; n < iterations; n++)
+		{
+			Vector3[] before = smoothed.ToArray();
+			for (int i = 1; i < before.Length - 1; i++)
+			{
+				smoothed[i] = Vector3.Lerp(before[i], (before[i - 1] + before[i + 1]) * 0.5f, strength);
+			}
+		}
+		return smoothed;
 	}
 
 	public static Vector3 CalculateMidpoint(Vector3 a, Vector3 b)

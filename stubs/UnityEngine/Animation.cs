@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine's Animator, Animation and their clips/states (the engine is absent here): no playback device; they keep parameters, the played state and timing the game reads back.
+// Stand-in for UnityEngine's Animator, Animation and their clips/states and events (the engine is absent here): no playback device; they keep parameters, the played state and timing the game reads back, and clips send their events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -136,16 +137,37 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A call a clip makes when its time passes `time`; see Animation for how it is sent.</summary>
+    public sealed class AnimationEvent
+    {
+        public AnimationEvent() { }
+
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+    }
+
     public class AnimationClip : Object
     {
         [SerializeField] float m_Length = 1f;
         [SerializeField] WrapMode m_WrapMode = WrapMode.Default;
+        [NonSerialized] internal AnimationEvent[] m_Events = new AnimationEvent[0];
 
         public AnimationClip() { }
 
         /// <summary>Seconds. Settable here so data files can give a clip its length.</summary>
         public float length { get { return m_Length; } set { m_Length = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
+
+        /// <summary>A copy of the events in time order (kept sorted, as Unity does); data files set them here.</summary>
+        public AnimationEvent[] events
+        {
+            get { return (AnimationEvent[])m_Events.Clone(); }
+            set { m_Events = value == null ? new AnimationEvent[0] : value.Where(e => e != null).OrderBy(e => e.time).ToArray(); }
+        }
 
         /// <summary>No curves here: sampling changes nothing.</summary>
         public void SampleAnimation(GameObject go, float time) { }
@@ -158,6 +180,8 @@ namespace UnityEngine
         internal bool m_Playing;
         internal float m_StartTime;   // Time.time when time was last 0 (at speed 1)
         internal float m_PausedTime;  // time while not playing
+        internal float m_EventTime = -1f; // the clip time up to which events were sent (-1: none yet)
+        internal bool m_EndPending;   // ran past its end; the events up to the end are still to send
         float m_Speed = 1f;
 
         internal AnimationState(Animation owner, string name, AnimationClip clip)
@@ -200,6 +224,9 @@ namespace UnityEngine
             {
                 m_PausedTime = value;
                 if (m_Playing) m_StartTime = Time.time - value / Speed0();
+                // Moving the time skips the events in between; back to 0, those at 0 are sent again.
+                m_EventTime = value > 0f ? value : -1f;
+                m_EndPending = false;
             }
         }
 
@@ -214,12 +241,19 @@ namespace UnityEngine
                 if (time < length) return true;
                 m_Playing = false;
                 m_PausedTime = 0f;
+                m_EndPending = true;
                 return false;
             }
         }
     }
 
-    /// <summary>Legacy animation player: plays named clips; a clip counts as playing until its length has passed.</summary>
+    /// <summary>
+    /// Legacy animation player: plays named clips; a clip counts as playing until its length has passed. Once a frame
+    /// (after the coroutines, before LateUpdate) each playing clip sends the events its time passed since the last
+    /// frame (events at 0 when it starts; a looping clip's each time round) to every script on this object that has
+    /// the function, with the one parameter the function takes: float, int, string, an Object or the AnimationEvent
+    /// (here a bool also takes the int, non-zero for true). Nothing is sent while the object is inactive.
+    /// </summary>
     public class Animation : Behaviour, IEnumerable
     {
         [SerializeField] AnimationClip m_Animation;
@@ -278,21 +312,54 @@ namespace UnityEngine
                 return false;
             }
             foreach (AnimationState s in States)
-                if (s != target) { s.m_Playing = false; s.m_PausedTime = 0f; }
+                if (s != target) StopState(s);
             if (!target.IsRunning) target.time = 0f;
             target.enabled = true;
+            Engine.AddAnimation(this);
             return true;
         }
 
         public void Stop()
         {
-            foreach (AnimationState s in States) { s.m_Playing = false; s.m_PausedTime = 0f; }
+            foreach (AnimationState s in States) StopState(s);
         }
 
         public void Stop(string name)
         {
             AnimationState s = this[name];
-            if (s != null) { s.m_Playing = false; s.m_PausedTime = 0f; }
+            if (s != null) StopState(s);
+        }
+
+        static void StopState(AnimationState s) { s.m_Playing = false; s.m_PausedTime = 0f; s.m_EndPending = false; }
+
+        /// <summary>Sends the events that the playing clips' time passed (Engine, once a frame); false when none plays any more.</summary>
+        internal bool SendEvents()
+        {
+            bool any = false;
+            bool active = enabled && gameObject != null && gameObject.activeInHierarchy;
+            foreach (AnimationState s in States.ToArray())
+            {
+                bool running = s.IsRunning;
+                if (!running && !s.m_EndPending) continue;
+                any |= running;
+                float now = running ? s.time : s.length;
+                float from = s.m_EventTime;
+                s.m_EventTime = now;
+                s.m_EndPending = false;
+                AnimationEvent[] events = s.clip != null ? s.clip.m_Events : new AnimationEvent[0];
+                float length = s.length;
+                if (!active || events.Length == 0 || now <= from) continue;
+                WrapMode w = s.EffectiveWrap;
+                bool repeats = (w == WrapMode.Loop || w == WrapMode.PingPong) && length > 0f;
+                int lastRound = repeats ? Mathf.FloorToInt(now / length) : 0;
+                for (int round = repeats ? Mathf.Max(0, Mathf.FloorToInt(from / length)) : 0; round <= lastRound; round++)
+                    foreach (AnimationEvent e in events)
+                    {
+                        float at = e.time + round * length;
+                        if (at > from && at <= now && !isDestroyed && gameObject.activeInHierarchy) Engine.SendAnimationEvent(gameObject, e, s.name);
+                    }
+            }
+            return any;
         }
 
         public void Rewind()

@@ -12,15 +12,16 @@ namespace UnityEngine
     /// 1. time advances by <see cref="FrameDeltaTime"/> (scaled by Time.timeScale for Time.time/deltaTime);
     /// 2. Start for enabled scripts not started yet (also those created by other Starts);
     /// 3. Update; 4. Invoke/InvokeRepeating timers that are due; 5. coroutines (yield null, WaitForSeconds, custom waits);
-    /// 6. LateUpdate; 7. WaitForEndOfFrame coroutines; 8. pending Destroy() calls that are due;
-    /// 9. a scene load asked for during the frame; 10. Input rolls the current button state into the previous one.
+    /// 6. the events of the playing animation clips (see Animation); 7. LateUpdate; 8. WaitForEndOfFrame coroutines;
+    /// 9. pending Destroy() calls that are due; 10. a scene load asked for during the frame;
+    /// 11. Input rolls the current button state into the previous one.
     /// Awake/OnEnable are sent when a script is added to an active object or its object becomes active;
     /// OnDisable when it is disabled or its object deactivated; OnDisable then OnDestroy when destroyed.
     /// Exceptions thrown by scripts are logged (Debug.LogException) and kept in <see cref="Exceptions"/>, as Unity logs and goes on.
     /// </summary>
     public static class Engine
     {
-        internal enum Phase { Idle, Start, Update, Invoke, Coroutines, LateUpdate, EndOfFrame, Destroy }
+        internal enum Phase { Idle, Start, Update, Invoke, Coroutines, Animation, LateUpdate, EndOfFrame, Destroy }
 
         /// <summary>Seconds of one frame (default 1/30 s); fixed, so runs are repeatable.</summary>
         public static float FrameDeltaTime { get; set; } = 1f / 30f;
@@ -40,6 +41,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
+        static readonly List<Animation> animations = new List<Animation>();
         static readonly List<PendingDestroy> pendingDestroys = new List<PendingDestroy>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<string> sceneOrder = new List<string>();
@@ -91,6 +93,10 @@ namespace UnityEngine
                 phase = Phase.Coroutines;
                 coroutines.RemoveAll(c => c.done);
                 foreach (Coroutine c in coroutines.ToArray()) c.Tick(false);
+
+                phase = Phase.Animation;
+                foreach (Animation a in animations.ToArray())
+                    if (a.isDestroyed || !a.SendEvents()) animations.Remove(a);
 
                 phase = Phase.LateUpdate;
                 foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -162,6 +168,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray()) c.done = true;
             coroutines.Clear();
             invokes.Clear();
+            animations.Clear();
             pendingDestroys.Clear();
             pendingScene = null;
             activeScene = "";
@@ -420,6 +427,43 @@ namespace UnityEngine
                 }
             }
             invokes.RemoveAll(e => e.cancelled);
+        }
+
+        // ================= animation events =================
+
+        /// <summary>An Animation that plays: its clips' events are sent each frame while it does.</summary>
+        internal static void AddAnimation(Animation a)
+        {
+            if (!a.isDestroyed && a.m_GameObject != null && !a.m_GameObject.isAsset && !animations.Contains(a)) animations.Add(a);
+        }
+
+        /// <summary>Calls the event's function on every script of the object that has it, with the parameter it takes.</summary>
+        internal static void SendAnimationEvent(GameObject go, AnimationEvent e, string clipName)
+        {
+            bool received = false;
+            foreach (Component c in go.components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || mb.isDestroyed) continue;
+                MethodInfo[] methods = FindMethods(mb.GetType(), e.functionName ?? "");
+                if (methods.Length == 0) continue;
+                received = true;
+                ParameterInfo[] ps = methods[0].GetParameters();
+                object[] args = ps.Length == 0 ? null : new[] { EventArgument(ps[0].ParameterType, e) };
+                try { methods[0].Invoke(mb, args); }
+                catch (TargetInvocationException x) when (x.InnerException != null) { Report(x.InnerException); }
+            }
+            if (!received) Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + clipName + "' on object '" + go.name + "' has no receiver!");
+        }
+
+        static object EventArgument(Type t, AnimationEvent e)
+        {
+            if (t == typeof(float)) return e.floatParameter;
+            if (t == typeof(int)) return e.intParameter;
+            if (t == typeof(bool)) return e.intParameter != 0;
+            if (t == typeof(string)) return e.stringParameter;
+            if (t == typeof(AnimationEvent)) return e;
+            if (t.IsInstanceOfType(e.objectReferenceParameter)) return e.objectReferenceParameter;
+            return t.IsValueType ? Activator.CreateInstance(t) : null;
         }
 
         // ================= messages =================
