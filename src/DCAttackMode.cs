@@ -7,8 +7,8 @@ using UnityEngine;
 /// A battle against the selected opponent's base. Entering it starts the battle on the server
 /// (which takes the stake), loads the opponent's battlefield and lets the player deploy the cards
 /// of the loadout (the hero cards owned), a tap on the ground deploying the next one there. The
-/// battle runs in an attack simulation; at its end the result goes to the server, the resources
-/// follow its reply and the game returns to town.
+/// battle runs in an attack simulation after the intro cutscene; after its end and the outro the
+/// result goes to the server, the resources follow its reply and the game returns to town.
 /// </summary>
 public class DCAttackMode : CGameMode
 {
@@ -74,8 +74,11 @@ public class DCAttackMode : CGameMode
 		{
 			Battle.attackerDeploymentMgr.GetDeployables().Add(new DCDeployable { identity = hero });
 		}
-		Battle.Running = true;
-		DCGameManager.Instance.StartCoroutine(WaitForTheEnd());
+		DCBattleCutscenes.PlayIntro(() =>
+		{
+			Battle.Running = true;
+			DCGameManager.Instance.StartCoroutine(WaitForTheEnd());
+		});
 		Debug.Log("DCAttackMode: attacking " + Opponent.PlayerDisplayName + " with " + Battle.attackerDeploymentMgr.GetDeployables().Count + " deployables");
 	}
 
@@ -98,6 +101,11 @@ public class DCAttackMode : CGameMode
 			yield return null;
 		}
 		Debug.Log("DCAttackMode: the battle against " + Opponent.PlayerDisplayName + " ended: " + Battle.Result);
+		DCBattleCutscenes.PlayOutro(ReportTheEnd);
+	}
+
+	private void ReportTheEnd()
+	{
 		Opponent.onEndBattleCompletedDelegate = (success, data) =>
 		{
 			if (success)

@@ -42,13 +42,15 @@ public class BattleTests
 		Input.SetTouches();
 	}
 
-	/// <summary>Attacks the first opponent of the list and waits for its battlefield.</summary>
+	/// <summary>Attacks the first opponent of the list and waits for the battle to begin after its intro.</summary>
 	DCAttackMode Attack()
 	{
 		gm.Player.OpponentManager.LastSelectedOpponent = gm.Player.OpponentManager.OpponentList[0];
 		gm.GameModeManager.ChangeGameMode(DCModeType.AttackerCombat, null);
-		Frames(5);
-		return (DCAttackMode)gm.GameModeManager.CurrentGameMode;
+		DCAttackMode mode = (DCAttackMode)gm.GameModeManager.CurrentGameMode;
+		for (int i = 0; i < 300 && (mode.Battle == null || !mode.Battle.Running); i++) Engine.RunFrame();
+		Assert.True(mode.Battle.Running);
+		return mode;
 	}
 
 	string FightToTheEnd()
@@ -67,7 +69,7 @@ public class BattleTests
 		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
 		Start();
 		Assert.Equal(first, FightToTheEnd());
-		Assert.StartsWith("Victory at 44.8", first);
+		Assert.StartsWith("Victory at 50.7", first);
 		Assert.EndsWith("SOFT_1 2280", first);
 	}
 
@@ -139,7 +141,7 @@ public class BattleTests
 	public void AFlyingUnitSteersToItsTargetAtFlightHeightAndReportsArrival()
 	{
 		Attack();
-		DCFlightNavigationDecorator flight = SpawnAt("hero_pteranodon", 14f, 3f).LookupDecorator<DCFlightNavigationDecorator>();
+		DCFlightNavigationDecorator flight = SpawnAt("hero_ptera", 14f, 3f).LookupDecorator<DCFlightNavigationDecorator>();
 		FixVector3 point = new FixVector3(12f, 0f, 1f);
 		int steps = 0;
 		do flight.MoveTowards(point); while (!flight.ArrivedAtTarget && ++steps < 60);
@@ -156,7 +158,7 @@ public class BattleTests
 		foreach (CGameEntity raptor in new[] { hurt, other })
 			raptor.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)100, DCStunDecorator.StunStyle.Freeze, raptor.Position, false);
 		hurt.LookupDecorator<DCHealthDecorator>().AddDamage(other.Id, (FixedMath.Fix64)50);
-		DCCombatDecorator support = SpawnAt("hero_pteranodon", 14f, 3f).LookupDecorator<DCCombatDecorator>();
+		DCCombatDecorator support = SpawnAt("hero_ptera", 14f, 3f).LookupDecorator<DCCombatDecorator>();
 		List<CGameEntity> targets = new List<CGameEntity>();
 		List<FixedMath.Fix64> times = new List<FixedMath.Fix64>();
 		for (int i = 0; i < 600 && targets.Count < 3; i++)
@@ -209,8 +211,9 @@ public class BattleTests
 
 		DCAttackMode mode = Attack();
 		hotspot.SendMessage("OnMouseDown");
-		Frames(5);
+		Frames(2);
 		Assert.Equal(DCCombatResult.Victory, mode.Battle.Result);
+		Frames(200);
 		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
 	}
 }
