@@ -19,6 +19,14 @@ public class DCFTUEStageDataVersion3_0 : DCDataManager<DCFTUEStageData>
 	public const int StageCompleteStep = 2;
 
 	/// <summary>
+	/// The first battle stage ("FTUE_FirstBattle") is done.
+	/// </summary>
+	public bool FirstFTUEBattleComplete
+	{
+		get { return IsStageComplete("FTUE_FirstBattle"); }
+	}
+
+	/// <summary>
 	/// The town hall upgrade stage ("FTUE_TownHallUpgrade") is done.
 	/// </summary>
 	public bool TownHallUpgradeComplete

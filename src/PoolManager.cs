@@ -4,24 +4,33 @@ using UnityEngine;
 
 /// <summary>
 /// Pools of instances by prefab: a fetched instance comes from its prefab's pool (a new one when
-/// the pool is empty), and a released one goes back to its pool.
+/// the pool is empty), and a released one goes back to its pool. The instance's IPoolSpawn
+/// components are told of both.
 /// </summary>
 public static class PoolManager
 {
 	private static Dictionary<GameObject, CGameObjectPool> pools = new Dictionary<GameObject, CGameObjectPool>();
+	private static Dictionary<GameObject, GameObject> poolParents = new Dictionary<GameObject, GameObject>();
 	private static Dictionary<GameObject, CGameObjectPool> owners = new Dictionary<GameObject, CGameObjectPool>();
 
 	public static GameObject FetchChild(GameObject prefab, Transform parent)
 	{
-		CGameObjectPool pool;
-		if (!pools.TryGetValue(prefab, out pool))
-		{
-			pool = new CGameObjectPool(prefab, parent.gameObject, 4, true);
-			pools[prefab] = pool;
-		}
-		GameObject obj = pool.Retrieve();
+		GameObject obj = Retrieve(prefab, parent);
 		obj.transform.SetParent(parent, false);
-		owners[obj] = pool;
+		Spawned(obj);
+		return obj;
+	}
+
+	/// <summary>
+	/// As above, placed at the world position and rotation.
+	/// </summary>
+	public static GameObject FetchChild(GameObject prefab, Transform parent, Vector3 position, Quaternion rotation)
+	{
+		GameObject obj = Retrieve(prefab, parent);
+		obj.transform.SetParent(parent, false);
+		obj.transform.position = position;
+		obj.transform.rotation = rotation;
+		Spawned(obj);
 		return obj;
 	}
 
@@ -31,11 +40,40 @@ public static class PoolManager
 		if (owners.TryGetValue(obj, out pool))
 		{
 			owners.Remove(obj);
+			foreach (IPoolSpawn spawn in obj.GetComponentsInChildren<IPoolSpawn>(true))
+			{
+				spawn.OnDespawn();
+			}
 			pool.Restore(obj);
 		}
 		else
 		{
 			Object.Destroy(obj);
+		}
+	}
+
+	private static GameObject Retrieve(GameObject prefab, Transform parent)
+	{
+		CGameObjectPool pool;
+		GameObject poolParent;
+		// A pool whose parent is gone (the scene it lived in was destroyed) lost its idle objects
+		// with it, so a new one is made.
+		if (!pools.TryGetValue(prefab, out pool) || !poolParents.TryGetValue(prefab, out poolParent) || poolParent == null)
+		{
+			pool = new CGameObjectPool(prefab, parent.gameObject, 4, true);
+			pools[prefab] = pool;
+			poolParents[prefab] = parent.gameObject;
+		}
+		GameObject obj = pool.Retrieve();
+		owners[obj] = pool;
+		return obj;
+	}
+
+	private static void Spawned(GameObject obj)
+	{
+		foreach (IPoolSpawn spawn in obj.GetComponentsInChildren<IPoolSpawn>(true))
+		{
+			spawn.OnSpawn();
 		}
 	}
 }

@@ -49,6 +49,14 @@ public static class UnityUtils
 	}
 
 	/// <summary>
+	/// Instantiates the prefab under parent, giving the new object's component T.
+	/// </summary>
+	public static T InstantiateAsChild<T>(GameObject prefab, GameObject parent) where T : Component
+	{
+		return InstantiateAsChild(prefab, parent).GetComponent<T>();
+	}
+
+	/// <summary>
 	/// Instantiates the prefab as a child of this transform.
 	/// </summary>
 	public static GameObject InstantiateAsChild(this Transform parent, GameObject prefab)
@@ -156,5 +164,59 @@ public static class UnityUtils
 			return value >= max ? 1f : 0f;
 		}
 		return Mathf.Clamp01((value - min) / (max - min));
+	}
+
+	/// <summary>
+	/// Where a 0..1 value lies between min and max (the inverse of GetNormalizedValue).
+	/// </summary>
+	public static float GetUnnormalizedValue(float value, float min, float max)
+	{
+		return min + value * (max - min);
+	}
+
+	/// <summary>
+	/// The first object named name under root (not root itself), depth first; inactive objects
+	/// and their children are searched only with includeInactive. Null when there is none.
+	/// </summary>
+	public static GameObject FindChildRecursive(GameObject root, string name, bool includeInactive)
+	{
+		if (root == null)
+		{
+			return null;
+		}
+		foreach (Transform child in root.transform)
+		{
+			if (!includeInactive && !child.gameObject.activeSelf)
+			{
+				continue;
+			}
+			if (child.name == name)
+			{
+				return child.gameObject;
+			}
+			GameObject found = FindChildRecursive(child.gameObject, name, includeInactive);
+			if (found != null)
+			{
+				return found;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The component T of the first object named name under root; null when there is none.
+	/// </summary>
+	public static T FindChildRecursive<T>(GameObject root, string name, bool includeInactive) where T : Component
+	{
+		GameObject found = FindChildRecursive(root, name, includeInactive);
+		return found != null ? found.GetComponent<T>() : null;
+	}
+
+	/// <summary>
+	/// A smooth bump over [0, length]: 0 at both ends and 1 in the middle.
+	/// </summary>
+	public static AnimationCurve CreateAnimationBellCurve(float length)
+	{
+		return new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(length * 0.5f, 1f, 0f, 0f), new Keyframe(length, 0f, 0f, 0f));
 	}
 }

@@ -21,4 +21,10 @@ namespace DarkTonic.MasterAudio
 			Debug.Log("MasterAudio: stop " + soundGroupName);
 		}
 	}
+
+	/// <summary>Marks a string field as naming a sound group (the inspector offers the groups).</summary>
+	[System.AttributeUsage(System.AttributeTargets.Field)]
+	public class SoundGroupAttribute : PropertyAttribute
+	{
+	}
 }

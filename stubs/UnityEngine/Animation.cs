@@ -62,7 +62,25 @@ namespace UnityEngine
 
         // ---- parameters ----
 
+        [NonSerialized] Dictionary<int, float> m_Floats = new Dictionary<int, float>();
+        [NonSerialized] Dictionary<int, int> m_Ints = new Dictionary<int, int>();
+        [NonSerialized] Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
+
+        /// <summary>Playback speed of every layer.</summary>
+        public float speed { get { return m_Speed; } set { m_Speed = value; } }
+
         public void SetTrigger(int id) { m_Triggers.Add(id); }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { m_Triggers.Remove(id); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+
+        // A parameter never set reads as its type's default, as an undeclared one would.
+        public void SetFloat(int id, float value) { m_Floats[id] = value; }
+        public float GetFloat(int id) { float v; return m_Floats.TryGetValue(id, out v) ? v : 0f; }
+        public void SetInteger(int id, int value) { m_Ints[id] = value; }
+        public int GetInteger(int id) { int v; return m_Ints.TryGetValue(id, out v) ? v : 0; }
+        public void SetBool(int id, bool value) { m_Bools[id] = value; }
+        public bool GetBool(int id) { bool v; return m_Bools.TryGetValue(id, out v) && v; }
 
         /// <summary>Stand-in only: whether a trigger is set and not yet reset.</summary>
         public bool IsTriggerSet(int id) { return m_Triggers.Contains(id); }
