@@ -23,6 +23,8 @@ public class DCAttackMode : CGameMode
 
 	public DCAttackSimulation Battle { get; private set; }
 
+	public DCUIRageMeter RageMeter { get; private set; }
+
 	private CSimulation townSimulation;
 
 	/// <summary>
@@ -74,9 +76,12 @@ public class DCAttackMode : CGameMode
 		{
 			Battle.attackerDeploymentMgr.GetDeployables().Add(new DCDeployable { identity = hero });
 		}
+		Battle.ProjectileManager.onProjectileCreated += SpawnProjectileView;
 		DCBattleCutscenes.PlayIntro(() =>
 		{
 			Battle.Running = true;
+			RageMeter = UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab("UI_RageMeter"), CGlobals.UI_Root).GetComponent<DCUIRageMeter>();
+			RageMeter.HandleSoftMaxEnergyChanged(Battle.Energy, Battle.Stage.energyMax);
 			DCGameManager.Instance.StartCoroutine(WaitForTheEnd());
 		});
 		Debug.Log("DCAttackMode: attacking " + Opponent.PlayerDisplayName + " with " + Battle.attackerDeploymentMgr.GetDeployables().Count + " deployables");
@@ -94,12 +99,37 @@ public class DCAttackMode : CGameMode
 		}
 	}
 
+	/// <summary>
+	/// The attacker's view fires the projectile's view from its spawner (unless the spawner is
+	/// fired by hand).
+	/// </summary>
+	private void SpawnProjectileView(DCProjectile projectile)
+	{
+		CViewEntity view = DCGameManager.Instance.ViewState.FindViewEntity(DCGameManager.Instance.GameState.GetEntity(projectile.attackerId));
+		DCProjectileViewSpawner spawner = view != null ? view.RootGameObject.GetComponentInChildren<DCProjectileViewSpawner>() : null;
+		if (spawner != null && !spawner.ignoreFireSpawn)
+		{
+			spawner.Spawn(projectile);
+		}
+	}
+
+	/// <summary>
+	/// The rage meter follows the energy and its regeneration until the battle's end.
+	/// </summary>
 	private IEnumerator WaitForTheEnd()
 	{
+		int shown = Battle.Energy;
 		while (Battle.Running)
 		{
+			if (Battle.Energy != shown)
+			{
+				shown = Battle.Energy;
+				RageMeter.HandleEnergyChanged(shown, Battle.Stage.energyMax, false);
+			}
+			RageMeter.RegenProgress = (float)Battle.EnergyRegenProgress;
 			yield return null;
 		}
+		Object.Destroy(RageMeter.gameObject);
 		Debug.Log("DCAttackMode: the battle against " + Opponent.PlayerDisplayName + " ended: " + Battle.Result);
 		DCBattleCutscenes.PlayOutro(ReportTheEnd);
 	}

@@ -49,6 +49,14 @@ public class DCAttackSimulation : DCCombatSimulation
 
 	public DCCombatResult? Result { get; private set; }
 
+	/// <summary>
+	/// How far (0 to 1) the next point of energy has come.
+	/// </summary>
+	public Fix64 EnergyRegenProgress
+	{
+		get { return Fix64.One - (nextEnergy - Time) / (Fix64)Stage.secondsPerEnergy; }
+	}
+
 	private List<CGameEntity> deployed = new List<CGameEntity>();
 	private Fix64 nextEnergy;
 

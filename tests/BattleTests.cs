@@ -57,8 +57,14 @@ public class BattleTests
 	{
 		DCAttackMode mode = Attack();
 		Tap(new Vector3(8f, 0f, 4f));
-		int frames = 0;
-		while (gm.GameModeManager.CurrentGameMode == mode && frames++ < 4000) Engine.RunFrame();
+		Assert.Equal("6", mode.RageMeter.energyLabel.text);
+		int frames = 0, projectileViews = 0;
+		while (gm.GameModeManager.CurrentGameMode == mode && frames++ < 4000)
+		{
+			Engine.RunFrame();
+			projectileViews = System.Math.Max(projectileViews, CGlobals.World_Root.GetComponentsInChildren<Velnonor.Client.DCProjectileView>().Length);
+		}
+		Assert.True(projectileViews > 0);
 		return mode.Battle.Result + " at " + mode.Battle.Time + ", SOFT_1 " + gm.Player.ResourceManager.GetResource("SOFT_1").GetAmount();
 	}
 
