@@ -205,6 +205,12 @@ public class BattleTests
 		Frames(5);
 		Assert.Empty(projectiles.GetProjectiles());
 		Assert.Equal(280, (int)pack[3].LookupDecorator<DCHealthDecorator>().Health);
+
+		// The large flyer takes up two of the splash's three hits.
+		CGameEntity[] mixed = { SpawnAt("hero_ptera", 3f, 3f), SpawnAt("hero_raptor", 3.5f, 3f), SpawnAt("hero_raptor", 2.5f, 3f) };
+		projectiles.CreateProjectile(DCProjectileManager.ProjectileId.Splash, tower.Id, new DamageStats { damage = (FixedMath.Fix64)10 }, (FixedMath.Fix64)0.05f, mixed[1].Id, mixed[1].Position);
+		Frames(3);
+		Assert.Equal(2, System.Array.FindAll(mixed, unit => unit.LookupDecorator<DCHealthDecorator>().Health < unit.LookupDecorator<DCHealthDecorator>().MaxHealth.value).Length);
 	}
 
 	[Fact]
