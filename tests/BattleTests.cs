@@ -29,19 +29,6 @@ public class BattleTests
 		for (int i = 0; i < count; i++) Engine.RunFrame();
 	}
 
-	void Tap(Vector3 point)
-	{
-		gm.ActiveCamera.Position = new Vector3(point.x, 20f, point.z - 10f);
-		gm.ActiveCamera.Rotation = Quaternion.Euler(60f, 0f, 0f);
-		Vector3 viewport = gm.ActiveCamera.UnityCamera.WorldToViewportPoint(point);
-		Vector2 position = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
-		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = position });
-		Frames(1);
-		Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = position });
-		Frames(1);
-		Input.SetTouches();
-	}
-
 	/// <summary>Attacks the first opponent of the list and waits for the battle to begin after its intro.</summary>
 	DCAttackMode Attack()
 	{
@@ -56,7 +43,7 @@ public class BattleTests
 	string FightToTheEnd()
 	{
 		DCAttackMode mode = Attack();
-		Tap(new Vector3(8f, 0f, 4f));
+		TestUtil.Tap(gm, new Vector3(8f, 0f, 4f));
 		Assert.Equal("6", mode.RageMeter.energyLabel.text);
 		int frames = 0, projectileViews = 0;
 		while (gm.GameModeManager.CurrentGameMode == mode && frames++ < 4000)

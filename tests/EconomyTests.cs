@@ -48,20 +48,6 @@ public class EconomyTests
 		return gm.ViewState.FindViewEntity(Entity(id)).RootGameObject.GetComponentInChildren<CUICountdownWidget>(true);
 	}
 
-	/// <summary>A tap on the ground point, through the game camera, as the device feeds a touch.</summary>
-	void Tap(Vector3 point)
-	{
-		gm.ActiveCamera.Position = new Vector3(point.x, 20f, point.z - 10f);
-		gm.ActiveCamera.Rotation = Quaternion.Euler(60f, 0f, 0f);
-		Vector3 viewport = gm.ActiveCamera.UnityCamera.WorldToViewportPoint(point);
-		Vector2 position = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
-		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = position });
-		Frames(1);
-		Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = position });
-		Frames(1);
-		Input.SetTouches();
-	}
-
 	[Fact]
 	public void BeginSpendsTheCostsFiresTheStartedEventsAndShowsTheCountdown()
 	{
@@ -190,11 +176,11 @@ public class EconomyTests
 
 		// Too full: the storage holds no more.
 		gm.Player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "SOFT_2", 5000 } });
-		Tap(new Vector3(5f, 0f, 13f));
+		TestUtil.Tap(gm, new Vector3(5f, 0f, 13f));
 		Assert.Empty(drops);
 		gm.Player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "SOFT_2", 2000 } });
 
-		Tap(new Vector3(5f, 0f, 13f));
+		TestUtil.Tap(gm, new Vector3(5f, 0f, 13f));
 		Assert.Equal(new[] { "SOFT_2 120" }, drops);
 		Assert.Equal(1, collected);
 		Assert.Equal(8, gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).resourcesDisplay.GetComponentsInChildren<DCUIResourceGatherItem>().Length);
@@ -203,7 +189,7 @@ public class EconomyTests
 		Assert.False(collection.iconObject.activeSelf);
 
 		// Not ready: a tap does nothing.
-		Tap(new Vector3(5f, 0f, 13f));
+		TestUtil.Tap(gm, new Vector3(5f, 0f, 13f));
 		Assert.Single(drops);
 	}
 
