@@ -1,6 +1,7 @@
 // The start: does the engine's part for the game's scripts. It registers the first scene (the 2D
-// UI root with its camera and one GameObject holding DCGameManager, as the scene would), loads it
-// and runs frames for the game time asked (seconds, default 5), with the log on standard output.
+// UI root with its camera, one GameObject holding DCGameManager and the developer hotspot, as the
+// scene would) and the unload scene, loads the first and runs frames for the game time asked
+// (seconds, default 5), with the log on standard output.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -11,8 +12,14 @@ public static class Program
 	public const string FirstScene = "Start";
 
 	/// <summary>
-	/// Registers the first scene (the 2D UI root with its camera, and the game manager) and loads
-	/// it, as the engine does when the game starts.
+	/// The scene that tears the game down and loads the first scene again.
+	/// </summary>
+	public const string UnloadScene = "AppUnload";
+
+	/// <summary>
+	/// Registers the first scene (the 2D UI root with its camera, the game manager, and the
+	/// developer hotspot off the battlefield's corner, where no deployment tap lands) and the unload
+	/// scene, and loads the first, as the engine does when the game starts.
 	/// </summary>
 	public static void LoadFirstScene()
 	{
@@ -24,7 +31,12 @@ public static class Program
 			uiCamera.transform.SetParent(uiRoot.transform, false);
 			uiCamera.cullingMask = 1 << uiRoot.layer;
 			new GameObject("GameManager").AddComponent<DCGameManager>();
+			GameObject hotspot = new GameObject("Developer Hotspot");
+			hotspot.transform.position = new Vector3(-2f, 0f, -2f);
+			hotspot.AddComponent<BoxCollider>();
+			hotspot.AddComponent<DCDeveloperHotspot>();
 		});
+		Engine.RegisterScene(UnloadScene, () => new GameObject("AppUnload").AddComponent<DCAppUnload>().loadSceneName = FirstScene);
 		SceneManager.LoadScene(FirstScene);
 	}
 

@@ -68,6 +68,12 @@ public class DCGameManager : CGameManager
 	public AnalyticsManager AnalyticsManager { get; private set; }
 
 	/// <summary>
+	/// The platform's store: the App Store on an iPhone, else Google Play, or the Amazon Appstore
+	/// when the manifest's "amazon_appstore" is set.
+	/// </summary>
+	public KFFIAPManager IAPManager { get; private set; }
+
+	/// <summary>
 	/// The pathfinding graphs over the building grid.
 	/// </summary>
 	public CPathfinding Pathfinding { get; private set; }
@@ -122,8 +128,8 @@ public class DCGameManager : CGameManager
 	/// <summary>
 	/// Loads the roots and the settings, creates the data managers (each registers with the
 	/// LoadingManager), reads the prefab manifest, starts the ground splats and blob shadows
-	/// with their atlases, and starts the sign-in, the local notifications and the memory
-	/// manager. The data itself loads from Start.
+	/// with their atlases, and starts the sign-in, the local notifications, the memory manager and
+	/// the platform's store. The data itself loads from Start.
 	/// </summary>
 	protected override void Awake()
 	{
@@ -159,6 +165,18 @@ public class DCGameManager : CGameManager
 		FB.Init();
 		LORNETIASingleton<DCLocalNotificationManager>.GetInstance();
 		LORNETIASingleton<LORNETIAMemoryManager>.GetInstance();
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			IAPManager = gameObject.AddComponent<DinoIAPManagerIOS>();
+		}
+		else if (KFFCSUtils.GetManifestKeyBool("amazon_appstore"))
+		{
+			IAPManager = gameObject.AddComponent<DinoIAPManagerAndroidAmazon>();
+		}
+		else
+		{
+			IAPManager = gameObject.AddComponent<DinoIAPManagerAndroidGoogle>();
+		}
 	}
 
 	/// <summary>
@@ -260,11 +278,30 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// Loads every registered data manager and waits until all have loaded, then logs in and
-	/// loads the player from the server's reply.
+	/// Waits for the expansion file (the start stops when it can't be had), loads every
+	/// registered data manager and waits until all have loaded, then logs in and loads the player
+	/// from the server's reply.
 	/// </summary>
 	private IEnumerator Start()
 	{
+		bool? obbReady = null;
+		new GameObject("OBB Downloader").AddComponent<KFFOBBDownloader>().DownloadOBB((success, error) =>
+		{
+			obbReady = success;
+			if (!success)
+			{
+				Debug.LogError("DCGameManager: no expansion file: " + error);
+			}
+		});
+		while (obbReady == null)
+		{
+			yield return null;
+		}
+		if (!obbReady.Value)
+		{
+			yield break;
+		}
+
 		LoadingManager loadingManager = Singleton<LoadingManager>.Instance;
 		loadingManager.LoadAll();
 		while (!loadingManager.IsLoaded)

@@ -203,14 +203,12 @@ public class BattleTests
 	[Fact]
 	public void TheDeveloperHotspotWinsInAttackModeAndRefusesElsewhere()
 	{
-		DCDeveloperHotspot hotspot = new GameObject("Hotspot").AddComponent<DCDeveloperHotspot>();
-		hotspot.SendMessage("OnMouseDown");
-		Frames(2);
+		Vector3 hotspot = GameObject.Find("Developer Hotspot").transform.position;
+		TestUtil.Tap(gm, hotspot);
 		Assert.Equal("You can only do this from Attack Mode!", gm.UIManager.GetScreen<CUIGameMessageScreen>("GameMessage").messageLabel.text);
 
 		DCAttackMode mode = Attack();
-		hotspot.SendMessage("OnMouseDown");
-		Frames(2);
+		TestUtil.Tap(gm, hotspot);
 		Assert.Equal(DCCombatResult.Victory, mode.Battle.Result);
 		Frames(200);
 		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);

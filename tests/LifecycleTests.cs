@@ -40,8 +40,7 @@ public class LifecycleTests
 		LoadingManager oldLoading = Singleton<LoadingManager>.Instance;
 		Watch();
 
-		DCAppUnload unload = new GameObject("AppUnload").AddComponent<DCAppUnload>();
-		unload.loadSceneName = Program.FirstScene;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Program.UnloadScene);
 		for (int i = 0; i < 300 && (DCGameManager.Instance == null || DCGameManager.Instance == first || DCGameManager.Instance.GameModeManager.CurrentGameMode == null); i++) Frames(1);
 		Frames(5);
 
@@ -112,32 +111,28 @@ public class LifecycleTests
 	}
 
 	[Fact]
-	public void OBBDownloadFetchesTheMainFileWhenTheManifestAsksAndReportsMissingStorage()
+	public void TheStartWaitsForTheExpansionFileWhenTheManifestAsksAndStopsWithoutStorage()
 	{
 		string manifest = Path.Combine(Application.streamingAssetsPath, KFFCSUtils.ManifestPath);
 		string shipped = File.ReadAllText(manifest);
 		string storage = GooglePlayDownloader.ExternalStorage;
 		string device = Path.Combine(Path.GetTempPath(), "obb-" + Guid.NewGuid().ToString("N"));
-		List<string> results = new List<string>();
-		Action<bool, string> done = (success, error) => results.Add(success + " " + error);
+		Watch();
 		try
 		{
-			new GameObject("OBB").AddComponent<KFFOBBDownloader>().DownloadOBB(done);
-			Assert.Equal(new[] { "True " }, results);
-
 			File.WriteAllText(manifest, "{ \"support_obb\": true }");
 			GooglePlayDownloader.ExternalStorage = device;
-			KFFOBBDownloader downloader = new GameObject("OBB").AddComponent<KFFOBBDownloader>();
-			downloader.DownloadOBB(done);
-			Assert.Single(results);
-			Frames(20);
-			Assert.Equal(new[] { "True ", "True " }, results);
+			DCGameManager gm = TestUtil.StartGame();
 			Assert.True(File.Exists(GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath())));
-			Assert.True(downloader == null);
+			Assert.True(log.IndexOf("GooglePlayDownloader: main expansion file fetched") < log.FindIndex(line => line.StartsWith("DCGameManager: data loaded")));
+			Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
 
+			Engine.Reset();
+			GameServer.Server.Reset();
 			GooglePlayDownloader.ExternalStorage = null;
-			new GameObject("OBB").AddComponent<KFFOBBDownloader>().DownloadOBB(done);
-			Assert.Equal("False External storage is not available!", results[2]);
+			gm = TestUtil.StartGame();
+			Assert.Contains("DCGameManager: no expansion file: External storage is not available!", log);
+			Assert.Null(gm.GameModeManager.CurrentGameMode);
 		}
 		finally
 		{
@@ -148,23 +143,23 @@ public class LifecycleTests
 	}
 
 	[Fact]
-	public void EachStoreListsTheProductsAndItsUnpaidPurchaseGrantsNothing()
+	public void TheStoreFromTheStripListsThePlatformsPackagesAndItsUnpaidPurchaseGrantsNothing()
 	{
 		DCGameManager gm = TestUtil.StartGame();
-		BillingService.Purchases.Clear();
-		string[] products = { "gems_small", "gems_medium", "gems_large", "gems_medium_sale", "gems_large_bonus", "gems_weekend", "starter_pack" };
-		List<bool> paid = new List<bool>();
-		foreach (Type platform in new[] { typeof(DinoIAPManagerAndroidAmazon), typeof(DinoIAPManagerAndroidGoogle), typeof(DinoIAPManagerIOS) })
-		{
-			KFFIAPManager store = (KFFIAPManager)new GameObject("Store").AddComponent(platform);
-			Frames(2);
-			Assert.Equal(products.Select(id => "com.standin.game." + id), store.Products.Select(data => data.ProductID));
-			store.Purchase("com.standin.game.gems_large", paid.Add);
-		}
 		Frames(5);
+		BillingService.Purchases.Clear();
+		gm.EntityInteractionController.Select(gm.ViewState.FindViewEntity(gm.GameState.GetEntity("bldg_lumbermill_0")));
+		Frames(1);
+		gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).transform.Find("InteractStrip").GetChild(0).Find("Store").SendMessage("OnClick");
+		Frames(2);
+		Transform[] rows = ((DCUIStoreScreen)gm.UIManager.TopScreen()).rows.transform.Cast<Transform>().ToArray();
+		Assert.Equal(new[] { "Handful of Gems 0.99", "Pouch of Gems 4.99", "Chest of Gems 9.99", "Pouch of Gems (Sale) 4.99", "Chest of Gems (Bonus) 9.99", "Weekend Gems 1.99", "Starter Pack 2.99" },
+			rows.Select(row => row.Find("Name").GetComponent<UILabel>().text + " " + row.Find("Price").GetComponent<UILabel>().text));
 
-		Assert.Equal(new[] { false, false, false }, paid);
-		Assert.Equal(new[] { "Amazon Appstore: com.standin.game.gems_large", "Google Play: com.standin.game.gems_large", "App Store: com.standin.game.gems_large" }, BillingService.Purchases);
+		rows[2].Find("Buy").SendMessage("OnClick");
+		Frames(2);
+		Assert.Equal(new[] { "Google Play: com.standin.game.gems_large" }, BillingService.Purchases);
+		Assert.Equal("The purchase was not paid", gm.UIManager.GetScreen<CUIGameMessageScreen>("GameMessage").messageLabel.text);
 		Assert.Equal(100, gm.Player.ResourceManager.GetResource("HARD_1").GetAmount());
 		Assert.Equal(100L, Convert.ToInt64(((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["resources"])["HARD_1"]));
 	}

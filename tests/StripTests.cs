@@ -135,6 +135,43 @@ public class StripTests
 	}
 
 	[Fact]
+	public void TheUpgradeFormPaysTheMissingResourcesOrTheWholeLevelInGemsWhenThePlayerHasThem()
+	{
+		foreach (string[] spend in new[] { new[] { "SOFT_3", "-990" }, new[] { "HARD_1", "-60" } })
+		{
+			Multiplayer.Multiplayer.AddResource(SessionManager.Instance.theSession, spend[0], int.Parse(spend[1]), (ok, data) => gm.Player.ResourceManager.UpdateResourcesFromDict(TFUtils.LoadDict(data, "updated_resources")));
+		}
+		System.Func<string, DCUIEntityInfoScreen> form = id =>
+		{
+			Select(id);
+			Click("Upgrade");
+			return (DCUIEntityInfoScreen)gm.UIManager.TopScreen();
+		};
+
+		// 40 of the mill's 50 SOFT_3 are missing: 4 of its 40 gems.
+		DCUIEntityInfoScreen info = form("bldg_lumbermill_0");
+		Assert.Equal("HARD_1: 4", info.skipCostLabel.text);
+		info.upgradeButton.SendMessage("OnClick");
+		Frames(3);
+		Assert.True(gm.Player.BuildingUpgradeManager.GetUpgradeJob("bldg_lumbermill_0").UpgradeInProgress);
+		Assert.Equal(new[] { 0, 36 }, new[] { "SOFT_3", "HARD_1" }.Select(type => gm.Player.ResourceManager.GetResource(type).GetAmount()));
+
+		info = form("bldg_gate_0");
+		Assert.Equal("HARD_1: 35", info.instantCostLabel.text);
+		info.instantButton.SendMessage("OnClick");
+		Frames(3);
+		Assert.Equal(2, Entity("bldg_gate_0").CurrentUpgradeLevel);
+
+		// The tower's 40 gems are more than the 1 left: told, and nothing is spent.
+		form("bldg_tower_0").instantButton.SendMessage("OnClick");
+		Frames(3);
+		Assert.Equal("Not enough gems", gm.UIManager.GetScreen<CUIGameMessageScreen>("GameMessage").messageLabel.text);
+		Assert.Equal(1, Entity("bldg_tower_0").CurrentUpgradeLevel);
+		Assert.Equal(1, gm.Player.ResourceManager.GetResource("HARD_1").GetAmount());
+		Assert.Equal(1L, System.Convert.ToInt64(((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["resources"])["HARD_1"]));
+	}
+
+	[Fact]
 	public void EditorDowngradesClonesAndRemoves()
 	{
 		gm.GameModeManager.ChangeGameMode(DCModeType.Editor, null);

@@ -41,6 +41,27 @@ namespace UnityEngine
             return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
         }
 
+        /// <summary>Whether the ray meets the box; distance: along the ray to where it enters (0 from inside).</summary>
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float near = 0f, far = float.PositiveInfinity;
+            Vector3 mn = min, mx = max;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i];
+                if (d == 0f)
+                {
+                    if (o < mn[i] || o > mx[i]) far = -1f;
+                    continue;
+                }
+                float t1 = (mn[i] - o) / d, t2 = (mx[i] - o) / d;
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
+        }
+
         public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
         public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }

@@ -18,6 +18,9 @@ namespace UnityEngine
         public PhysicMaterial material { get { return m_Material; } set { m_Material = value; } }
 
         internal virtual Bounds LocalBounds { get { return new Bounds(); } }
+
+        /// <summary>The world-space box around the collider.</summary>
+        public Bounds bounds { get { return Renderer.TransformBounds(transform.localToWorldMatrix, LocalBounds); } }
     }
 
     public class BoxCollider : Collider

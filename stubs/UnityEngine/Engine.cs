@@ -10,7 +10,7 @@ namespace UnityEngine
     /// <summary>
     /// The frame loop that the host (or a test) drives. One <see cref="RunFrame"/>:
     /// 1. time advances by <see cref="FrameDeltaTime"/> (scaled by Time.timeScale for Time.time/deltaTime);
-    /// 2. Start for enabled scripts not started yet (also those created by other Starts);
+    /// 2. Start for enabled scripts not started yet (also those created by other Starts); OnMouseDown under a new press;
     /// 3. Update; 4. Invoke/InvokeRepeating timers that are due; 5. coroutines (yield null, WaitForSeconds, custom waits);
     /// 6. the events of the playing animation clips (see Animation); 7. LateUpdate; 8. WaitForEndOfFrame coroutines;
     /// 9. pending Destroy() calls that are due; 10. a scene load asked for during the frame;
@@ -84,6 +84,7 @@ namespace UnityEngine
                 RunStarts();
 
                 phase = Phase.Update;
+                SendMouseDown();
                 foreach (MonoBehaviour mb in behaviours.ToArray())
                     if (Ticking(mb)) Send(mb, "Update");
 
@@ -135,6 +136,34 @@ namespace UnityEngine
             double end = Time.timeD + seconds - 1e-6;
             int guard = 0;
             do RunFrame(); while (Time.timeD < end && ++guard < 10000000);
+        }
+
+        /// <summary>
+        /// A new press (the left mouse button, or a first touch, which the engine takes as the mouse
+        /// on a device) sends OnMouseDown to the nearest enabled collider that a camera sees under it.
+        /// </summary>
+        static void SendMouseDown()
+        {
+            Vector2 press;
+            if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began) press = Input.GetTouch(0).position;
+            else if (Input.GetMouseButtonDown(0)) press = Input.mousePosition;
+            else return;
+            Collider hit = null;
+            float nearest = float.PositiveInfinity, distance;
+            foreach (Camera camera in Object.FindObjectsOfType<Camera>())
+            {
+                if (!camera.enabled) continue;
+                Vector3 viewport = new Vector3(press.x / Screen.width, press.y / Screen.height, 0f);
+                Vector3 origin = camera.ViewportToWorldPoint(viewport);
+                Ray ray = new Ray { origin = origin, direction = camera.ViewportToWorldPoint(viewport + Vector3.forward) - origin };
+                foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+                    if (collider.enabled && (camera.cullingMask & (1 << collider.gameObject.layer)) != 0 && collider.bounds.IntersectRay(ray, out distance) && distance < nearest)
+                    {
+                        hit = collider;
+                        nearest = distance;
+                    }
+            }
+            if (hit != null) SendMessageTo(hit.gameObject, "OnMouseDown", null);
         }
 
         static bool Ticking(MonoBehaviour mb) { return !mb.isDestroyed && mb.m_Started && mb.m_OnEnableSent; }
