@@ -62,4 +62,12 @@ public class CUIScreen : MonoBehaviour
 	{
 		popCompleteCallback(this);
 	}
+
+	/// <summary>
+	/// Closes the screen, with those above it (its close button calls this).
+	/// </summary>
+	public void Close()
+	{
+		DCGameManager.Instance.UIManager.QueuePopTo(Id, true);
+	}
 }

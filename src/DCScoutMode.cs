@@ -2,9 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A look at the selected opponent's base before a battle: its layout comes with the server's
-/// battle start (a scout costs nothing) and is loaded on the opponent's battlefield, and unless
-/// the opponent is only to visit the attack on it follows; back to town when the server refuses.
+/// A look at the selected opponent's base before a battle, once the screens over the town HUD
+/// close: its layout comes with the server's battle start (a scout costs nothing) and is loaded on
+/// the opponent's battlefield, and unless the opponent is only to visit the attack on it follows;
+/// back to town when the server refuses.
 /// </summary>
 public class DCScoutMode : CGameMode
 {
@@ -20,6 +21,7 @@ public class DCScoutMode : CGameMode
 	{
 		base.Enter(modeData);
 		ChangeSubstate(new CGameModeSubstate());
+		DCGameManager.Instance.UIManager.QueuePopTo(DCUIScreen.TownHUD, false);
 		Opponent = DCGameManager.Instance.Player.OpponentManager.LastSelectedOpponent;
 		Opponent.onStartBattleCompletedDelegate = OnScouted;
 		Opponent.StartBattle(true, false, true);

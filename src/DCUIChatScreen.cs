@@ -1,13 +1,15 @@
 using System;
 
 /// <summary>
-/// The chat ("Chat"): a line for each message of the channel, old and new.
+/// The chat ("Chat"): a line for each message of the channel, old and new, and the input field
+/// whose text the send button sends as the player.
 /// </summary>
 public class DCUIChatScreen : CUIScreen
 {
 	public const string itemPrefabName = "Chat_Item";
 
 	public UITable lines;
+	public UIInput input;
 
 	public override void Setup()
 	{
@@ -23,6 +25,15 @@ public class DCUIChatScreen : CUIScreen
 	{
 		UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab(itemPrefabName), lines.gameObject).GetComponent<DCUIChatItem>().Populate(entry);
 		lines.Reposition();
+	}
+
+	/// <summary>
+	/// Sends the input's text and clears it (the send button calls this).
+	/// </summary>
+	public void Send()
+	{
+		Singleton<CChatManager>.Instance.SendChatMessage(input.value);
+		input.value = "";
 	}
 
 	private void OnDestroy()

@@ -2,7 +2,8 @@ using System;
 
 /// <summary>
 /// A debug list ("OpponentList") of the local opponents, whose cards start a battle against
-/// them, and of the world map's node templates.
+/// them, and of the world map's node templates (those of the zone selected on the map zones
+/// screen, once one is).
 /// </summary>
 public class DCUIOpponentListScreen : CUIScreen
 {
@@ -20,9 +21,13 @@ public class DCUIOpponentListScreen : CUIScreen
 				UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab("LocalOpponent_Card"), opponents.gameObject).GetComponent<DCUILocalOpponentCard>().Setup((DCLocalOpponentData)opponent, this);
 			}
 		}
+		string zone = DCGameManager.Instance.UIManager.GetScreen<DCUIMapZonesScreen>("MapZones").SelectedZone;
 		foreach (DCMapNodeTemplateData template in DCGameManager.Instance.MiscDataManager.GetDataManager<DCMapNodeTemplateDataManager>().Templates)
 		{
-			UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab("MapNode_Card"), nodes.gameObject).GetComponent<DCUIMapNodeCard>().Setup(template, this);
+			if (zone == null || template.Zone == zone)
+			{
+				UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab("MapNode_Card"), nodes.gameObject).GetComponent<DCUIMapNodeCard>().Setup(template, this);
+			}
 		}
 		base.PushScreen(info, pushCompleteCallback);
 	}

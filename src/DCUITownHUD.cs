@@ -75,4 +75,44 @@ public class DCUITownHUD : CUIScreen
 		info.Add("filter", filter);
 		DCGameManager.Instance.UIManager.QueuePush(DCUIBattleLogScreen.UI_SCREEN_ID, DCUIBattleLogScreen.UI_SCREEN_ID, info);
 	}
+
+	/// <summary>
+	/// Opens the leaderboard (the HUD's Leaderboards button).
+	/// </summary>
+	public void ShowLeaderboards()
+	{
+		DCGameManager.Instance.UIManager.QueuePush("Leaderboards", "Leaderboards", null);
+	}
+
+	/// <summary>
+	/// Opens the chat (the HUD's Chat button).
+	/// </summary>
+	public void ShowChat()
+	{
+		DCGameManager.Instance.UIManager.QueuePush("Chat", "Chat", null);
+	}
+
+	/// <summary>
+	/// Opens the language selection (the HUD's LanguageSelection button).
+	/// </summary>
+	public void ShowLanguageSelection()
+	{
+		DCGameManager.Instance.UIManager.QueuePush("LanguageSelection", "LanguageSelection", null);
+	}
+
+	/// <summary>
+	/// Opens the world map's zones (the HUD's MapZones button).
+	/// </summary>
+	public void ShowMapZones()
+	{
+		DCGameManager.Instance.UIManager.QueuePush("MapZones", "MapZones", null);
+	}
+
+	/// <summary>
+	/// Opens the developers' opponent list (the HUD's OpponentList button).
+	/// </summary>
+	public void ShowOpponentList()
+	{
+		DCGameManager.Instance.UIManager.QueuePush("OpponentList", "OpponentList", null);
+	}
 }
