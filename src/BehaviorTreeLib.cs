@@ -44,11 +44,12 @@ namespace BehaviorTreeLib
 	/// Builds behaviour trees from their leaves' names: a tree is a selector that runs its leaves
 	/// in order until one does not fail. A leaf is a public static method of the leaves' class
 	/// taking the blackboard: an action (giving a StatusCode) or a condition (a bool, success when
-	/// true). One for the game (a <see cref="DetachedSingleton{T}"/>).
+	/// true). A decorator node, when given, wraps each leaf. One for the game (a
+	/// <see cref="DetachedSingleton{T}"/>).
 	/// </summary>
 	public class BehaviorTreeManager : DetachedSingleton<BehaviorTreeManager>
 	{
-		public Func<Blackboard, StatusCode> BuildSelector(Type leaves, IEnumerable<string> leafNames)
+		public Func<Blackboard, StatusCode> BuildSelector(Type leaves, IEnumerable<string> leafNames, Func<Func<Blackboard, StatusCode>, Func<Blackboard, StatusCode>> decorator = null)
 		{
 			List<Func<Blackboard, StatusCode>> children = new List<Func<Blackboard, StatusCode>>();
 			foreach (string leafName in leafNames)
@@ -62,6 +63,10 @@ namespace BehaviorTreeLib
 				else
 				{
 					children.Add((Func<Blackboard, StatusCode>)Delegate.CreateDelegate(typeof(Func<Blackboard, StatusCode>), method));
+				}
+				if (decorator != null)
+				{
+					children[children.Count - 1] = decorator(children[children.Count - 1]);
 				}
 			}
 			return board =>

@@ -61,10 +61,19 @@ public class BlueprintParserEntityBuildingCombat : BlueprintParserEntityBuilding
 	}
 }
 
+/// <summary>
+/// Nests attack too: each attack spawns their "Spawn Entity".
+/// </summary>
 public class BlueprintParserEntityBuildingNest : BlueprintParserEntityBuilding
 {
 	public BlueprintParserEntityBuildingNest(string id) : base(id)
 	{
+	}
+
+	protected override void PopulateData(Dictionary<string, object> dict)
+	{
+		base.PopulateData(dict);
+		AddAttackData(dict);
 	}
 }
 

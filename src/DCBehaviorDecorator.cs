@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BehaviorTreeLib;
+using FixedMath;
 
 /// <summary>
 /// A unit's behaviour tree, from its blueprint's "Behavior" (the names of DCAIAlly's actions and
@@ -18,7 +19,26 @@ public class DCBehaviorDecorator : CGameEntityDecorator
 	public override void LoadFromBlueprint(CBlueprint bp)
 	{
 		Board.Write(DCAICommon.Key_Entity, GameEntity);
-		tree = BehaviorTreeManager.Instance.BuildSelector(typeof(DCAIAlly), bp.GetDatum<List<string>>("Behavior"));
+		tree = BehaviorTreeManager.Instance.BuildSelector(typeof(DCAIAlly), bp.GetDatum<List<string>>("Behavior"), KeepCheckTimeOnFailure);
+	}
+
+	/// <summary>
+	/// DCAIAlly's searches share one check time so that a successful one delays the others; a
+	/// leaf that fails (a search that finds no one) leaves the check time as it was, and the next
+	/// search gets its turn.
+	/// </summary>
+	private static System.Func<Blackboard, StatusCode> KeepCheckTimeOnFailure(System.Func<Blackboard, StatusCode> leaf)
+	{
+		return board =>
+		{
+			Fix64 lastCheck = board.Read<Fix64>(DCAIAlly.Key_LastTargetCheckTime);
+			StatusCode status = leaf(board);
+			if (status == StatusCode.Failure)
+			{
+				board.Write(DCAIAlly.Key_LastTargetCheckTime, lastCheck);
+			}
+			return status;
+		};
 	}
 
 	/// <summary>

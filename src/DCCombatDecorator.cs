@@ -25,6 +25,14 @@ public class DCCombatDecorator : CGameEntityDecorator
 	{
 	}
 
+	/// <summary>
+	/// The battle time from which the entity may attack again.
+	/// </summary>
+	public Fix64 NextAttack
+	{
+		get { return nextAttack; }
+	}
+
 	public override void LoadFromBlueprint(CBlueprint bp)
 	{
 		UpgradeManager upgrades = DCGameManager.Instance.UpgradeManager;

@@ -169,6 +169,75 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TheNestCountsDownToEachSpawnAndItsCompysLandOnTheAttackersAndLungeAtThem()
+	{
+		gm.UIManager.QueuePush("OpponentList", "OpponentList", null);
+		Frames(2);
+		gm.UIManager.TopScreen().GetComponentInChildren<DCUILocalOpponentCard>().activateButton.SendMessage("OnClick");
+		for (int i = 0; i < 300 && !(gm.Simulation is DCAttackSimulation && ((DCAttackSimulation)gm.Simulation).Running); i++) Engine.RunFrame();
+		Animator animator = gm.ViewState.FindViewEntity(gm.GameState.GetEntitiesNamed("bldg_defendernest")[0]).GameObject.GetComponent<DCDefenderNestAnimator>().animator;
+		TestUtil.Tap(gm, new Vector3(10f, 0f, 10f));
+		Frames(2);
+		CGameEntity raptor = gm.GameState.GetEntitiesNamed("hero_raptor")[0], compy = gm.GameState.GetEntitiesNamed("enemy_compy")[0];
+		Assert.Equal(raptor.Position, compy.Position);
+		Assert.Equal(DCGlobals.GetTeamFlag(gm.GameState.GetEntitiesNamed("bldg_gate")[0]), DCGlobals.GetTeamFlag(compy));
+		DCLungeDecorator lunge = compy.LookupDecorator<DCLungeDecorator>();
+		List<string> events = new List<string>();
+		lunge.onLungeTakeoff += () => events.Add("takeoff");
+		lunge.onLungeDamageDealt += target => events.Add("hit " + target.EntityName);
+		lunge.onLungeLanded += () => events.Add("landed");
+
+		animator.ResetTrigger("spawnPrep");
+		animator.ResetTrigger("spawn");
+		Fix64 prepared = Fix64.Zero;
+		for (int i = 0; i < 300 && !animator.IsTriggerSet(Animator.StringToHash("spawn")); i++)
+		{
+			Engine.RunFrame();
+			if (prepared == Fix64.Zero && animator.IsTriggerSet(Animator.StringToHash("spawnPrep"))) prepared = gm.Simulation.Time;
+		}
+		Assert.Equal(3f, (float)(gm.Simulation.Time - prepared), 1);
+		Frames(1);
+		Assert.Equal(2, gm.GameState.GetEntitiesNamed("enemy_compy").Count);
+		Assert.Equal(new[] { "takeoff", "hit hero_raptor", "landed" }, events);
+	}
+
+	[Fact]
+	public void ThePteraIsDeployedFromItsCardAndFliesAtFlightHeightToEnrageTheRaptor()
+	{
+		DCAttackMode mode = Attack();
+		TestUtil.Tap(gm, new Vector3(8f, 0f, 4f));
+		TestUtil.Tap(gm, new Vector3(-2f, 0f, 7f));
+		Assert.Equal("3", mode.RageMeter.energyLabel.text);
+		CGameEntity raptor = gm.GameState.GetEntitiesNamed("hero_raptor")[0], ptera = gm.GameState.GetEntitiesNamed("hero_ptera")[0];
+		DCStatusEffectsDecorator effects = raptor.LookupDecorator<DCStatusEffectsDecorator>();
+		Fix64 distance = FixVector3.Distance(ptera.Position, raptor.Position);
+		for (int i = 0; i < 60 && !effects.CheckActiveEffectName("DCRageEffect"); i++) Engine.RunFrame();
+		Assert.True(effects.CheckActiveEffectName("DCRageEffect"));
+		Assert.Equal(raptor, ptera.LookupDecorator<DCCombatDecorator>().target);
+		Assert.Equal((Fix64)3, ptera.LookupDecorator<DCFlightNavigationDecorator>().Target.y);
+		Assert.True(ptera.Position.y > Fix64.Zero && FixVector3.Distance(ptera.Position, raptor.Position) < distance);
+	}
+
+	[Fact]
+	public void WithEveryAllyRagedTheSupportTurnsToTheHurtAllyWithinItsCheckInterval()
+	{
+		Attack();
+		CGameEntity whole = SpawnAt("hero_raptor", 16f, -5f), hurt = SpawnAt("hero_raptor", 23f, -2f);
+		foreach (CGameEntity raptor in new[] { whole, hurt })
+			raptor.LookupDecorator<DCStunDecorator>().Stun((Fix64)100, DCStunDecorator.StunStyle.Freeze, raptor.Position, false);
+		hurt.LookupDecorator<DCStatusEffectsDecorator>().AddEffect(new DCRageEffect { endTime = (Fix64)100 });
+		DCCombatDecorator support = SpawnAt("hero_ptera", 16f, -2f).LookupDecorator<DCCombatDecorator>();
+		for (int i = 0; i < 90 && !whole.LookupDecorator<DCStatusEffectsDecorator>().CheckActiveEffectName("DCRageEffect"); i++) Engine.RunFrame();
+		Assert.Equal(whole, support.target);
+
+		hurt.LookupDecorator<DCHealthDecorator>().AddDamage(whole.Id, (Fix64)50);
+		Fix64 start = gm.Simulation.Time;
+		for (int i = 0; i < 30 && support.target != hurt; i++) Engine.RunFrame();
+		Assert.Equal(hurt, support.target);
+		Assert.True(gm.Simulation.Time - start <= DCAIAlly.checkTargetsDelay);
+	}
+
+	[Fact]
 	public void ProjectilesOfEachSplashKindTravelHitTheNearestUpToTheirLimitAndAreRemoved()
 	{
 		DCAttackMode mode = Attack();

@@ -129,7 +129,7 @@ public class CardTests
 
 		DCUICardCollectionScreen collection = Open<DCUICardCollectionScreen>("CardCollection", "Panel_CardCollection");
 		string[] order = collection.grid.GetChildList().Select(child => child.GetComponent<DCUIIdentityProgressCard>().Card.ID).ToArray();
-		Assert.Equal(new[] { "hero_raptor", "gate_basic", "train_car_basic", "bldg_tower", "gadget_boulder" }, order);
+		Assert.Equal(new[] { "hero_raptor", "gate_basic", "train_car_basic", "bldg_tower", "hero_ptera", "gadget_boulder" }, order);
 	}
 
 	static CUIScreen.ScreenInfo Info(string key, object value)

@@ -167,6 +167,8 @@ public class StripTests
 		Assert.Equal("hero_raptor", slot.ActiveHeroCard.ID);
 		Select("bldg_tower_0");
 		Click("DefenderSlot");
+		Assert.Equal("hero_ptera", slot.ActiveHeroCard.ID);
+		Click("DefenderSlot");
 		Assert.Null(slot.ActiveHeroCard);
 		Click("DefenderSlot");
 		Assert.Equal("hero_raptor", slot.ActiveHeroCard.ID);
