@@ -22,11 +22,12 @@ public class DCDailyRewardManager
 	public DateTime NextRewardTime { get; private set; }
 
 	/// <summary>
-	/// The time until today's reward may be collected (negative once it may).
+	/// The time until today's reward may be collected, in whole seconds rounded up (negative once
+	/// it may).
 	/// </summary>
 	public TimeSpan RemainingTime
 	{
-		get { return NextRewardTime - TFUtils.ServerTime; }
+		get { return TimeSpan.FromSeconds(Math.Ceiling((NextRewardTime - TFUtils.ServerTime).TotalSeconds)); }
 	}
 
 	public bool isDailyRewardReady;

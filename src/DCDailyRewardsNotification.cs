@@ -35,6 +35,8 @@ public class DCDailyRewardsNotification : CViewNotification
 			DCGameManager.Instance.Player.DailyRewardManager.isDailyRewardReady = true;
 			DCUITownHUD townHUD;
 			DCGameManager.Instance.UIManager.TryGetScreen<DCUITownHUD>( DCUIScreen.TownHUD, out townHUD );
+			if(townHUD != null)
+				townHUD.UpdateDailyRewardBadge();
 			if(townHUD != null && townHUD.dailyRewardButtons.isActive)
 				return DailyReady;
 			else

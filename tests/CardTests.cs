@@ -111,6 +111,19 @@ public class CardTests
 	}
 
 	[Fact]
+	public void ACardUpgradePlaysToItsEndWithoutASkip()
+	{
+		Start();
+		DCUICardInfoScreen info = Open<DCUICardInfoScreen>("CardInfo", "Panel_CardInfoScreen", Info("card", gm.Player.Inventory.GetId("bldg_tower")));
+		Click(info.upgradeButton);
+		Frames(40);
+		Assert.Equal("Level 2", info.upgradeSequence.transform.Find("Level").GetComponent<UILabel>().text);
+		Frames(100);
+		Assert.False(info.upgradeSequence.gameObject.activeSelf);
+		Assert.False(info.upgradeButton.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void CardInfoRowsShowTheAttributesAndCountUpAndTheCollectionIsOrdered()
 	{
 		Start();
@@ -150,11 +163,14 @@ public class CardTests
 	public void DailyRewardIsNoticedListsTheDaysAndClaimsToday()
 	{
 		Start();
-		Assert.True(gm.Player.DailyRewardManager.isDailyRewardReady);
+		Assert.True(gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).dailyRewardButtons.badge.activeSelf);
 		DCUIDailyRewardController daily = OpenDailyRewards();
 		DCDailyRewardItem[] days = daily.RewardListTbl.GetComponentsInChildren<DCDailyRewardItem>();
 		Assert.Equal(new[] { DCDailyRewardItem.ItemStatus.claimed, DCDailyRewardItem.ItemStatus.lastClaimed, DCDailyRewardItem.ItemStatus.today, DCDailyRewardItem.ItemStatus.locked },
 			days.Take(4).Select(day => day.Status).ToArray());
+		Frames(45);
+		Assert.Equal(days[2].transform.localPosition, daily.TodayGiftIndicator.transform.localPosition);
+		Assert.Equal(7, days.Select(day => day.transform.localPosition).Distinct().Count());
 		Assert.True(daily.TodayRewardButton.gameObject.activeSelf);
 
 		Click(daily.TodayRewardButton);
@@ -165,6 +181,7 @@ public class CardTests
 		Assert.Equal(DCDailyRewardItem.ItemStatus.lastClaimed, days[2].Status);
 		Assert.Equal(DCDailyRewardItem.ItemStatus.today, days[3].Status);
 		Assert.True(daily.TodayRewardLockPanel.activeSelf);
+		Assert.Equal(0, TimeSpan.Parse(daily.TodayRewardTimerLbl.text).Ticks % TimeSpan.TicksPerSecond);
 		Assert.False(gm.Player.DailyRewardManager.isDailyRewardReady);
 	}
 

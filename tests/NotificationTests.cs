@@ -115,6 +115,9 @@ public class NotificationTests
 			foreach (Transform item in grid) rewards.Add(item.name + " " + item.Find("Amount").GetComponent<UILabel>().text);
 		Assert.Equal(new[] { "Building Reward Nest +1", "Building Reward Trap +1", "Building Reward gatehealth +300", "Resource Reward HARD_1 10", "Resource Reward SOFT_1 500" }, rewards);
 		Assert.Single(player.PendingEventLogManager.GetAllEventsOfType<DCOutpostPointsChangeNotification>());
+		Frames(50);
+		foreach (string grid in new[] { "BuildingRewards", "ResourceRewards" })
+			foreach (Transform item in popup.transform.Find(grid)) Assert.Equal(1f, item.GetComponent<UIWidget>().alpha);
 
 		Click(popup.transform.Find("Window/OK").GetComponent<UIButton>());
 		Frames(70);

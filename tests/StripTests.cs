@@ -114,6 +114,25 @@ public class StripTests
 	}
 
 	[Fact]
+	public void ARushedDigSiteOpensItsLevelUpPopupWhichCloses()
+	{
+		Select("bldg_digsite_0");
+		Click("Upgrade");
+		((DCUIEntityInfoScreen)gm.UIManager.TopScreen()).upgradeButton.SendMessage("OnClick");
+		Frames(3);
+		Select("bldg_digsite_0");
+		Click("Rush");
+		ConfirmPrompt();
+		for (int i = 0; i < 60 && !gm.UIManager.ScreenInStack("DigsiteLevelUpPopup"); i++) Frames(1);
+		CUIPopupScreen popup = (CUIPopupScreen)gm.UIManager.TopScreen();
+		Assert.Equal("DigsiteLevelUpPopup", popup.Id);
+		popup.closeButton.SendMessage("OnClick");
+		Frames(2);
+		Assert.False(gm.UIManager.ScreenInStack("DigsiteLevelUpPopup"));
+		Assert.Equal(2, Entity("bldg_digsite_0").CurrentUpgradeLevel);
+	}
+
+	[Fact]
 	public void UpgradeOpensTheUpgradeFormInTownAndLevelsEveryCopyInTheEditor()
 	{
 		Select("bldg_lumbermill_0");
