@@ -8,12 +8,17 @@ public class DCUILanguageSelection : CUIScreen
 {
 	public UIGrid languages;
 
-	public override void Setup()
+	/// <summary>
+	/// Builds the rows anew each time, so their names are in the current language.
+	/// </summary>
+	public override void PushScreen(ScreenInfo info, Action<CUIScreen> pushCompleteCallback)
 	{
+		UnityExtensions.DestroyAllChildren(languages.transform);
 		foreach (LanguageCode code in Enum.GetValues(typeof(LanguageCode)))
 		{
 			UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab("Language_Item"), languages.gameObject).GetComponent<DCUILanguageSelectionItem>().ItemSetup(code, this);
 		}
+		base.PushScreen(info, pushCompleteCallback);
 	}
 
 	public void OnChangeLang(LanguageCode code)

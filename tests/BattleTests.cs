@@ -66,6 +66,19 @@ public class BattleTests
 		Assert.EndsWith("SOFT_1 2280", first);
 	}
 
+	[Fact]
+	public void TheGateShowsItsHealthBarAndDamageViewsInBattle()
+	{
+		Attack();
+		CGameEntity gate = gm.GameState.GetEntitiesNamed("bldg_gate")[0];
+		Transform view = gm.ViewState.FindViewEntity(gate).GameObject.transform;
+		Assert.True(view.GetComponent<DCHealthBarView>().HealthBar.gameObject.activeInHierarchy);
+		DCHealthDecorator health = gate.LookupDecorator<DCHealthDecorator>();
+		health.AddDamage("attacker", health.Health - health.Health / (Fix64)5);
+		Assert.True(view.Find("Damage/Fire").GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(view.Find("Damage/Cracks").gameObject.activeSelf);
+	}
+
 	const int FriendlyUnit = (int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit);
 
 	CGameEntity Spawn(string name, CGameEntity near, float back)

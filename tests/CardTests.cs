@@ -64,7 +64,9 @@ public class CardTests
 		Assert.Equal(Color.red, premium.buttonCostLabel.color);
 
 		Click(basic.buyButton);
-		Frames(2);
+		Frames(1);
+		((SimplePopupScreen)gm.UIManager.TopScreen()).okButton.SendMessage("OnClick");
+		Frames(3);
 		Assert.Equal(2000 - 200, Amount("SOFT_1"));
 		List<DCCardIdentity> cards = gm.Player.Inventory.GetIds<DCCardIdentity>();
 		Assert.Equal(2 + 5 + 1 + 0 + 0 + 3, cards.Sum(card => card.XP));
@@ -81,6 +83,18 @@ public class CardTests
 		Frames(3);
 		Assert.Equal(70, Amount("HARD_1"));
 		Assert.True(gm.Player.Inventory.GetId("hero_raptor").XP > 2);
+	}
+
+	[Fact]
+	public void APackTooDearForTheSoftCurrencyTellsThePlayerAndAsksNothingOfTheServer()
+	{
+		Start();
+		gm.Player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "SOFT_1", 150 } });
+		DCUICardGachaScreen screen = Open<DCUICardGachaScreen>("CardGacha", "Panel_CardGachaScreen");
+		Click(screen.GetComponentsInChildren<DCUICardGachaItemCard>()[0].buyButton);
+		Frames(2);
+		Assert.Equal("Not enough Coins", ((SimplePopupScreen)gm.UIManager.TopScreen()).titleLabel.text);
+		Assert.Equal(2000, Convert.ToInt32(((Dictionary<string, object>)GameServer.Server.Instance.Save["resources"])["SOFT_1"]));
 	}
 
 	[Fact]

@@ -125,6 +125,7 @@ public class DamageViewTests
 		Health(tower).AddDamage("attacker", (Fix64)30);
 		Assert.True(on("Fire"));
 		Assert.True(on("Rubble"));
+		Assert.Equal(new[] { true, false }, new[] { "Fire", "Smoke" }.Select(name => damage.Find(name).GetComponent<ParticleSystem>().isPlaying));
 	}
 
 	static void Raise(DCDefenderNestViewDecorator nest, string evt, params object[] args)

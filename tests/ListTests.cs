@@ -100,6 +100,8 @@ public class ListTests
 		items[1].langBtn.SendMessage("OnClick");
 		Assert.Equal("Ayuntamiento", LORNETIALocalization.Get("!!BLDG_TOWNHALL_NAME"));
 		Assert.Equal("Lumber Mill", LORNETIALocalization.Get("!!BLDG_LUMBERMILL_NAME"));
+		languages = Open<DCUILanguageSelection>("LanguageSelection");
+		Assert.Equal(new[] { "Inglés", "Español" }, languages.languages.GetComponentsInChildren<DCUILanguageSelectionItem>().Select(item => item.langlbl.text).ToArray());
 		Language.SwitchLanguage(LanguageCode.English);
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events (the engine is absent here): UnityEvent with runtime listeners (no persistent, inspector-made calls here).
+// Stand-in for UnityEngine.Events (the engine is absent here): UnityEvent with runtime listeners, and the inspector-made calls of methods without arguments that data files set.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,9 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
 
+        /// <summary>The calls set in the inspector (here in data files); Invoke makes them before the listeners'.</summary>
+        [SerializeField] internal PersistentCall[] m_PersistentCalls = new PersistentCall[0];
+
         internal List<Delegate> Listeners { get { return m_Listeners ?? (m_Listeners = new List<Delegate>()); } }
     }
 
@@ -24,7 +27,21 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall c in m_PersistentCalls) c.Invoke();
             foreach (Delegate d in Listeners.ToArray()) ((UnityAction)d)();
+        }
+    }
+
+    /// <summary>A call set in the inspector: the target's method of that name that takes no argument.</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        [SerializeField] Object m_Target;
+        [SerializeField] string m_MethodName;
+
+        internal void Invoke()
+        {
+            if (m_Target != null) m_Target.GetType().GetMethod(m_MethodName, Type.EmptyTypes).Invoke(m_Target, null);
         }
     }
 
