@@ -64,7 +64,9 @@ public class CardTests
 		Assert.Equal(Color.red, premium.buttonCostLabel.color);
 
 		Click(basic.buyButton);
-		Frames(2);
+		Frames(1);
+		((SimplePopupScreen)gm.UIManager.TopScreen()).okButton.SendMessage("OnClick");
+		Frames(3);
 		Assert.Equal(2000 - 200, Amount("SOFT_1"));
 		List<DCCardIdentity> cards = gm.Player.Inventory.GetIds<DCCardIdentity>();
 		Assert.Equal(2 + 5 + 1 + 0 + 0 + 3, cards.Sum(card => card.XP));
@@ -81,6 +83,18 @@ public class CardTests
 		Frames(3);
 		Assert.Equal(70, Amount("HARD_1"));
 		Assert.True(gm.Player.Inventory.GetId("hero_raptor").XP > 2);
+	}
+
+	[Fact]
+	public void APackTooDearForTheSoftCurrencyTellsThePlayerAndAsksNothingOfTheServer()
+	{
+		Start();
+		gm.Player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "SOFT_1", 150 } });
+		DCUICardGachaScreen screen = Open<DCUICardGachaScreen>("CardGacha", "Panel_CardGachaScreen");
+		Click(screen.GetComponentsInChildren<DCUICardGachaItemCard>()[0].buyButton);
+		Frames(2);
+		Assert.Equal("Not enough Coins", ((SimplePopupScreen)gm.UIManager.TopScreen()).titleLabel.text);
+		Assert.Equal(2000, Convert.ToInt32(((Dictionary<string, object>)GameServer.Server.Instance.Save["resources"])["SOFT_1"]));
 	}
 
 	[Fact]
@@ -107,6 +121,19 @@ public class CardTests
 		Assert.Equal(1f, card.fillSprite.fillAmount);
 		sequence.transform.Find("Skip").SendMessage("OnClick");
 		Assert.False(sequence.gameObject.activeSelf);
+		Assert.False(info.upgradeButton.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ACardUpgradePlaysToItsEndWithoutASkip()
+	{
+		Start();
+		DCUICardInfoScreen info = Open<DCUICardInfoScreen>("CardInfo", "Panel_CardInfoScreen", Info("card", gm.Player.Inventory.GetId("bldg_tower")));
+		Click(info.upgradeButton);
+		Frames(40);
+		Assert.Equal("Level 2", info.upgradeSequence.transform.Find("Level").GetComponent<UILabel>().text);
+		Frames(100);
+		Assert.False(info.upgradeSequence.gameObject.activeSelf);
 		Assert.False(info.upgradeButton.gameObject.activeSelf);
 	}
 
@@ -150,11 +177,14 @@ public class CardTests
 	public void DailyRewardIsNoticedListsTheDaysAndClaimsToday()
 	{
 		Start();
-		Assert.True(gm.Player.DailyRewardManager.isDailyRewardReady);
+		Assert.True(gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).dailyRewardButtons.badge.activeSelf);
 		DCUIDailyRewardController daily = OpenDailyRewards();
 		DCDailyRewardItem[] days = daily.RewardListTbl.GetComponentsInChildren<DCDailyRewardItem>();
 		Assert.Equal(new[] { DCDailyRewardItem.ItemStatus.claimed, DCDailyRewardItem.ItemStatus.lastClaimed, DCDailyRewardItem.ItemStatus.today, DCDailyRewardItem.ItemStatus.locked },
 			days.Take(4).Select(day => day.Status).ToArray());
+		Frames(45);
+		Assert.Equal(days[2].transform.localPosition, daily.TodayGiftIndicator.transform.localPosition);
+		Assert.Equal(7, days.Select(day => day.transform.localPosition).Distinct().Count());
 		Assert.True(daily.TodayRewardButton.gameObject.activeSelf);
 
 		Click(daily.TodayRewardButton);
@@ -165,6 +195,7 @@ public class CardTests
 		Assert.Equal(DCDailyRewardItem.ItemStatus.lastClaimed, days[2].Status);
 		Assert.Equal(DCDailyRewardItem.ItemStatus.today, days[3].Status);
 		Assert.True(daily.TodayRewardLockPanel.activeSelf);
+		Assert.Equal(0, TimeSpan.Parse(daily.TodayRewardTimerLbl.text).Ticks % TimeSpan.TicksPerSecond);
 		Assert.False(gm.Player.DailyRewardManager.isDailyRewardReady);
 	}
 
