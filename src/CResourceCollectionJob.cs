@@ -59,12 +59,13 @@ public abstract class CResourceCollectionJob
 
 	/// <summary>
 	/// Collects through the server; production starts again from now, and the reply updates the
-	/// player's resources and the job.
+	/// player's resources and the job. Without credit the server only starts the job again (the
+	/// outpost's drops credit the amount as they fall).
 	/// </summary>
-	public void DoCollect()
+	public void DoCollect(bool credit = true)
 	{
 		LastCollectionTime = TFUtils.ServerTime;
-		Multiplayer.Multiplayer.CollectResource(SessionManager.Instance.theSession, EntityId, (success, data) =>
+		Multiplayer.Multiplayer.CollectResource(SessionManager.Instance.theSession, EntityId, credit, (success, data) =>
 		{
 			if (!success)
 			{

@@ -164,8 +164,8 @@ public class CResourceCollectionViewDecorator : CViewEntityDecorator, CIInteract
     // Halves the bounds so the drops start inside the inner half of the entity's rendered volume.
     fixOrientedBounds.Size *= (FixedMath.Fix64) 0.5f;
     DCUITownHUD dcuiTownHud;
-    // Only the town HUD path runs DoCollect and raises onResourceCollected; the outpost path only
-    // shows the resources display.
+    // The town HUD path collects at once and raises onResourceCollected; elsewhere (the outpost)
+    // the job only starts again, the resources display shows and the drops credit what they carry.
     if (DCGameManager.Instance.UIManager.TryGetScreen<DCUITownHUD>("TownHUD", out dcuiTownHud))
     {
       this.CollectionJob.DoCollect();
@@ -174,6 +174,7 @@ public class CResourceCollectionViewDecorator : CViewEntityDecorator, CIInteract
     }
     else
     {
+      this.CollectionJob.DoCollect(false);
       DCUIOutpostEditHUD screen;
       if (DCGameManager.Instance.UIManager.TryGetScreen<DCUIOutpostEditHUD>("OutpostEditHUD", out screen))
         screen.resourcesDisplay.gameObject.SetActive(true);

@@ -14,7 +14,8 @@ public abstract class DCDrop
 }
 
 /// <summary>
-/// An amount of a resource collected in the outpost, falling at a random point of the bounds.
+/// An amount of a resource collected in the outpost, falling at a random point of the bounds;
+/// the server credits it to the player as it falls.
 /// </summary>
 public class DCOutpostResourceDrop : DCDrop
 {
@@ -41,5 +42,12 @@ public class DCOutpostResourceDrop : DCDrop
 		Vector3 half = (Vector3)Bounds.Size * 0.5f;
 		Position = (Vector3)Bounds.Center + new Vector3(Random.Range(-half.x, half.x), 0f, Random.Range(-half.z, half.z));
 		Debug.Log("DCOutpostResourceDrop: " + Amount + " " + ResourceName + " at " + Position);
+		Multiplayer.Multiplayer.AddResource(SessionManager.Instance.theSession, ResourceName, Amount, (success, data) =>
+		{
+			if (success)
+			{
+				DCGameManager.Instance.Player.ResourceManager.UpdateResourcesFromDict(TFUtils.TryLoadDict(data, "updated_resources"));
+			}
+		});
 	}
 }

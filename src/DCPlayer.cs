@@ -102,7 +102,7 @@ public class DCPlayer : CPlayer
 
 	/// <summary>
 	/// Loads the player from the server's data: "resources" (XP and PlayerLevel among them),
-	/// "nickname", "cards" (each "id", "level" and "xp"), "gate_card_id", "map_layout",
+	/// "nickname", "cards" (each "id", "level" and "xp"), "gate_card_id", "map_layout", "outpost_layout",
 	/// "town_upgrade_data", "opponents", "resource_collection_jobs", "shovel_explained",
 	/// "defense_logs", "timed_gacha_jobs", "daily_reward" (whose notice is queued) and the events pending since the last session ("pending_events", each the
 	/// "type" of a notification and its "record_id"), which are queued.
@@ -120,6 +120,7 @@ public class DCPlayer : CPlayer
 		}
 		GateCardID = TFUtils.TryLoadString(playerData, "gate_card_id", null);
 		MapLayout = TFUtils.LoadDict(playerData, "map_layout");
+		OutpostLayout = TFUtils.LoadDict(playerData, "outpost_layout");
 		BuildingUpgradeManager.LoadFromDict(playerData);
 		OpponentManager.TryLoadFromDict(playerData);
 		ResourceCollectionManager.LoadFromDict(playerData);
@@ -164,4 +165,9 @@ public class DCPlayer : CPlayer
 		}
 		return new DCCardIdentity(id, level, spawnsItself);
 	}
+
+	/// <summary>
+	/// The player's outpost, the base other players attack (laid out as the map layout).
+	/// </summary>
+	public Dictionary<string, object> OutpostLayout { get; private set; }
 }

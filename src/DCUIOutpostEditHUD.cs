@@ -6,4 +6,12 @@ public class DCUIOutpostEditHUD : CUIScreen
 	public const string UI_SCREEN_ID = DCUIScreen.OutpostEditHUD;
 
 	public DCUIResourcesDisplay resourcesDisplay;
+
+	/// <summary>
+	/// The back button: the town.
+	/// </summary>
+	public void ShowTown()
+	{
+		DCGameManager.Instance.GameModeManager.ChangeGameMode(DCModeType.Town, null);
+	}
 }

@@ -75,4 +75,21 @@ public class DCUITownHUD : CUIScreen
 		info.Add("filter", filter);
 		DCGameManager.Instance.UIManager.QueuePush(DCUIBattleLogScreen.UI_SCREEN_ID, DCUIBattleLogScreen.UI_SCREEN_ID, info);
 	}
+
+	/// <summary>
+	/// The outpost button: the player's outpost.
+	/// </summary>
+	public void ShowOutpost()
+	{
+		DCGameManager.Instance.GameModeManager.ChangeGameMode(DCModeType.Outpost, null);
+	}
+
+	/// <summary>
+	/// The developers' map editor button: the editor on the town's map, and from the editor back
+	/// to town.
+	/// </summary>
+	public void ToggleMapEditor()
+	{
+		DCGameManager.Instance.GameModeManager.ChangeGameMode(DCGameManager.Instance.InEditorMode ? DCModeType.Town : DCModeType.Editor, null);
+	}
 }

@@ -31,4 +31,12 @@ public class DCWaitIndicator : CUIScreen
 	{
 		DCGameManager.Instance.UIManager.GetScreen<DCWaitIndicator>("WaitIndicator").Hide();
 	}
+
+	/// <summary>
+	/// The game's wait indicator shows.
+	/// </summary>
+	public static bool IsShowing
+	{
+		get { return DCGameManager.Instance.UIManager.GetScreen<DCWaitIndicator>("WaitIndicator").gameObject.activeSelf; }
+	}
 }

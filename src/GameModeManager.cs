@@ -47,7 +47,8 @@ public class GameModeManager
 
 	/// <summary>
 	/// Leaves the current mode and enters the mode with the id (a DCModeType value), handing it
-	/// modeData. An unknown id is an error and leaves the current mode as it is.
+	/// modeData; the selection, made in the mode left, is cleared. An unknown id is an error and
+	/// leaves the current mode as it is.
 	/// </summary>
 	public void ChangeGameMode(int modeId, Dictionary<string, object> modeData)
 	{
@@ -60,6 +61,7 @@ public class GameModeManager
 
 		if (CurrentGameMode != null)
 		{
+			DCGameManager.Instance.EntityInteractionController.Select(null);
 			CurrentGameMode.Exit();
 		}
 

@@ -121,19 +121,19 @@ namespace Multiplayer
 
 		/// <summary>
 		/// Collects what the building has produced ("updated_resources", "resource_collection_job",
-		/// "collected").
+		/// "collected"); without credit the job only starts again.
 		/// </summary>
-		public static void CollectResource(Session session, string entityId, MessageCallback callback)
+		public static void CollectResource(Session session, string entityId, bool credit, MessageCallback callback)
 		{
-			Send(callback, GameServer.Server.Instance.CollectResource(entityId));
+			Send(callback, GameServer.Server.Instance.CollectResource(entityId, credit));
 		}
 
 		/// <summary>
-		/// Removes the building from the player's town.
+		/// Removes the building from the player's town, or from the outpost while the player is there.
 		/// </summary>
 		public static void RemoveBuilding(Session session, string entityId, MessageCallback callback)
 		{
-			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId));
+			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId, DCGameManager.Instance.InOutpostMode));
 		}
 
 		/// <summary>

@@ -95,7 +95,8 @@ public class PendingEventLogManager : CIActionRecordManager
 	}
 
 	/// <summary>
-	/// Drops the handled records, then runs the first record that may and should run now.
+	/// Drops the handled records, then runs the first record that may and should run now, unless
+	/// the wait indicator covers the screens while an action waits for the server.
 	/// </summary>
 	public void ManagedUpdate(FixedMath.Fix64 simTime)
 	{
@@ -104,6 +105,10 @@ public class PendingEventLogManager : CIActionRecordManager
 		foreach (CActionRecord record in records.FindAll(r => r.Handled))
 		{
 			Drop(record);
+		}
+		if (DCWaitIndicator.IsShowing)
+		{
+			return;
 		}
 
 		CViewNotification next = (CViewNotification)records.Find(r => r is CViewNotification && MayRunNow((CViewNotification)r) && ((CViewNotification)r).ShouldDoAction());

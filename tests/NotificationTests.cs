@@ -132,12 +132,14 @@ public class NotificationTests
 		DCGameManager gm = Start();
 		DCPlayer player = gm.Player;
 		player.ResourceManager.UpdateResourcesFromDict(new Dictionary<string, object> { { "PlayerLevel", 3 } });
-		gm.GameModeManager.ChangeGameMode(DCModeType.Outpost, null);
-		gm.UIManager.QueuePush(DCUIScreen.OutpostEditHUD, DCUIScreen.OutpostEditHUD, null);
+		Click(Screen<DCUITownHUD>(DCUIScreen.TownHUD).transform.Find("OutpostButton").GetComponent<UIButton>());
+		// Two queued: the second waits while the first's wait indicator shows, and is then handled by it.
 		player.PendingEventLogManager.AddActionRecord(new DCOutpostPointsChangeNotification(new Dictionary<string, int>()));
-		Frames(8);
+		player.PendingEventLogManager.AddActionRecord(new DCOutpostPointsChangeNotification(new Dictionary<string, int>()));
+		Frames(12);
 
 		DCUIMultipurposeToast toast = Screen<DCUIOutpostEditHUD>(DCUIScreen.OutpostEditHUD).GetComponentInChildren<DCUIMultipurposeToast>();
+		Assert.Single(Screen<DCUIOutpostEditHUD>(DCUIScreen.OutpostEditHUD).GetComponentsInChildren<DCUIMultipurposeToast>());
 		Assert.Equal("Limits Increased!", toast.titleLabel.text);
 		Assert.Equal("nest +1\ntrap +1", toast.bodyLabel.text);
 		Assert.Equal(2, player.ResourceManager.GetResource(DCPlayer.OUTPOST_POINTS_NEST).GetAmount());

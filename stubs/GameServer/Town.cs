@@ -8,18 +8,19 @@ namespace GameServer
     /// <summary>
     /// A collection job ("resource_collection_jobs") produces "production_rate" a second of its
     /// "resource_name" since "last_collection_time" (milliseconds since 1970), up to
-    /// "capacity"; collecting gives what the player's "storage_limit" has room for.
+    /// "capacity"; collecting gives what the player's "storage_limit" has room for (nothing
+    /// without credit: the job only starts again).
     /// </summary>
     public sealed partial class Server
     {
-        public Reply CollectResource(string entityId)
+        public Reply CollectResource(string entityId, bool credit)
         {
             Dictionary<string, object> job = CollectionJobs().FirstOrDefault(j => (string)j["entity_id"] == entityId);
             if (job == null) return Fail(BLUEPRINT_NOT_FOUND, "no collection job for " + entityId);
             string resource = (string)job["resource_name"];
             double seconds = (NowMilliseconds - Convert.ToInt64(job["last_collection_time"])) / 1000.0;
             int produced = Math.Min((int)Math.Floor(Convert.ToDouble(job["production_rate"]) * seconds), Convert.ToInt32(job["capacity"]));
-            int collected = Math.Max(Math.Min(produced, Convert.ToInt32(job["storage_limit"]) - Amount(resource)), 0);
+            int collected = credit ? Math.Max(Math.Min(produced, Convert.ToInt32(job["storage_limit"]) - Amount(resource)), 0) : 0;
             resources[resource] = Amount(resource) + collected;
             job["last_collection_time"] = NowMilliseconds;
             return Answer(true, new Dictionary<string, object>
@@ -31,21 +32,24 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Removes the building "name_N" (the N-th of that name in the layout) with its upgrade and
-        /// collection jobs.
+        /// Removes the building "name_N" (the N-th of that name in the layout): from the town with its
+        /// upgrade and collection jobs, or from the player's outpost ("outpost_layout").
         /// </summary>
-        public Reply RemoveBuilding(string entityId)
+        public Reply RemoveBuilding(string entityId, bool fromOutpost)
         {
             int split = entityId.LastIndexOf('_');
             int index;
             if (split < 0 || !int.TryParse(entityId.Substring(split + 1), out index)) return Fail(INVALID_INPUT, "bad entity id " + entityId);
-            var buildings = (List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"];
+            var buildings = (List<object>)((Dictionary<string, object>)Save[fromOutpost ? "outpost_layout" : "map_layout"])["buildings"];
             object building = buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(index).FirstOrDefault();
             if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId);
             buildings.Remove(building);
-            jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
-            ((List<object>)Save["town_upgrade_data"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
-            ((List<object>)Save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
+            if (!fromOutpost)
+            {
+                jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
+                ((List<object>)Save["town_upgrade_data"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
+                ((List<object>)Save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
+            }
             return Answer(true, new Dictionary<string, object> { { "removed_entity_id", entityId } });
         }
 
