@@ -114,7 +114,7 @@ public class OutpostTests
 		ClickStrip(TownHUD, at, "Downgrade");
 		Assert.Equal(1, tower.CurrentUpgradeLevel);
 		ClickStrip(TownHUD, at, "DefenderSlot");
-		Assert.Null(tower.LookupDecorator<DCDefenderSlotDecorator>().ActiveHeroCard);
+		Assert.Equal("hero_ptera", tower.LookupDecorator<DCDefenderSlotDecorator>().ActiveHeroCard.ID);
 		ClickStrip(TownHUD, at, "Clone");
 		Assert.Equal(1, gm.GameState.GetEntity("bldg_tower_1").CurrentUpgradeLevel);
 
