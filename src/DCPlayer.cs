@@ -105,7 +105,7 @@ public class DCPlayer : CPlayer
 	/// "nickname", "cards" (each "id", "level" and "xp"), "gate_card_id", "map_layout",
 	/// "town_upgrade_data", "opponents", "resource_collection_jobs", "shovel_explained",
 	/// "defense_logs", "timed_gacha_jobs", "daily_reward" (whose notice is queued) and the events pending since the last session ("pending_events", each the
-	/// "type" of a notification and its "record_id"), which are queued.
+	/// "type" of a notification and its "record_id"; a quest completion also its "reward_time" and "quest_id"), which are queued.
 	/// </summary>
 	public override void LoadFromDict(Dictionary<string, object> playerData)
 	{
@@ -131,7 +131,10 @@ public class DCPlayer : CPlayer
 		foreach (Dictionary<string, object> pending in TFUtils.LoadList<Dictionary<string, object>>(playerData, "pending_events"))
 		{
 			System.Type type = System.Type.GetType(TFUtils.LoadString(pending, "type"));
-			PendingEventLogManager.AddActionRecord((CActionRecord)System.Activator.CreateInstance(type, TFUtils.LoadInt(pending, "record_id")));
+			int recordId = TFUtils.LoadInt(pending, "record_id");
+			PendingEventLogManager.AddActionRecord(type == typeof(DCQuestCompletionNotification)
+				? new DCQuestCompletionNotification(TFUtils.FromServerTimestamp(TFUtils.LoadLong(pending, "reward_time")), TFUtils.LoadString(pending, "quest_id"), recordId)
+				: (CActionRecord)System.Activator.CreateInstance(type, recordId));
 		}
 		Debug.Log(string.Format("DCPlayer: {0}, level {1} ({2} XP), {3} cards, gate {4}, {5} opponents", Nickname, Level, XP, cards.Count, GateCardID, OpponentManager.OpponentList.Count));
 	}

@@ -41,7 +41,7 @@ public class DCServerOpponentData : DCOpponentData
     public override void SaveToDict(Dictionary<string, object> opponentDict)
     {
         opponentDict.Add("UserID", UserID);
-        opponentDict.Add("ExpirationTime", ExpirationTime);
+        opponentDict.Add("ExpirationTime", (long)(ExpirationTime - UnixEpoch).TotalMilliseconds);
         // Subclass keys are added before the base ones; Dictionary.Add throws on duplicates, so
         // base and subclass keys must stay distinct.
         base.SaveToDict(opponentDict);

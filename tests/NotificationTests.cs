@@ -180,13 +180,13 @@ public class NotificationTests
 	}
 
 	[Fact]
-	public void QuestCompletionWaitsForItsTimeThenPlaysItsSoundOnce()
+	public void QuestCompletionFromTheSaveWaitsForItsTimeThenPlaysItsSoundOnce()
 	{
+		long due = TFUtils.EpochTime(GameServer.Server.Instance.Clock()) * 1000L + 3000;
+		GameServer.Server.Instance.Save["pending_events"] = new List<object> { new Dictionary<string, object> { { "type", "DCQuestCompletionNotification" }, { "record_id", 2 }, { "reward_time", due }, { "quest_id", "quest_ftue_collect" } } };
 		DCGameManager gm = Start();
-		gm.Player.PendingEventLogManager.AddActionRecord(new DCQuestCompletionNotification(TFUtils.ServerTime.AddSeconds(1), "quest_ftue_collect"));
-		Frames(15);
 		Assert.Empty(DarkTonic.MasterAudio.MasterAudio.Playing);
-		Frames(30);
+		Frames(90);
 		Assert.Equal(new[] { "SFX_RewardNotification" }, DarkTonic.MasterAudio.MasterAudio.Playing);
 		Assert.Single(log.FindAll(line => line.EndsWith("event QUEST CLAIM READY")));
 		Assert.Equal(1, gm.QuestManager.QuestCompletionNotificationsShown);

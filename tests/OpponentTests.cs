@@ -61,6 +61,13 @@ public class OpponentTests
 		manager.LastSelectedOpponent = local;
 		Assert.Same(local, manager.LastSelectedOpponent);
 
+		// A server opponent saved comes back as it was.
+		Dictionary<string, object> savedServer = new Dictionary<string, object>();
+		server.SaveToDict(savedServer);
+		manager.LoadFromDict(new Dictionary<string, object> { { "opponents", new List<object> { savedServer } } });
+		DCServerOpponentData reloaded = Assert.IsType<DCServerOpponentData>(Assert.Single(manager.OpponentList));
+		Assert.Equal(new object[] { "player_9", server.ExpirationTime, "Opponent n1", 40 }, new object[] { reloaded.UserID, reloaded.ExpirationTime, reloaded.PlayerDisplayName, reloaded.Rewards.GetAmount("SOFT_1") });
+
 		DCMapLayoutDictionaryOpponentData layout = new DCMapLayoutDictionaryOpponentData("Sparring", new Dictionary<string, object> { { "environment", "Outpost" } });
 		Dictionary<string, object> saved = new Dictionary<string, object>();
 		layout.SaveToDict(saved);
