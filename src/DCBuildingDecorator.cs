@@ -14,6 +14,8 @@ public class DCBuildingDecorator : CGameEntityDecorator
 	public DCBuildingDecorator(CGameEntity toDecorate) : base(toDecorate)
 	{
 		Footprint = new DCGrid.Footprint();
+		// A removed building, or one cleared with the state, leaves its tiles and nodes free.
+		toDecorate.onDestroyed += (id, immediate) => LeaveTiles();
 	}
 
 	public DCGrid.Footprint Footprint { get; private set; }
@@ -52,6 +54,20 @@ public class DCBuildingDecorator : CGameEntityDecorator
 	/// </summary>
 	public void InvalidateTilePositionWarpTo(FixVector3 position, FixQuaternion rotation)
 	{
+		DCPathingObstacleDecorator obstacle = LeaveTiles();
+		GameEntity.Warp(position, rotation);
+		if (obstacle != null)
+		{
+			obstacle.UpdateWalkabilityTo(false);
+		}
+	}
+
+	/// <summary>
+	/// Frees the tiles the building covered (it has no root tile any more) and, for a pathing
+	/// obstacle, the nodes under it; returns the obstacle (null for none).
+	/// </summary>
+	private DCPathingObstacleDecorator LeaveTiles()
+	{
 		DCGameState gameState = GameEntity.GameState as DCGameState;
 		if (RootTile != null && gameState != null)
 		{
@@ -59,15 +75,10 @@ public class DCBuildingDecorator : CGameEntityDecorator
 		}
 		RootTile = null;
 		DCPathingObstacleDecorator obstacle;
-		bool isObstacle = GameEntity.TryLookupDecorator(out obstacle);
-		if (isObstacle)
+		if (GameEntity.TryLookupDecorator(out obstacle))
 		{
 			obstacle.UpdateWalkabilityTo(true);
 		}
-		GameEntity.Warp(position, rotation);
-		if (isObstacle)
-		{
-			obstacle.UpdateWalkabilityTo(false);
-		}
+		return obstacle;
 	}
 }

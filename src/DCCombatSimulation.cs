@@ -43,9 +43,21 @@ public class DCAttackSimulation : DCCombatSimulation
 	public int Energy { get; private set; }
 
 	/// <summary>
-	/// The battle is being fought (not before its battlefield is ready, nor after its end).
+	/// The battle is being fought (not before its battlefield is ready, nor after its end); the
+	/// round's time counts from when it starts.
 	/// </summary>
-	public bool Running { get; set; }
+	public bool Running
+	{
+		get { return running; }
+		set
+		{
+			if (value && !running)
+			{
+				roundStart = Time;
+			}
+			running = value;
+		}
+	}
 
 	public DCCombatResult? Result { get; private set; }
 
@@ -59,6 +71,8 @@ public class DCAttackSimulation : DCCombatSimulation
 
 	private List<CGameEntity> deployed = new List<CGameEntity>();
 	private Fix64 nextEnergy;
+	private bool running;
+	private Fix64 roundStart;
 
 	public DCAttackSimulation(AttackerCombatStage stage)
 	{
@@ -103,7 +117,7 @@ public class DCAttackSimulation : DCCombatSimulation
 		{
 			End(DCCombatResult.Victory);
 		}
-		else if (Time >= Stage.roundTime || (attackerDeploymentMgr.GetDeployables().Count == 0 && deployed.TrueForAll(unit => unit.Destroyed)))
+		else if (Time - roundStart >= Stage.roundTime || (attackerDeploymentMgr.GetDeployables().Count == 0 && deployed.TrueForAll(unit => unit.Destroyed)))
 		{
 			End(DCCombatResult.Defeat);
 		}

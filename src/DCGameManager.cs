@@ -278,8 +278,7 @@ public class DCGameManager : CGameManager
 	}
 
 	/// <summary>
-	/// Loads the player from the login reply; the town mode then builds the player's town, and
-	/// the pathfinding graphs cover its grid.
+	/// Loads the player from the login reply; the town mode then builds the player's town.
 	/// </summary>
 	private void OnLoggedIn(bool success, Dictionary<string, object> data)
 	{
@@ -293,6 +292,5 @@ public class DCGameManager : CGameManager
 
 		GameModeManager.ChangeGameMode(DCModeType.Town, null);
 		UIManager.QueuePush(DCUIScreen.TownHUD, DCUIScreen.TownHUD, null);
-		Pathfinding.CreateGridGraphs(new int[] { 1 }, true);
 	}
 }

@@ -57,7 +57,7 @@ public class DCGameState : CGameState
 
 	/// <summary>
 	/// Adds a friendly building on a grid tile and marks the tiles of its footprint taken
-	/// (clipped to the grid's edge when clipToGrid is set).
+	/// (clipped to the grid's edge when clipToGrid is set); a pathing obstacle blocks the nodes under it.
 	/// </summary>
 	public CGameEntity AddBuildingToGameState(string entityName, int upgradeLevel, DCGridTile tile, bool clipToGrid)
 	{
@@ -71,6 +71,11 @@ public class DCGameState : CGameState
 		else
 		{
 			Debug.LogError("A building entity requires the building decorator. '" + entityName + "' does not have the building decorator.");
+		}
+		DCPathingObstacleDecorator obstacle;
+		if (entity.TryLookupDecorator(out obstacle))
+		{
+			obstacle.UpdateWalkabilityTo(false);
 		}
 		return entity;
 	}

@@ -40,9 +40,11 @@ public class DCTownMode : CGameMode
 		TownSceneData townData = Resources.Load<TownSceneData>(EnvironmentPath);
 		townData.mapLayout = mapLayout;
 
-		// The town loader reads no grid, so the town's grid is set up before it runs.
+		// The town loader reads no grid, so the town's grid is set up before it runs, and the
+		// pathfinding graphs over it before its obstacles block their nodes.
 		DCGameState gameState = DCGameManager.Instance.GameState;
 		gameState.Grid.Setup(townData.grid.width, townData.grid.length);
+		DCGameManager.Instance.Pathfinding.CreateGridGraphs(new int[] { 1 }, true);
 		new DCTownGameStateLoader().Load(gameState, new DCEnvironment(townData), mapLayout);
 		worldMap = UnityUtils.InstantiateAsChild(Resources.Load<GameObject>(DCTownEnvironment.WorldMapPath), CGlobals.World_Root);
 		DCGameManager.Instance.ViewState.Environment = new DCTownEnvironment(worldMap.GetComponent<DCWorldMapEnvironment>());

@@ -36,7 +36,9 @@ public class TownSceneData : DCSceneData
 			{
 				Dictionary<string, object> building = (Dictionary<string, object>)entry;
 				string entityName = TFUtils.LoadString(building, "entity_name");
-				int level = TFUtils.LoadInt(building, "current_upgrade_level");
+				// The level its upgrade job has reached since the layout was sent, where it has one.
+				CBuildingUpgradeJob job = DCGameManager.Instance.Player.BuildingUpgradeManager.GetUpgradeJob(entityName + "_" + gameState.GetEntitiesNamed(entityName).Count);
+				int level = job != null ? job.CurrentUpgradeLevel : TFUtils.LoadInt(building, "current_upgrade_level");
 				int? column = TFUtils.TryLoadInt(building, "column");
 				int? row = TFUtils.TryLoadInt(building, "row");
 				CGameEntity entity;

@@ -66,6 +66,47 @@ public class BattleTests
 		Assert.EndsWith("SOFT_1 2280", first);
 	}
 
+	static bool Walkable(float x, float z)
+	{
+		Pathfinding.GridGraph graph = (Pathfinding.GridGraph)System.Array.Find(Object.FindObjectOfType<AstarPath>().astarData.graphs, g => g != null);
+		return System.Array.Find(graph.nodes, node => Mathf.Abs(node.position.x - x) < 0.1f && Mathf.Abs(node.position.z - z) < 0.1f).Walkable;
+	}
+
+	[Fact]
+	public void AfterABattleTheTownKeepsItsLevelsAndOnlyItsOwnBlockedNodesAndSoAfterANewLogin()
+	{
+		gm.Player.BuildingUpgradeManager.InstantUpgrade(gm.GameState.GetEntity("bldg_townhall_0"));
+		Frames(2);
+		DCAttackMode mode = Attack();
+		// The town's gate left its nodes with the town; the battlefield's gate blocks its own.
+		Assert.Equal(new[] { true, false }, new[] { Walkable(10.5f, 1.5f), Walkable(7.5f, 14.5f) });
+		mode.Battle.End(DCCombatResult.Defeat);
+		for (int i = 0; i < 300 && gm.GameModeManager.CurrentGameMode == mode; i++) Engine.RunFrame();
+		Assert.Equal(2, gm.GameState.GetEntity("bldg_townhall_0").CurrentUpgradeLevel);
+		Assert.Equal(new[] { false, true, true }, new[] { Walkable(10.5f, 1.5f), Walkable(7.5f, 14.5f), Walkable(8.5f, 14.5f) });
+
+		Engine.Reset();
+		gm = TestUtil.StartGame();
+		Assert.Equal(2, gm.GameState.GetEntity("bldg_townhall_0").CurrentUpgradeLevel);
+	}
+
+	[Fact]
+	public void TheRoundLastsItsTimeFromTheBattlesStartAndAUnitShowsItsBlobShadow()
+	{
+		DCAttackMode mode = Attack();
+		FixedMath.Fix64 start = mode.Battle.Time;
+		mode.Battle.Stage.roundTime = (FixedMath.Fix64)5;
+		int shadows = CBlobShadowManager.ShadowCount;
+		TestUtil.Tap(gm, new Vector3(8f, 0f, 4f));
+		Frames(1);
+		CGameEntity raptor = gm.GameState.GetEntitiesNamed("hero_raptor")[0];
+		Assert.Equal(shadows + 1, CBlobShadowManager.ShadowCount);
+		raptor.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)100, DCStunDecorator.StunStyle.Freeze, raptor.Position, false);
+		while (mode.Battle.Running) Engine.RunFrame();
+		Assert.Equal(DCCombatResult.Defeat, mode.Battle.Result);
+		Assert.InRange((float)(mode.Battle.Time - start), 5f, 5.1f);
+	}
+
 	const int FriendlyUnit = (int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit);
 
 	CGameEntity Spawn(string name, CGameEntity near, float back)

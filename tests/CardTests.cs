@@ -169,6 +169,19 @@ public class CardTests
 	}
 
 	[Fact]
+	public void ADailyRewardDueLaterInTheRunIsGrantedWhenClaimed()
+	{
+		// Due 2 s into the run, on the one clock that the server and the client follow.
+		GameServer.Server.Instance.Save["daily_reward"] = new Dictionary<string, object> { { "next_collection_index", 2 }, { "next_reward_time", TFUtils.EpochTime(GameServer.Server.Instance.Clock()) * 1000L + 2000 } };
+		Start();
+		Assert.False(gm.Player.DailyRewardManager.isDailyRewardReady);
+		Frames(75);
+		Click(OpenDailyRewards().TodayRewardButton);
+		Frames(70);
+		Assert.Equal(new[] { 3000, 3000 }, new[] { Amount("SOFT_1"), Amount("SOFT_2") });
+	}
+
+	[Fact]
 	public void AGachaDayOpensItsPackAndAnOrDayGivesTheChosenReward()
 	{
 		GameServer.Server.Instance.Save["daily_reward"] = new Dictionary<string, object> { { "next_collection_index", 6 }, { "next_reward_time", 0L } };

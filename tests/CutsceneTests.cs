@@ -5,9 +5,9 @@ using Xunit;
 
 /// <summary>
 /// The battle's cutscenes: the intro (proxies of the attack's heroes, gate and train, the dinos on
-/// their paths, the real train cars, the camera and its image effects), the demo objects of the
-/// selected map, and the outro (the treasure pile and its camera), each driven by its clips'
-/// events.
+/// their paths, the real train cars, the camera), the demo objects of the selected map, and the
+/// outro (the treasure pile and its camera, the train cars on their nodes and the train camera's
+/// image effects), each driven by its clips' events.
 /// </summary>
 public class CutsceneTests
 {
@@ -76,15 +76,11 @@ public class CutsceneTests
 		Assert.Equal("train_car_basic_view(Clone)", Model(intro, "Train/Car0"));
 		Transform car0 = gm.ViewState.FindViewEntity(sim.TrainBuildings[0]).GameObject.transform;
 		Transform car0Root = car0.parent;
-		CutsceneTrainCamera trainCamera = intro.GetComponentInChildren<CutsceneTrainCamera>();
-		SepiaBlendB sepia = trainCamera.GetComponent<SepiaBlendB>();
 
 		At(0.1f);
-		// The train cars follow their nodes; the camera is locked on the path's follow point.
-		Near(intro.transform.Find("TrainNodes/Node0").position, car0.position);
+		// The camera is locked on the path's follow point.
 		Assert.True(camera.isControlLocked);
 		Near(intro.transform.Find("CameraPath/Follow").position, camera.CameraRoot.position);
-		Assert.Equal(new object[] { true, 1f, 1.5f }, new object[] { sepia.blendActive, sepia.progress, trainCamera.GetComponent<UnityStandardAssets.ImageEffects.NoiseAndScratches>().grainSize });
 
 		At(0.6f);
 		Near((Vector3)sim.TrainBuildings[0].Position + Vector3.up, intro.transform.Find("TrainDust").position);
@@ -103,9 +99,7 @@ public class CutsceneTests
 		Near(intro.transform.Find("Glass/Car0").position, car0.position);
 		At(2.1f);
 		Assert.Same(car0Root, car0.parent);
-		Near(intro.transform.Find("TrainNodes/Node0").position, car0.position);
-		Assert.Equal(new object[] { false, 0f }, new object[] { sepia.blendActive, trainCamera.GetComponent<UnityStandardAssets.ImageEffects.NoiseAndScratches>().grainSize });
-		Assert.InRange(sepia.progress, 0.6f, 0.8f);
+		Near((Vector3)sim.TrainBuildings[0].Position, car0.position);
 
 		At(2.6f);
 		Assert.False(camera.isControlLocked);
@@ -149,7 +143,14 @@ public class CutsceneTests
 		ParticleSystem glow = pile.GetComponentInChildren<ParticleSystem>();
 		Material quad = outro.transform.Find("TreasureCamera/FadeQuad").GetComponent<Renderer>().material;
 		Assert.Equal("train_car_basic_view(Clone)", Model(outro, "Train/Car0"));
+		Transform car0 = gm.ViewState.FindViewEntity(sim.TrainBuildings[0]).GameObject.transform;
+		CutsceneTrainCamera trainCamera = outro.GetComponentInChildren<CutsceneTrainCamera>();
+		SepiaBlendB sepia = trainCamera.GetComponent<SepiaBlendB>();
 
+		At(0.1f);
+		// The train cars follow their nodes, seen by the train camera in sepia.
+		Near(outro.transform.Find("TrainNodes/Node0").position, car0.position);
+		Assert.Equal(new object[] { true, 1f, 1.5f }, new object[] { sepia.blendActive, sepia.progress, trainCamera.GetComponent<UnityStandardAssets.ImageEffects.NoiseAndScratches>().grainSize });
 		At(0.4f);
 		Assert.True(model["TreasurePop"].enabled && model.isPlaying);
 		Assert.True(glow.isPlaying);
@@ -164,6 +165,8 @@ public class CutsceneTests
 		Assert.True(pile.Find("Chest").gameObject.activeSelf);
 		At(2.0f);
 		Assert.Equal(1f, quad.color.a);
+		Assert.Equal(new object[] { false, 0f }, new object[] { sepia.blendActive, trainCamera.GetComponent<UnityStandardAssets.ImageEffects.NoiseAndScratches>().grainSize });
+		Assert.InRange(sepia.progress, 0.6f, 0.8f);
 
 		At(2.75f);
 		Assert.False(pile.Find("Chest").gameObject.activeSelf);

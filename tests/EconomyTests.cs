@@ -156,11 +156,13 @@ public class EconomyTests
 		Assert.Null(gm.ViewState.FindViewEntity(Entity("bldg_tower_0")));
 		List<object> layout = (List<object>)((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["map_layout"])["buildings"];
 		Assert.DoesNotContain(layout, b => (string)((Dictionary<string, object>)b)["entity_name"] == "bldg_tower");
+		Assert.True(gm.GameState.Grid.TryGetTile(15, 6).IsEmpty);
 
 		gm.GameModeManager.ChangeGameMode(DCModeType.Editor, null);
 		CGameEntity mill = Entity("bldg_lumbermill_0");
 		mill.LookupDecorator<CRemoveDecorator>().RemoveImmediately();
 		Assert.Null(Entity("bldg_lumbermill_0"));
+		Assert.True(gm.GameState.Grid.TryGetTile(4, 12).IsEmpty);
 		Assert.Equal(6, ((List<object>)((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["map_layout"])["buildings"]).Count);
 	}
 

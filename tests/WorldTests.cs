@@ -212,8 +212,8 @@ public class WorldTests
 		Assert.Contains(Single("bldg_townhall"), gm.GameState.EntityQuadTree.GetEntitiesInRadius(new FixVector3(12.6f, 0f, 11.5f), (Fix64)0.1f, (int)CGameEntity.EntityFlags.Friendly, CQuadTree.CollisionType.Bounding_Sphere));
 
 		GridGraph graph = (GridGraph)Object.FindObjectOfType<AstarPath>().astarData.graphs[0];
+		// The gate blocks the nodes under it from the start.
 		CGameEntity gate = Single("bldg_gate");
-		gate.LookupDecorator<DCPathingObstacleDecorator>().UpdateWalkabilityTo(false);
 		Assert.False(Node(graph, new Vector3(10.5f, 0f, 1.5f)).Walkable);
 		Assert.False(Node(graph, new Vector3(11.5f, 0f, 1.5f)).Walkable);
 		Assert.True(Node(graph, new Vector3(12.5f, 0f, 1.5f)).Walkable);

@@ -38,8 +38,8 @@ namespace GameServer
         /// <summary>Stand-in only: drops the save; the next call starts again from the seed.</summary>
         public static void Reset() { instance = null; }
 
-        /// <summary>Stand-in only: the server's clock (a test may move it).</summary>
-        public Func<DateTime> Clock = () => DateTime.UtcNow;
+        /// <summary>Stand-in only: the server's clock, its start time plus the engine's time, as the client counts it (a test may move it).</summary>
+        public Func<DateTime> Clock;
 
         /// <summary>Stand-in only: the live save but for its resources and upgrade jobs (a test may change it).</summary>
         public readonly Dictionary<string, object> Save;
@@ -51,6 +51,9 @@ namespace GameServer
         {
             string path = Path.Combine(AppContext.BaseDirectory, "GameServer", "player_seed.json");
             Save = (Dictionary<string, object>)MiniJSON.Json.Deserialize(File.ReadAllText(path));
+            // From a whole second, so that the replies of a run hang on its game time alone.
+            DateTime start = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc);
+            Clock = () => start.AddSeconds(UnityEngine.Time.unscaledTime);
             foreach (var pair in (Dictionary<string, object>)Save["resources"])
                 resources[pair.Key] = Convert.ToInt32(pair.Value);
             foreach (object job in (List<object>)Save["town_upgrade_data"])
@@ -198,13 +201,15 @@ namespace GameServer
             return JobReply(job);
         }
 
-        // The building reaches the next level and the player gets that level's rewards.
+        // The building reaches the next level (in its job and the layout) and the player gets that level's rewards.
         void Complete(Dictionary<string, object> job)
         {
             int level = Level(job) + 1;
             foreach (var reward in upgrades.Rewards(EntityName(job), level))
                 resources[reward.Key] = Amount(reward.Key) + reward.Value;
             job["current_upgrade_level"] = level;
+            Dictionary<string, object> building = LayoutBuilding((string)job["entity_id"]);
+            if (building != null) building["current_upgrade_level"] = level;
             job["upgrade_in_progress"] = false;
             job["upgrade_start_time"] = 0L;
         }
