@@ -66,6 +66,42 @@ public class BattleTests
 		Assert.EndsWith("SOFT_1 2280", first);
 	}
 
+	const int FriendlyUnit = (int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit);
+
+	CGameEntity Spawn(string name, CGameEntity near, float back)
+	{
+		return gm.GameState.CreateNewEntity(FriendlyUnit, name, near.Position + new FixVector3(0f, 0f, -back), FixQuaternion.identity, 1);
+	}
+
+	[Fact]
+	public void ADashWindsUpTravelsToItsTargetAndCoolsDownAndAStunStopsIt()
+	{
+		Attack();
+		CGameEntity tower = gm.GameState.GetEntitiesNamed("bldg_tower")[0];
+		CGameEntity raptor = Spawn("hero_raptor", tower, 6f);
+		DCDashDecorator dash = raptor.LookupDecorator<DCDashDecorator>();
+		List<string> states = new List<string>();
+		for (int i = 0; i < 60; i++)
+		{
+			Engine.RunFrame();
+			if (states.Count == 0 || states[states.Count - 1] != dash.CurrentStateId) states.Add(dash.CurrentStateId);
+		}
+		Assert.Equal(new[] { "windup", "traveling", "idle" }, states);
+		Assert.True(FixVector3.Distance(raptor.Position, tower.Position) < (FixedMath.Fix64)1);
+		Assert.False(dash.IsCooldownDone);
+
+		CGameEntity stunned = Spawn("hero_raptor", tower, 6f);
+		DCDashDecorator second = stunned.LookupDecorator<DCDashDecorator>();
+		Frames(2);
+		Assert.Equal("windup", second.CurrentStateId);
+		stunned.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)2, DCStunDecorator.StunStyle.Stun, stunned.Position, false);
+		FixVector3 held = stunned.Position;
+		Frames(30);
+		Assert.Equal("idle", second.CurrentStateId);
+		Assert.False(second.IsDashing);
+		Assert.Equal(held, stunned.Position);
+	}
+
 	static bool Walkable(float x, float z)
 	{
 		Pathfinding.GridGraph graph = (Pathfinding.GridGraph)System.Array.Find(Object.FindObjectOfType<AstarPath>().astarData.graphs, g => g != null);
@@ -105,42 +141,6 @@ public class BattleTests
 		while (mode.Battle.Running) Engine.RunFrame();
 		Assert.Equal(DCCombatResult.Defeat, mode.Battle.Result);
 		Assert.InRange((float)(mode.Battle.Time - start), 5f, 5.1f);
-	}
-
-	const int FriendlyUnit = (int)(CGameEntity.EntityFlags.Friendly | CGameEntity.EntityFlags.Unit);
-
-	CGameEntity Spawn(string name, CGameEntity near, float back)
-	{
-		return gm.GameState.CreateNewEntity(FriendlyUnit, name, near.Position + new FixVector3(0f, 0f, -back), FixQuaternion.identity, 1);
-	}
-
-	[Fact]
-	public void ADashWindsUpTravelsToItsTargetAndCoolsDownAndAStunStopsIt()
-	{
-		Attack();
-		CGameEntity tower = gm.GameState.GetEntitiesNamed("bldg_tower")[0];
-		CGameEntity raptor = Spawn("hero_raptor", tower, 6f);
-		DCDashDecorator dash = raptor.LookupDecorator<DCDashDecorator>();
-		List<string> states = new List<string>();
-		for (int i = 0; i < 60; i++)
-		{
-			Engine.RunFrame();
-			if (states.Count == 0 || states[states.Count - 1] != dash.CurrentStateId) states.Add(dash.CurrentStateId);
-		}
-		Assert.Equal(new[] { "windup", "traveling", "idle" }, states);
-		Assert.True(FixVector3.Distance(raptor.Position, tower.Position) < (FixedMath.Fix64)1);
-		Assert.False(dash.IsCooldownDone);
-
-		CGameEntity stunned = Spawn("hero_raptor", tower, 6f);
-		DCDashDecorator second = stunned.LookupDecorator<DCDashDecorator>();
-		Frames(2);
-		Assert.Equal("windup", second.CurrentStateId);
-		stunned.LookupDecorator<DCStunDecorator>().Stun((FixedMath.Fix64)2, DCStunDecorator.StunStyle.Stun, stunned.Position, false);
-		FixVector3 held = stunned.Position;
-		Frames(30);
-		Assert.Equal("idle", second.CurrentStateId);
-		Assert.False(second.IsDashing);
-		Assert.Equal(held, stunned.Position);
 	}
 
 	[Fact]

@@ -208,10 +208,19 @@ namespace GameServer
             foreach (var reward in upgrades.Rewards(EntityName(job), level))
                 resources[reward.Key] = Amount(reward.Key) + reward.Value;
             job["current_upgrade_level"] = level;
-            Dictionary<string, object> building = LayoutBuilding((string)job["entity_id"]);
+            Dictionary<string, object> building = LayoutBuilding(job);
             if (building != null) building["current_upgrade_level"] = level;
             job["upgrade_in_progress"] = false;
             job["upgrade_start_time"] = 0L;
+        }
+
+        // The job's building in the layout: "name_N" is the N-th of that name (null when there is none).
+        Dictionary<string, object> LayoutBuilding(Dictionary<string, object> job)
+        {
+            string id = (string)job["entity_id"];
+            int split = id.LastIndexOf('_');
+            var buildings = (List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"];
+            return buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == id.Substring(0, split)).Skip(int.Parse(id.Substring(split + 1))).FirstOrDefault();
         }
 
         static bool InProgress(Dictionary<string, object> job)

@@ -39,21 +39,14 @@ namespace GameServer
             int split = entityId.LastIndexOf('_');
             int index;
             if (split < 0 || !int.TryParse(entityId.Substring(split + 1), out index)) return Fail(INVALID_INPUT, "bad entity id " + entityId);
-            object building = LayoutBuilding(entityId);
+            var buildings = (List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"];
+            object building = buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(index).FirstOrDefault();
             if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId);
-            ((List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"]).Remove(building);
+            buildings.Remove(building);
             jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
             ((List<object>)Save["town_upgrade_data"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
             ((List<object>)Save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
             return Answer(true, new Dictionary<string, object> { { "removed_entity_id", entityId } });
-        }
-
-        /// <summary>The layout's building "name_N" (the N-th of that name), or null.</summary>
-        Dictionary<string, object> LayoutBuilding(string entityId)
-        {
-            int split = entityId.LastIndexOf('_');
-            var buildings = (List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"];
-            return buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(int.Parse(entityId.Substring(split + 1))).FirstOrDefault();
         }
 
         IEnumerable<Dictionary<string, object>> CollectionJobs()
