@@ -29,10 +29,10 @@ public class BattleTests
 		for (int i = 0; i < count; i++) Engine.RunFrame();
 	}
 
-	/// <summary>Attacks the first opponent of the list and waits for the battle to begin after its intro.</summary>
-	DCAttackMode Attack()
+	/// <summary>Attacks an opponent of the list (the first by default) and waits for the battle to begin after its intro.</summary>
+	DCAttackMode Attack(int opponent = 0)
 	{
-		gm.Player.OpponentManager.LastSelectedOpponent = gm.Player.OpponentManager.OpponentList[0];
+		gm.Player.OpponentManager.LastSelectedOpponent = gm.Player.OpponentManager.OpponentList[opponent];
 		gm.GameModeManager.ChangeGameMode(DCModeType.AttackerCombat, null);
 		DCAttackMode mode = (DCAttackMode)gm.GameModeManager.CurrentGameMode;
 		for (int i = 0; i < 300 && (mode.Battle == null || !mode.Battle.Running); i++) Engine.RunFrame();
@@ -40,18 +40,21 @@ public class BattleTests
 		return mode;
 	}
 
+	/// <summary>Fights the Raiders' Camp, whose nest spawns compys, with the raptor and the ptera to the end.</summary>
 	string FightToTheEnd()
 	{
-		DCAttackMode mode = Attack();
-		TestUtil.Tap(gm, new Vector3(8f, 0f, 4f));
-		Assert.Equal("6", mode.RageMeter.energyLabel.text);
-		int frames = 0, projectileViews = 0;
+		DCAttackMode mode = Attack(1);
+		TestUtil.Tap(gm, new Vector3(12f, 0f, 6f));
+		TestUtil.Tap(gm, new Vector3(11f, 0f, 5f));
+		Assert.Equal("3", mode.RageMeter.energyLabel.text);
+		int frames = 0, projectileViews = 0, compys = 0;
 		while (gm.GameModeManager.CurrentGameMode == mode && frames++ < 4000)
 		{
 			Engine.RunFrame();
 			projectileViews = System.Math.Max(projectileViews, CGlobals.World_Root.GetComponentsInChildren<Velnonor.Client.DCProjectileView>().Length);
+			compys = System.Math.Max(compys, gm.GameState.GetEntitiesNamed("enemy_compy").Count);
 		}
-		Assert.True(projectileViews > 0);
+		Assert.True(projectileViews > 0 && compys > 0);
 		return mode.Battle.Result + " at " + mode.Battle.Time + ", SOFT_1 " + gm.Player.ResourceManager.GetResource("SOFT_1").GetAmount();
 	}
 
@@ -62,8 +65,8 @@ public class BattleTests
 		Assert.IsType<DCTownMode>(gm.GameModeManager.CurrentGameMode);
 		Start();
 		Assert.Equal(first, FightToTheEnd());
-		Assert.StartsWith("Victory at 50.7", first);
-		Assert.EndsWith("SOFT_1 2280", first);
+		Assert.StartsWith("Victory at 38.3", first);
+		Assert.EndsWith("SOFT_1 2080", first);
 	}
 
 	[Fact]
