@@ -208,19 +208,19 @@ namespace GameServer
             foreach (var reward in upgrades.Rewards(EntityName(job), level))
                 resources[reward.Key] = Amount(reward.Key) + reward.Value;
             job["current_upgrade_level"] = level;
-            Dictionary<string, object> building = LayoutBuilding(job);
+            Dictionary<string, object> building = LayoutBuilding("map_layout", (string)job["entity_id"]);
             if (building != null) building["current_upgrade_level"] = level;
             job["upgrade_in_progress"] = false;
             job["upgrade_start_time"] = 0L;
         }
 
-        // The job's building in the layout: "name_N" is the N-th of that name (null when there is none).
-        Dictionary<string, object> LayoutBuilding(Dictionary<string, object> job)
+        // The building "name_N" of the layout, the N-th of that name (null when there is none).
+        Dictionary<string, object> LayoutBuilding(string layout, string entityId)
         {
-            string id = (string)job["entity_id"];
-            int split = id.LastIndexOf('_');
-            var buildings = (List<object>)((Dictionary<string, object>)Save["map_layout"])["buildings"];
-            return buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == id.Substring(0, split)).Skip(int.Parse(id.Substring(split + 1))).FirstOrDefault();
+            int split = entityId.LastIndexOf('_'), index;
+            if (split < 0 || !int.TryParse(entityId.Substring(split + 1), out index)) return null;
+            var buildings = (List<object>)((Dictionary<string, object>)Save[layout])["buildings"];
+            return buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(index).FirstOrDefault();
         }
 
         static bool InProgress(Dictionary<string, object> job)

@@ -37,13 +37,10 @@ namespace GameServer
         /// </summary>
         public Reply RemoveBuilding(string entityId, bool fromOutpost)
         {
-            int split = entityId.LastIndexOf('_');
-            int index;
-            if (split < 0 || !int.TryParse(entityId.Substring(split + 1), out index)) return Fail(INVALID_INPUT, "bad entity id " + entityId);
-            var buildings = (List<object>)((Dictionary<string, object>)Save[fromOutpost ? "outpost_layout" : "map_layout"])["buildings"];
-            object building = buildings.Cast<Dictionary<string, object>>().Where(b => (string)b["entity_name"] == entityId.Substring(0, split)).Skip(index).FirstOrDefault();
+            string layout = fromOutpost ? "outpost_layout" : "map_layout";
+            Dictionary<string, object> building = LayoutBuilding(layout, entityId);
             if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId);
-            buildings.Remove(building);
+            ((List<object>)((Dictionary<string, object>)Save[layout])["buildings"]).Remove(building);
             if (!fromOutpost)
             {
                 jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
