@@ -173,4 +173,20 @@ public class DCPlayer : CPlayer
 	/// The player's outpost, the base other players attack (laid out as the map layout).
 	/// </summary>
 	public Dictionary<string, object> OutpostLayout { get; private set; }
+
+	/// <summary>
+	/// Takes a building removed through the server out of the layout the town (or, from the
+	/// outpost, the outpost) is built from: "name_N" is the N-th building of that name.
+	/// </summary>
+	public void RemoveFromLayout(string entityId, bool fromOutpost)
+	{
+		int split = entityId.LastIndexOf('_');
+		int index = int.Parse(entityId.Substring(split + 1));
+		List<object> buildings = (List<object>)(fromOutpost ? OutpostLayout : MapLayout)["buildings"];
+		List<object> named = buildings.FindAll(b => TFUtils.LoadString((Dictionary<string, object>)b, "entity_name") == entityId.Substring(0, split));
+		if (index < named.Count)
+		{
+			buildings.Remove(named[index]);
+		}
+	}
 }

@@ -129,11 +129,14 @@ namespace Multiplayer
 		}
 
 		/// <summary>
-		/// Removes the building from the player's town, or from the outpost while the player is there.
+		/// Removes the building from the player's town, or from the outpost while the player is there,
+		/// and from the layout the player's client builds it from.
 		/// </summary>
 		public static void RemoveBuilding(Session session, string entityId, MessageCallback callback)
 		{
-			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId, DCGameManager.Instance.InOutpostMode));
+			bool fromOutpost = DCGameManager.Instance.InOutpostMode;
+			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId, fromOutpost));
+			DCGameManager.Instance.Player.RemoveFromLayout(entityId, fromOutpost);
 		}
 
 		/// <summary>

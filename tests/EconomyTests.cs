@@ -157,6 +157,8 @@ public class EconomyTests
 		List<object> layout = (List<object>)((Dictionary<string, object>)GameServer.Server.Instance.PlayerData["map_layout"])["buildings"];
 		Assert.DoesNotContain(layout, b => (string)((Dictionary<string, object>)b)["entity_name"] == "bldg_tower");
 		Assert.True(gm.GameState.Grid.TryGetTile(15, 6).IsEmpty);
+		gm.GameModeManager.ChangeGameMode(DCModeType.Town, null);
+		Assert.Null(Entity("bldg_tower_0"));
 
 		gm.GameModeManager.ChangeGameMode(DCModeType.Editor, null);
 		CGameEntity mill = Entity("bldg_lumbermill_0");
