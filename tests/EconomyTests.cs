@@ -196,21 +196,4 @@ public class EconomyTests
 		TestUtil.Tap(gm, new Vector3(5f, 0f, 13f));
 		Assert.Single(drops);
 	}
-
-	[Fact]
-	public void CollectingOnTheOutpostHUDDropsAtMostFiftyAtATime()
-	{
-		CResourceCollectionViewDecorator collection = gm.ViewState.FindViewEntity(Entity("bldg_lumbermill_0")).LookupDecorator<CResourceCollectionViewDecorator>();
-		int dropsCreated = 0;
-		collection.onResourceDropsCreated += count => dropsCreated = count;
-		gm.UIManager.QueuePopTo(DCUIScreen.TownHUD, true);
-		gm.UIManager.QueuePush(DCUIScreen.OutpostEditHUD, DCUIScreen.OutpostEditHUD, null);
-		Frames(2);
-
-		collection.OnPlayerClicked();
-		Frames(20);
-		Assert.Equal(3, dropsCreated);
-		Assert.Equal(new[] { 50, 50, 20 }, gm.Simulation.DropManager.Dropped.ConvertAll(d => ((DCOutpostResourceDrop)d).Amount));
-		Assert.True(gm.UIManager.GetScreen<DCUIOutpostEditHUD>(DCUIScreen.OutpostEditHUD).resourcesDisplay.gameObject.activeSelf);
-	}
 }

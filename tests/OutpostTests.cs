@@ -89,11 +89,12 @@ public class OutpostTests
 	[Fact]
 	public void CollectingInTheOutpostCreditsTheDropsOnce()
 	{
-		EnterOutpost();
+		DCUIOutpostEditHUD hud = EnterOutpost();
 		int before = Amount("SOFT_2");
 		TestUtil.Tap(gm, new Vector3(4f, 0f, 5f));
 		Frames(15);
 		Assert.Equal(new[] { 50, 50, 20 }, gm.Simulation.DropManager.Dropped.ConvertAll(d => ((DCOutpostResourceDrop)d).Amount));
+		Assert.True(hud.resourcesDisplay.gameObject.activeSelf);
 		Assert.Equal(before + 120, Amount("SOFT_2"));
 
 		TestUtil.Tap(gm, new Vector3(4f, 0f, 5f));
