@@ -6,7 +6,6 @@ using UnityEngine;
 /// triggers, forced states, parameters, and a state's clip stretched to a wanted length through
 /// the state's speed parameter.
 /// </summary>
-[AddComponentMenu("Dino City/View MonoBehaviour/Animation Trigger")]
 public class CAnimationTrigger : MonoBehaviour
 {
 	/// <summary>

@@ -225,8 +225,14 @@ public class CGameState
 	}
 
 	/// <summary>
-	/// The entity's name and the first free index of that name: "bldg_townhall_0" for the first
-	/// town hall (the form the server's upgrade jobs and notifications give entities).
+	/// Put before each new entity's id, so the entities of one base are told from those of
+	/// another of the same names (null for none).
+	/// </summary>
+	public string EntityIdPrefix { get; set; }
+
+	/// <summary>
+	/// The prefix, the entity's name and the first free index of that name: "bldg_townhall_0" for
+	/// the first town hall (the form the server's upgrade jobs and notifications give entities).
 	/// </summary>
 	private string GenerateEntityId(string entityName)
 	{
@@ -234,7 +240,7 @@ public class CGameState
 		int index = 0;
 		do
 		{
-			id = entityName + "_" + index++;
+			id = EntityIdPrefix + entityName + "_" + index++;
 		}
 		while (entitiesById.ContainsKey(id));
 		return id;

@@ -22,7 +22,12 @@ public class CRemoveDecorator : CGameEntityDecorator {
         else {
             // Outside the editor the removal is sent to the session first, then the entity is
             // destroyed locally without waiting for a reply.
-            Multiplayer.Multiplayer.RemoveBuilding(Singleton<SessionManager>.Instance.theSession, GameEntity.Id, null);
+            string id = GameEntity.Id;
+            Multiplayer.Multiplayer.RemoveBuilding(Singleton<SessionManager>.Instance.theSession, id, (success, data) => {
+                if (!success) {
+                    Debug.LogError("Server refused to remove " + id + ": " + TFUtils.DebugDictToString(data));
+                }
+            });
             GameEntity.DestroyImmediate();
         }
     }

@@ -4,7 +4,6 @@ using UnityEngine;
 /// A short-lived effect: once spawned (from the pool, or instantiated) it plays its particles and
 /// after lifetime seconds goes back to its pool, or is destroyed when it came from none.
 /// </summary>
-[AddComponentMenu("Dino City/Misc/Auto Release")]
 public class DCAutoRelease : MonoBehaviour, IPoolSpawn
 {
 	public float lifetime = 1f;

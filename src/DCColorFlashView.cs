@@ -4,7 +4,6 @@ using UnityEngine;
 /// Tints the renderers of a view with a colour that fades back to their own colours over the
 /// flash's duration, by the intensity curve (over 0..1 of the duration).
 /// </summary>
-[AddComponentMenu("Dino City/View MonoBehaviour/Color Flash View")]
 public class DCColorFlashView : MonoBehaviour
 {
 	[Tooltip("Renderers tinted; all under this object when empty.")]

@@ -5,7 +5,6 @@ using UnityEngine;
 /// A floating text over the entity for each hit on it: the damage dealt (health and armour), with
 /// a mark and its own prefab on a critical hit, or the evade text when it was evaded.
 /// </summary>
-[AddComponentMenu("Dino City/View MonoBehaviour/Damage Numbers")]
 public class DCDamageNumbers : CViewMonoBehaviour
 {
 	[Tooltip("A TextMesh that rises and fades (DCFadeBoobyTrapText), taken from the pool; its colour is the prefab's.")]

@@ -6,7 +6,6 @@ using UnityEngine;
 /// the entity's level, a width by its maximum health; armour while it has some, else health once
 /// it is hurt (only the level icon at full health); a flash on each hit that is not evaded.
 /// </summary>
-[AddComponentMenu("Dino City/View MonoBehaviour/Health Bar View")]
 public class DCHealthBarView : CViewMonoBehaviour
 {
 	public DCUIHealthBar healthBarPrefab;

@@ -176,17 +176,11 @@ public class DCPlayer : CPlayer
 
 	/// <summary>
 	/// Takes a building removed through the server out of the layout the town (or, from the
-	/// outpost, the outpost) is built from: "name_N" is the N-th building of that name.
+	/// outpost, the outpost) is built from: the one at its root tile's column and row.
 	/// </summary>
-	public void RemoveFromLayout(string entityId, bool fromOutpost)
+	public void RemoveFromLayout(int column, int row, bool fromOutpost)
 	{
-		int split = entityId.LastIndexOf('_');
-		int index = int.Parse(entityId.Substring(split + 1));
 		List<object> buildings = (List<object>)(fromOutpost ? OutpostLayout : MapLayout)["buildings"];
-		List<object> named = buildings.FindAll(b => TFUtils.LoadString((Dictionary<string, object>)b, "entity_name") == entityId.Substring(0, split));
-		if (index < named.Count)
-		{
-			buildings.Remove(named[index]);
-		}
+		buildings.RemoveAll(b => TFUtils.TryLoadInt((Dictionary<string, object>)b, "column") == column && TFUtils.TryLoadInt((Dictionary<string, object>)b, "row") == row);
 	}
 }

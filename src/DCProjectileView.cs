@@ -7,7 +7,6 @@ namespace Velnonor.Client
 	/// along an arc, timed by the simulated projectile's elapsed and travel time. When the
 	/// projectile is done it goes back to its pool (isPool) or is destroyed.
 	/// </summary>
-	[AddComponentMenu("Dino City/Projectiles/Projectile View")]
 	public class DCProjectileView : MonoBehaviour
 	{
 		[Tooltip("Fetched from and released to PoolManager instead of instantiated and destroyed.")]

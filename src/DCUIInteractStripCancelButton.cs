@@ -16,9 +16,7 @@ public class DCUIInteractStripCancelButton : CUIInteractStripButton
 
 		CBuildingUpgradeManager upgradeManager = DCGameManager.Instance.Player.BuildingUpgradeManager;
 		CBuildingUpgradeJob job = upgradeManager.GetUpgradeJob(Owner.GameEntity.Id);
-		// Stays visible when there is no job. ClickEvent then dereferences job, so visibility is
-		// the only guard against a null job.
-		if (job != null && !job.UpgradeInProgress)
+		if (job == null || !job.UpgradeInProgress)
 		{
 			isVisible = false;
 		}

@@ -16,9 +16,7 @@ public class DCUIInteractStripRushButton : CUIInteractStripButton
 
 		CBuildingUpgradeManager upgradeManager = DCGameManager.Instance.Player.BuildingUpgradeManager;
 		CBuildingUpgradeJob job = upgradeManager.GetUpgradeJob(Owner.GameEntity.Id);
-		// A building with no job passes this check; ClickEvent then reads job.RemainingRushCost
-		// and would fail on a null job.
-		if (job != null && !job.UpgradeInProgress)
+		if (job == null || !job.UpgradeInProgress)
 		{
 			isVisible = false;
 		}

@@ -129,14 +129,20 @@ namespace Multiplayer
 		}
 
 		/// <summary>
-		/// Removes the building from the player's town, or from the outpost while the player is there,
-		/// and from the layout the player's client builds it from.
+		/// Removes the building (told by its root tile) from the player's town, or from the outpost
+		/// while the player is there, and once the server has, from the layout the player's client
+		/// builds it from.
 		/// </summary>
 		public static void RemoveBuilding(Session session, string entityId, MessageCallback callback)
 		{
 			bool fromOutpost = DCGameManager.Instance.InOutpostMode;
-			Send(callback, GameServer.Server.Instance.RemoveBuilding(entityId, fromOutpost));
-			DCGameManager.Instance.Player.RemoveFromLayout(entityId, fromOutpost);
+			DCGridTile tile = DCGameManager.Instance.GameState.GetEntity(entityId).LookupDecorator<DCBuildingDecorator>().RootTile;
+			GameServer.Reply reply = GameServer.Server.Instance.RemoveBuilding(entityId, (int)tile.Column, (int)tile.Row, fromOutpost);
+			if (reply.Success)
+			{
+				DCGameManager.Instance.Player.RemoveFromLayout((int)tile.Column, (int)tile.Row, fromOutpost);
+			}
+			Send(callback, reply);
 		}
 
 		/// <summary>

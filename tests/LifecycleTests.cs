@@ -52,6 +52,7 @@ public class LifecycleTests
 		Assert.Same(second, UnityEngine.Object.FindObjectOfType<DCGameManager>());
 		Assert.Single(log.FindAll(line => line.StartsWith("Blueprints post-processed")));
 		Assert.Contains("DCGameManager: logged in as player_1", log);
+		Assert.DoesNotContain(log, line => line.StartsWith("DCUIMultipurposeToast: YOU HAVE BEEN ATTACKED"));
 		Assert.Contains(log, line => line.StartsWith("DCTownMode: town built, 7 entities"));
 		Assert.NotNull(second.GameState.GetEntity("bldg_townhall_0"));
 		Assert.Same(second.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD), second.UIManager.TopScreen());

@@ -66,9 +66,13 @@ public class OutpostTests
 		DCUIOutpostEditHUD hud = EnterOutpost();
 		Assert.Equal(0, hud.transform.Find("InteractStrip").childCount);
 		Assert.True(gm.InOutpostMode);
-		Assert.Equal(new[] { "bldg_gate_0", "bldg_lumbermill_0", "bldg_tower_0" }, gm.GameState.Entities.Select(e => e.Id).OrderBy(id => id));
-		Assert.Equal(new FixedMath.FixVector3(8f, 0f, 15f), gm.GameState.GetEntity("bldg_gate_0").Position);
+		Assert.Equal(new[] { "outpost_bldg_gate_0", "outpost_bldg_lumbermill_0", "outpost_bldg_tower_0", "outpost_bldg_tower_1" }, gm.GameState.Entities.Select(e => e.Id).OrderBy(id => id));
+		Assert.Equal(new FixedMath.FixVector3(8f, 0f, 15f), gm.GameState.GetEntity("outpost_bldg_gate_0").Position);
 		Assert.False(gm.UIManager.ScreenInStack(DCUIScreen.TownHUD));
+		// The outpost's buildings have no upgrade jobs: the town tower's job is not theirs.
+		TestUtil.Tap(gm, new Vector3(8f, 0f, 8f));
+		Frames(1);
+		Assert.Equal(new[] { "DefenderSlot", "Info", "Remove", "Store" }, hud.transform.Find("InteractStrip").GetChild(0).Cast<Transform>().Where(b => b.gameObject.activeSelf).Select(b => b.name).OrderBy(n => n));
 
 		Click(hud, "TownButton");
 		Assert.True(gm.InTownMode);
@@ -77,13 +81,19 @@ public class OutpostTests
 	}
 
 	[Fact]
-	public void RemovingTheLumberMillInTheOutpostTakesItFromTheServersOutpost()
+	public void EachTowerRemovedInTheOutpostLeavesBothItsLayoutsAndStaysGone()
 	{
 		DCUIOutpostEditHUD hud = EnterOutpost();
-		ClickStrip(hud, new Vector3(4f, 0f, 5f), "Remove");
-		Assert.Null(gm.GameState.GetEntity("bldg_lumbermill_0"));
-		Assert.Equal(new[] { "bldg_tower", "bldg_gate" }, ServerLayout("outpost_layout"));
-		Assert.Contains("bldg_lumbermill", ServerLayout("map_layout"));
+		ClickStrip(hud, new Vector3(8f, 0f, 8f), "Remove");
+		ClickStrip(hud, new Vector3(12f, 0f, 10f), "Remove");
+		Assert.Empty(gm.GameState.GetEntitiesNamed("bldg_tower"));
+		Assert.Equal(new[] { "bldg_lumbermill", "bldg_gate" }, ServerLayout("outpost_layout"));
+		Assert.Equal(2, ((List<object>)gm.Player.OutpostLayout["buildings"]).Count);
+		Assert.Contains("bldg_tower", ServerLayout("map_layout"));
+
+		Click(hud, "TownButton");
+		EnterOutpost();
+		Assert.Empty(gm.GameState.GetEntitiesNamed("bldg_tower"));
 	}
 
 	[Fact]
@@ -101,6 +111,8 @@ public class OutpostTests
 		Frames(15);
 		Assert.Equal(3, gm.Simulation.DropManager.Dropped.Count);
 		Assert.Equal(before + 120, Amount("SOFT_2"));
+		// The town's mill keeps its own job.
+		Assert.Equal(1765000000000L, System.Convert.ToInt64(((Dictionary<string, object>)((List<object>)GameServer.Server.Instance.Save["resource_collection_jobs"])[0])["last_collection_time"]));
 	}
 
 	[Fact]

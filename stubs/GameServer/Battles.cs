@@ -18,9 +18,12 @@ namespace GameServer
     {
         public const int BattleCostPerLevel = 10;
 
+        /// <summary>The player's data; each pending event goes out with one login only.</summary>
         public Reply Login()
         {
-            return Answer(true, new Dictionary<string, object> { { "user_id", Save["user_id"] }, { "player", PlayerData } });
+            Dictionary<string, object> player = PlayerData;
+            Save["pending_events"] = new List<object>();
+            return Answer(true, new Dictionary<string, object> { { "user_id", Save["user_id"] }, { "player", player } });
         }
 
         public Reply StartPVPBattle(string userId, bool isScouting, bool allowPartialResources)

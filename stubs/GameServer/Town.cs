@@ -1,4 +1,4 @@
-// Stand-in for the game's server (absent here; no network): the town's resource collection and building removal, worked out from the save.
+// Stand-in for the game's server (absent here; no network): the resource collection and building removal of the town and the outpost, worked out from the save.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,22 +32,29 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Removes the building "name_N" (the N-th of that name in the layout): from the town with its
-        /// upgrade and collection jobs, or from the player's outpost ("outpost_layout").
+        /// Removes the building whose root tile is at column, row (one building a tile): from the
+        /// town with its upgrade jobs, or from the player's outpost ("outpost_layout"), with the
+        /// entity's collection jobs.
         /// </summary>
-        public Reply RemoveBuilding(string entityId, bool fromOutpost)
+        public Reply RemoveBuilding(string entityId, int column, int row, bool fromOutpost)
         {
-            string layout = fromOutpost ? "outpost_layout" : "map_layout";
-            Dictionary<string, object> building = LayoutBuilding(layout, entityId);
-            if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId);
-            ((List<object>)((Dictionary<string, object>)Save[layout])["buildings"]).Remove(building);
+            var buildings = (List<object>)((Dictionary<string, object>)Save[fromOutpost ? "outpost_layout" : "map_layout"])["buildings"];
+            object building = buildings.Cast<Dictionary<string, object>>().FirstOrDefault(b => Tile(b, "column") == column && Tile(b, "row") == row);
+            if (building == null) return Fail(BLUEPRINT_NOT_FOUND, "no building " + entityId + " at " + column + ", " + row);
+            buildings.Remove(building);
             if (!fromOutpost)
             {
                 jobs.RemoveAll(j => (string)j["entity_id"] == entityId);
                 ((List<object>)Save["town_upgrade_data"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
-                ((List<object>)Save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
             }
+            ((List<object>)Save["resource_collection_jobs"]).RemoveAll(j => (string)((Dictionary<string, object>)j)["entity_id"] == entityId);
             return Answer(true, new Dictionary<string, object> { { "removed_entity_id", entityId } });
+        }
+
+        static int Tile(Dictionary<string, object> building, string key)
+        {
+            object value;
+            return building.TryGetValue(key, out value) ? Convert.ToInt32(value) : -1;
         }
 
         IEnumerable<Dictionary<string, object>> CollectionJobs()
