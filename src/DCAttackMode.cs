@@ -51,9 +51,13 @@ public class DCAttackMode : CGameMode
 		Opponent.StartBattle(false, false, false);
 	}
 
+	/// <summary>
+	/// Back in town, the town HUD that the scouting hid shows again.
+	/// </summary>
 	public override void Exit()
 	{
 		base.Exit();
+		DCGameManager.Instance.UIManager.QueuePush(DCUIScreen.TownHUD, DCUIScreen.TownHUD, null);
 		if (townSimulation != null)
 		{
 			DCGameManager.Instance.UseSimulation(townSimulation);

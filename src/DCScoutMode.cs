@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A look at the selected opponent's base before a battle, once the screens over the town HUD
-/// close: its layout comes with the server's battle start (a scout costs nothing) and is loaded on
+/// close (and the HUD too, before an attack): its layout comes with the server's battle start (a scout costs nothing) and is loaded on
 /// the opponent's battlefield, and unless the opponent is only to visit the attack on it follows;
 /// back to town when the server refuses.
 /// </summary>
@@ -21,8 +21,9 @@ public class DCScoutMode : CGameMode
 	{
 		base.Enter(modeData);
 		ChangeSubstate(new CGameModeSubstate());
-		DCGameManager.Instance.UIManager.QueuePopTo(DCUIScreen.TownHUD, false);
 		Opponent = DCGameManager.Instance.Player.OpponentManager.LastSelectedOpponent;
+		// An attack hides the town HUD until it is back in town; a visit keeps it, its way back.
+		DCGameManager.Instance.UIManager.QueuePopTo(DCUIScreen.TownHUD, !Opponent.VisitOnly);
 		Opponent.onStartBattleCompletedDelegate = OnScouted;
 		Opponent.StartBattle(true, false, true);
 	}
@@ -32,6 +33,10 @@ public class DCScoutMode : CGameMode
 		if (!success)
 		{
 			Debug.LogError("DCScoutMode: the server refused to show " + Opponent.PlayerDisplayName);
+			if (!Opponent.VisitOnly)
+			{
+				DCGameManager.Instance.UIManager.QueuePush(DCUIScreen.TownHUD, DCUIScreen.TownHUD, null);
+			}
 			DCGameManager.Instance.GameModeManager.ChangeGameMode(DCModeType.Town, null);
 			return;
 		}

@@ -270,6 +270,11 @@ public class DCUIDailyRewardController: CUIPopupScreen
         // True when the table already holds item children, so later refreshes restate the existing
         // items instead of instantiating duplicates; the first pass builds them.
         bool isRewardListEmpty = RewardListTbl.GetComponent<UITable>().GetChildList().Count>0;
+        // A later show (OnEnable emptied the list) restates the items the table holds.
+        if(isRewardListEmpty && rewardItemList.Count == 0)
+        {
+            rewardItemList.AddRange(RewardListTbl.GetComponentsInChildren<DCDailyRewardItem>());
+        }
         todayRewardChosenResource = string.Empty;
         for (int i=0; i<DCGameManager.Instance.Player.DailyRewardManager.Rewards.Count; i++)
         {
@@ -725,6 +730,7 @@ public class DCUIDailyRewardController: CUIPopupScreen
         Singleton<CGameManager>.Instance.Player.ResourceManager.UpdateResourcesFromDict(updated_resource_gob_dict);
 
         DCGameManager.Instance.Player.DailyRewardManager.LoadFromDict(return_data);
+        DCGameManager.Instance.Player.PendingEventLogManager.AddActionRecord(new DCDailyRewardsNotification(DCGameManager.Instance.Player.DailyRewardManager.NextRewardTime));
         SetUpRewardsList();
 
 		if(DCGameManager.Instance.Player.DailyRewardManager.RemainingTime.TotalSeconds>0.0f)

@@ -7,6 +7,11 @@ public class DCUIOutpostEditHUD : CUIScreen
 
 	public DCUIResourcesDisplay resourcesDisplay;
 
+	public override void Setup()
+	{
+		resourcesDisplay.Init();
+	}
+
 	/// <summary>
 	/// The back button: the town.
 	/// </summary>

@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The store ("Store"): a row for each package the platform's store sells, with its name, its
-/// price and a button that asks the store for it; an unpaid answer is told in a message.
+/// The store ("Store"): a row for each package of the currency store that is active now and that
+/// the platform's store sells, with its name, its price and a button that asks the store for it;
+/// an unpaid answer is told in a message.
 /// </summary>
 public class DCUIStoreScreen : CUIScreen
 {
@@ -13,8 +14,12 @@ public class DCUIStoreScreen : CUIScreen
 	public override void PushScreen(ScreenInfo info, Action<CUIScreen> pushCompleteCallback)
 	{
 		UnityExtensions.DestroyAllChildren(rows.transform);
-		foreach (StoreData package in DCGameManager.Instance.IAPManager.Products)
+		foreach (StoreData package in DCGameManager.Instance.MiscDataManager.GetDataManager<StoreDataManager>().GetActiveDataForCurrencyStore(TFUtils.ServerTime))
 		{
+			if (!DCGameManager.Instance.IAPManager.Products.Contains(package))
+			{
+				continue;
+			}
 			GameObject row = NGUITools.AddChild(rows.gameObject, rowTemplate);
 			row.SetActive(true);
 			row.transform.Find("Name").GetComponent<UILabel>().text = package.Name;

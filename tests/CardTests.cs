@@ -206,10 +206,17 @@ public class CardTests
 		GameServer.Server.Instance.Save["daily_reward"] = new Dictionary<string, object> { { "next_collection_index", 2 }, { "next_reward_time", TFUtils.EpochTime(GameServer.Server.Instance.Clock()) * 1000L + 2000 } };
 		Start();
 		Assert.False(gm.Player.DailyRewardManager.isDailyRewardReady);
+		// Opened and closed before it is due, then opened again and claimed.
+		Click(OpenDailyRewards().closeButton);
 		Frames(75);
-		Click(OpenDailyRewards().TodayRewardButton);
+		DCUIDailyRewardController daily = OpenDailyRewards();
+		Click(daily.TodayRewardButton);
 		Frames(70);
+		Assert.Empty(Engine.Exceptions);
 		Assert.Equal(new[] { 3000, 3000 }, new[] { Amount("SOFT_1"), Amount("SOFT_2") });
+		Assert.Equal(DCDailyRewardItem.ItemStatus.lastClaimed, daily.RewardListTbl.GetComponentsInChildren<DCDailyRewardItem>()[2].Status);
+		// The next day's notice waits for its time.
+		Assert.Single(gm.Player.PendingEventLogManager.GetAllEventsOfType<DCDailyRewardsNotification>());
 	}
 
 	[Fact]

@@ -154,7 +154,7 @@ public class LifecycleTests
 		gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD).transform.Find("InteractStrip").GetChild(0).Find("Store").SendMessage("OnClick");
 		Frames(2);
 		Transform[] rows = ((DCUIStoreScreen)gm.UIManager.TopScreen()).rows.transform.Cast<Transform>().ToArray();
-		Assert.Equal(new[] { "Handful of Gems 0.99", "Pouch of Gems 4.99", "Chest of Gems 9.99", "Pouch of Gems (Sale) 4.99", "Chest of Gems (Bonus) 9.99", "Weekend Gems 1.99", "Starter Pack 2.99" },
+		Assert.Equal(new[] { "Handful of Gems 0.99", "Pouch of Gems (Sale) 4.99", "Chest of Gems 9.99", "Chest of Gems (Bonus) 9.99" },
 			rows.Select(row => row.Find("Name").GetComponent<UILabel>().text + " " + row.Find("Price").GetComponent<UILabel>().text));
 
 		rows[2].Find("Buy").SendMessage("OnClick");

@@ -50,6 +50,7 @@ public class ListTests
 		Assert.True(opponent.VisitOnly);
 		Frames(40);
 		Assert.IsType<DCScoutMode>(gm.GameModeManager.CurrentGameMode);
+		Assert.Same(gm.UIManager.GetScreen<DCUITownHUD>(DCUIScreen.TownHUD), gm.UIManager.TopScreen());
 		Assert.Equal(1 << 8, gm.GameModeManager.CurrentModeFlags);
 		Assert.Equal(2, gm.GameState.GetEntitiesNamed("bldg_tower").Count);
 		Assert.Equal(new FixedMath.FixVector3(8f, 0f, 15f), gm.GameState.GetEntitiesNamed("bldg_gate")[0].Position);

@@ -106,6 +106,7 @@ public class OutpostTests
 		Assert.Equal(new[] { 50, 50, 20 }, gm.Simulation.DropManager.Dropped.ConvertAll(d => ((DCOutpostResourceDrop)d).Amount));
 		Assert.True(hud.resourcesDisplay.gameObject.activeSelf);
 		Assert.Equal(before + 120, Amount("SOFT_2"));
+		Assert.Equal((before + 120).ToString(), hud.transform.Find("Resources/SOFT_2").GetComponent<UILabel>().text);
 
 		TestUtil.Tap(gm, new Vector3(4f, 0f, 5f));
 		Frames(15);

@@ -61,7 +61,7 @@ public class ScreenTests
 		Click(board.rows.GetComponentInChildren<DCUILeaderboardItemCard>().visitButton);
 		RunUntil<DCScoutMode>(100);
 		Frames(2);
-		Assert.Same(Hud, gm.UIManager.TopScreen());
+		Assert.Null(gm.UIManager.TopScreen());
 		RunUntil<DCAttackMode>(100);
 		RunUntil<DCTownMode>(4000);
 		Frames(2);
@@ -74,7 +74,9 @@ public class ScreenTests
 		DCUIOpponentListScreen list = Open<DCUIOpponentListScreen>("OpponentList");
 		Click(list.opponents.GetComponentInChildren<DCUILocalOpponentCard>().activateButton);
 		RunUntil<DCAttackMode>(100);
-		Assert.Same(Hud, gm.UIManager.TopScreen());
+		Frames(2);
+		// The town HUD's buttons, the opponent list's among them, are gone until the battle ends.
+		Assert.False(gm.UIManager.ScreenInStack(DCUIScreen.TownHUD));
 	}
 
 	[Fact]
