@@ -100,7 +100,7 @@ public class DCVisionDecorator : CGameEntityDecorator
 
 /// <summary>
 /// Moves the entity towards a point at its "Speed" (2 without one), steered as a vehicle; a flying
-/// unit keeps its "Flight Height" above the point.
+/// unit starts at its "Flight Height" and keeps it above the point.
 /// </summary>
 public class DCNavigationDecorator : CGameEntityDecorator
 {
@@ -116,6 +116,7 @@ public class DCNavigationDecorator : CGameEntityDecorator
 		Fix64 speed;
 		Vehicle.maxSpeed = bp.TryGetDatum<Fix64>("Speed", out speed) ? speed : (Fix64)2;
 		bp.TryGetDatum<Fix64>("Flight Height", out height);
+		GameEntity.Position = GameEntity.Position + FixVector3.up * height;
 		new CSteerForPoint(Vehicle);
 	}
 
@@ -255,8 +256,8 @@ public class DCStatusEffectsDecorator : CGameEntityDecorator
 }
 
 /// <summary>
-/// Heals the allies within "Heal Radius" by "Heal Amount" every "Heal Interval" seconds;
-/// lastHealCount is how many the last pulse healed.
+/// Heals the allies within "Heal Radius" of its bounds (as the attack range counts) by "Heal
+/// Amount" every "Heal Interval" seconds; lastHealCount is how many the last pulse healed.
 /// </summary>
 public class DCAreaHealPulseDecorator : CGameEntityDecorator
 {
@@ -285,7 +286,7 @@ public class DCAreaHealPulseDecorator : CGameEntityDecorator
 		}
 		nextPulse = DCGameManager.Instance.Simulation.Time + interval;
 		lastHealCount = 0;
-		foreach (CGameEntity ally in DCGameManager.Instance.GameState.EntityQuadTree.GetEntitiesInRadius(GameEntity.Position, radius, DCGlobals.GetTeamFlag(GameEntity)))
+		foreach (CGameEntity ally in DCGameManager.Instance.GameState.EntityQuadTree.GetEntitiesInRadius(GameEntity.Position, radius + GameEntity.BoundingSphere.radius, DCGlobals.GetTeamFlag(GameEntity)))
 		{
 			DCHealthDecorator health;
 			if (ally.TryLookupDecorator(out health) && health.Health < health.MaxHealth.value)

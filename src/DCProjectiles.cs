@@ -193,17 +193,21 @@ public class DCRageProjectile : DCProjectile
 }
 
 /// <summary>
-/// Lands the attacker's "Spawn Entity" on its team where the target stands.
+/// Lands the attacker's "Spawn Entity", a unit of its team, on the ground in front of the target,
+/// midway through its lunge range ("Lunge Range Min" to "Max"), so that its lunge reaches it.
 /// </summary>
 public class DCSpawnProjectile : DCProjectile
 {
 	private string spawnName;
 	private uint team;
+	private Fix64 reach;
 
 	public DCSpawnProjectile(CGameEntity attacker, string targetId, DamageStats dmgStats, Fix64 travelTime) : base(attacker.Id, targetId, dmgStats, travelTime)
 	{
 		spawnName = DCGameManager.Instance.BlueprintManager.GetBlueprint(attacker.EntityName).GetDatum<string>("Spawn Entity");
-		team = attacker.Flags;
+		team = (uint)DCGlobals.GetTeamFlag(attacker) | CGameEntity.EntityFlags.Unit;
+		CBlueprint spawn = DCGameManager.Instance.BlueprintManager.GetBlueprint(spawnName);
+		reach = (spawn.GetDatum<Fix64>("Lunge Range Min") + spawn.GetDatum<Fix64>("Lunge Range Max")) / (Fix64)2;
 	}
 
 	protected override void Hit()
@@ -211,7 +215,8 @@ public class DCSpawnProjectile : DCProjectile
 		CGameEntity target = DCGameManager.Instance.GameState.GetEntity(targetId);
 		if (target != null)
 		{
-			DCGameManager.Instance.GameState.CreateNewEntity((int)team, spawnName, target.Position, FixQuaternion.identity, 1);
+			FixVector3 land = target.Position + target.Rotation * new FixVector3(Fix64.Zero, Fix64.Zero, reach);
+			DCGameManager.Instance.GameState.CreateNewEntity((int)team, spawnName, new FixVector3(land.x, Fix64.Zero, land.z), FixQuaternion.identity, 1);
 		}
 	}
 }

@@ -226,7 +226,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void TheNestCountsDownToEachSpawnAndItsCompysLandOnTheAttackersAndLungeAtThem()
+	public void TheNestCountsDownToEachSpawnAndItsCompysLandInLungeReachOfTheAttackersAndLungeAtThem()
 	{
 		gm.UIManager.QueuePush("OpponentList", "OpponentList", null);
 		Frames(2);
@@ -236,9 +236,9 @@ public class BattleTests
 		TestUtil.Tap(gm, new Vector3(10f, 0f, 10f));
 		Frames(2);
 		CGameEntity raptor = gm.GameState.GetEntitiesNamed("hero_raptor")[0], compy = gm.GameState.GetEntitiesNamed("enemy_compy")[0];
-		Assert.Equal(raptor.Position, compy.Position);
-		Assert.Equal(DCGlobals.GetTeamFlag(gm.GameState.GetEntitiesNamed("bldg_gate")[0]), DCGlobals.GetTeamFlag(compy));
+		Assert.Equal((uint)DCGlobals.GetTeamFlag(gm.GameState.GetEntitiesNamed("bldg_gate")[0]) | CGameEntity.EntityFlags.Unit, compy.Flags);
 		DCLungeDecorator lunge = compy.LookupDecorator<DCLungeDecorator>();
+		Assert.Equal(new object[] { Fix64.Zero, DCLungeDecorator.LungeStateId.Windup }, new object[] { compy.Position.y, lunge.CurrentStateId });
 		List<string> events = new List<string>();
 		lunge.onLungeTakeoff += () => events.Add("takeoff");
 		lunge.onLungeDamageDealt += target => events.Add("hit " + target.EntityName);
@@ -255,7 +255,8 @@ public class BattleTests
 		Assert.Equal(3f, (float)(gm.Simulation.Time - prepared), 1);
 		Frames(1);
 		Assert.Equal(2, gm.GameState.GetEntitiesNamed("enemy_compy").Count);
-		Assert.Equal(new[] { "takeoff", "hit hero_raptor", "landed" }, events);
+		Assert.Equal(DCLungeDecorator.LungeStateId.Windup, gm.GameState.GetEntitiesNamed("enemy_compy")[1].LookupDecorator<DCLungeDecorator>().CurrentStateId);
+		Assert.Equal(new[] { "takeoff", "hit hero_raptor", "landed" }, events.GetRange(0, 3));
 	}
 
 	[Fact]
@@ -272,7 +273,7 @@ public class BattleTests
 		Assert.True(effects.CheckActiveEffectName("DCRageEffect"));
 		Assert.Equal(raptor, ptera.LookupDecorator<DCCombatDecorator>().target);
 		Assert.Equal((Fix64)3, ptera.LookupDecorator<DCFlightNavigationDecorator>().Target.y);
-		Assert.True(ptera.Position.y > Fix64.Zero && FixVector3.Distance(ptera.Position, raptor.Position) < distance);
+		Assert.True(ptera.Position.y == (Fix64)3 && FixVector3.Distance(ptera.Position, raptor.Position) < distance);
 	}
 
 	[Fact]
@@ -287,11 +288,14 @@ public class BattleTests
 		for (int i = 0; i < 90 && !whole.LookupDecorator<DCStatusEffectsDecorator>().CheckActiveEffectName("DCRageEffect"); i++) Engine.RunFrame();
 		Assert.Equal(whole, support.target);
 
-		hurt.LookupDecorator<DCHealthDecorator>().AddDamage(whole.Id, (Fix64)50);
+		DCHealthDecorator health = hurt.LookupDecorator<DCHealthDecorator>();
+		health.AddDamage(whole.Id, (Fix64)50);
 		Fix64 start = gm.Simulation.Time;
 		for (int i = 0; i < 30 && support.target != hurt; i++) Engine.RunFrame();
 		Assert.Equal(hurt, support.target);
 		Assert.True(gm.Simulation.Time - start <= DCAIAlly.checkTargetsDelay);
+		for (int i = 0; i < 150 && health.Health == (Fix64)250; i++) Engine.RunFrame();
+		Assert.Equal((Fix64)260, health.Health);
 	}
 
 	[Fact]
