@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// A look at the selected opponent's base before a battle, once the screens over the town HUD
-/// close (and the HUD too, before an attack): its layout comes with the server's battle start (a scout costs nothing) and is loaded on
-/// the opponent's battlefield, and unless the opponent is only to visit the attack on it follows;
-/// back to town when the server refuses.
+/// close (and the HUD too, before an attack): its layout comes with the server's battle start (a
+/// scout costs nothing) and is loaded on the opponent's battlefield, and unless the opponent is
+/// only to visit the attack on it follows; back to town when the server refuses.
 /// </summary>
 public class DCScoutMode : CGameMode
 {
