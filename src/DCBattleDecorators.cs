@@ -289,7 +289,7 @@ public class DCAreaHealPulseDecorator : CGameEntityDecorator
 		foreach (CGameEntity ally in DCGameManager.Instance.GameState.EntityQuadTree.GetEntitiesInRadius(GameEntity.Position, radius + GameEntity.BoundingSphere.radius, DCGlobals.GetTeamFlag(GameEntity)))
 		{
 			DCHealthDecorator health;
-			if (ally.TryLookupDecorator(out health) && health.Health < health.MaxHealth.value)
+			if (ally != GameEntity && ally.TryLookupDecorator(out health) && health.Health < health.MaxHealth.value)
 			{
 				health.Heal(amount);
 				lastHealCount++;

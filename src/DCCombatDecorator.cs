@@ -5,9 +5,10 @@ using FixedMath;
 /// Range" and "Attack Interval", and the kind of projectile, "Projectile", a
 /// DCProjectileManager.ProjectileId name), and, each step of a battle, choosing a target (its
 /// behaviour tree's, else the nearest enemy it sees), going to it when it can move, and attacking
-/// it in range: a dash or lunge when it has one, else a projectile. An entity that dies on attack
-/// is destroyed after its first. Attacks aimed at an entity whose redirectEntity is set go to that
-/// entity instead (a child entity sends them to its parent).
+/// it in range: a dash or lunge when it has one (a lunge lands under the target, at the entity's
+/// own height, so a ground unit lands on the ground), else a projectile. An entity that dies on
+/// attack is destroyed after its first. Attacks aimed at an entity whose redirectEntity is set go
+/// to that entity instead (a child entity sends them to its parent).
 /// </summary>
 public class DCCombatDecorator : CGameEntityDecorator
 {
@@ -81,7 +82,7 @@ public class DCCombatDecorator : CGameEntityDecorator
 		{
 			dash.UpdateDashState();
 		}
-		else if (hasLunge && lunge.InLungeRange(target.Position) && lunge.SetupLunge(target.Position, target))
+		else if (hasLunge && lunge.InLungeRange(target.Position) && lunge.SetupLunge(new FixVector3(target.Position.x, GameEntity.Position.y, target.Position.z), target))
 		{
 			lunge.UpdateLungeState();
 		}

@@ -274,6 +274,14 @@ public class BattleTests
 		Assert.Equal(raptor, ptera.LookupDecorator<DCCombatDecorator>().target);
 		Assert.Equal((Fix64)3, ptera.LookupDecorator<DCFlightNavigationDecorator>().Target.y);
 		Assert.True(ptera.Position.y == (Fix64)3 && FixVector3.Distance(ptera.Position, raptor.Position) < distance);
+
+		// A compy's lunge at the flying ptera lands on the ground under it.
+		FixVector3 away = new FixVector3(ptera.Position.x - raptor.Position.x, Fix64.Zero, ptera.Position.z - raptor.Position.z).normalized * (Fix64)3;
+		CGameEntity compy = gm.GameState.CreateNewEntity(DCGlobals.GetTeamFlag(gm.GameState.GetEntitiesNamed("bldg_gate")[0]) | (int)CGameEntity.EntityFlags.Unit, "enemy_compy", new FixVector3(ptera.Position.x, Fix64.Zero, ptera.Position.z) + away, FixQuaternion.identity, 1);
+		bool landed = false;
+		compy.LookupDecorator<DCLungeDecorator>().onLungeLanded += () => landed = true;
+		for (int i = 0; i < 60 && !landed; i++) Engine.RunFrame();
+		Assert.True(landed && compy.Position.y == Fix64.Zero);
 	}
 
 	[Fact]
@@ -288,14 +296,17 @@ public class BattleTests
 		for (int i = 0; i < 90 && !whole.LookupDecorator<DCStatusEffectsDecorator>().CheckActiveEffectName("DCRageEffect"); i++) Engine.RunFrame();
 		Assert.Equal(whole, support.target);
 
-		DCHealthDecorator health = hurt.LookupDecorator<DCHealthDecorator>();
+		// A hurt support does not heal itself, so it still turns to the hurt ally.
+		DCHealthDecorator health = hurt.LookupDecorator<DCHealthDecorator>(), own = support.GameEntity.LookupDecorator<DCHealthDecorator>();
+		own.AddDamage(whole.Id, (Fix64)50);
+		Frames(61);
 		health.AddDamage(whole.Id, (Fix64)50);
 		Fix64 start = gm.Simulation.Time;
 		for (int i = 0; i < 30 && support.target != hurt; i++) Engine.RunFrame();
 		Assert.Equal(hurt, support.target);
 		Assert.True(gm.Simulation.Time - start <= DCAIAlly.checkTargetsDelay);
 		for (int i = 0; i < 150 && health.Health == (Fix64)250; i++) Engine.RunFrame();
-		Assert.Equal((Fix64)260, health.Health);
+		Assert.Equal(new[] { (Fix64)260, (Fix64)100 }, new[] { health.Health, own.Health });
 	}
 
 	[Fact]
