@@ -98,7 +98,7 @@ public class CBuildingUpgradeJob
 		EntityId = TFUtils.LoadString(buildingUpgradeDict, "entity_id");
         // Entity ids carry a "_0" suffix; the name without it is the key for upgrade data and
         // level overrides.
-        EntityName = EntityId.Replace("_0", string.Empty);
+        EntityName = EntityId.EndsWith("_0") ? EntityId.Substring(0, EntityId.Length - 2) : EntityId;
 
         //This allows for faking the building level in offline mode
         CurrentUpgradeLevel = TFUtils.LoadInt(buildingUpgradeDict, "current_upgrade_level");

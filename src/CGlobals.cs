@@ -65,7 +65,7 @@ public static class CGlobals
     	}
     	World_Root = GameObject.Find("World Root");
     	if (World_Root == null) {
-    		World_Root = new GameObject("World_Root");
+    		World_Root = new GameObject("World Root");
     		World_Root.transform.SetParent(Persistent_Root.transform, true);
     		Debug.LogWarning("World Root not found. Creating one.", World_Root);
     	}

@@ -75,9 +75,10 @@ public class CResourceCollectionViewDecorator : CViewEntityDecorator, CIInteract
     }
     this.CollectionJob = DCGameManager.Instance.Player.ResourceCollectionManager.GetCollectionJob(this.ViewEntity.GameEntity.Id);
     if (this.CollectionJob == null)
+    {
       Debug.LogError((object) ("Server did not pass down a resource collection job for entityID: " + this.ViewEntity.GameEntity.Id));
-    // The job is read here even when the lookup above only logged an error, so a missing job still
-    // fails at this line.
+      return;
+    }
     string spriteRef = DCGameManager.Instance.MiscDataManager.GetDataManager<DCResourceTypesDataManager>().GetSpriteRef(this.CollectionJob.ResourceName);
     this.iconObject = UnityUtils.InstantiateAsChild(CPrefabs.GetPrefab(spriteRef), this.ViewEntity.RootGameObject, this.iconOffset, Quaternion.identity);
     DCAttachPointAnchor componentInChildren1 = this.iconObject.GetComponentInChildren<DCAttachPointAnchor>();
@@ -180,10 +181,10 @@ public class CResourceCollectionViewDecorator : CViewEntityDecorator, CIInteract
         screen.resourcesDisplay.gameObject.SetActive(true);
     }
     // Drops are spaced 0.2 s apart; if the last drop would start after TownMode_MaxCollectionTime,
-    // the spacing shrinks so that all drops fit in 2 s (for 21 drops, 2 / 20 = 0.1 s).
+    // the spacing shrinks so that all drops fit in that time (for 21 drops in 2 s, 2 / 20 = 0.1 s).
     float num4 = 0.2f;
     if ((double) (num1 - 1) * (double) num4 > (double) DCGlobals.Settings.TownMode_MaxCollectionTime)
-      num4 = 2f / (float) (num1 - 1);
+      num4 = DCGlobals.Settings.TownMode_MaxCollectionTime / (float) (num1 - 1);
     if ((bool) ((UnityEngine.Object) dcuiTownHud))
     {
       // Projects the entity's centre through the game camera into viewport space, then back out

@@ -76,6 +76,7 @@ public class CSplatterMeshManager
         
         if( SplatMeshGO != null )
         {
+            UnityEngine.Object.Destroy( SplatMeshGO.GetComponent<MeshFilter>().sharedMesh );
             UnityEngine.Object.Destroy( SplatMeshGO );
             SplatMeshGO = null;
         }

@@ -29,9 +29,9 @@ public class CombineMeshes : MonoBehaviour {
         MeshFilter[] cfs = gameObject.GetComponentsInChildren<MeshFilter>();
         foreach (MeshFilter cf in cfs)
         {
-            if (cf.sharedMesh != null)
+            MeshRenderer cmr = cf.GetComponent<MeshRenderer>();
+            if (cf.sharedMesh != null && cmr != null)
             {
-                MeshRenderer cmr = cf.GetComponent<MeshRenderer>();
 
                 // Each material slot adds the whole mesh, so a multi-material child contributes
                 // all its submeshes to every material group.

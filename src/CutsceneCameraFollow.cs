@@ -105,17 +105,18 @@ public class CutsceneCameraFollow : MonoBehaviour{
 	IEnumerator DoFollowAt(Vector3 point, Vector3 lookAt, bool isLocal){
 		Transform target = mCurCamera.CameraRoot;
 		Vector3 curVel = Vector3.zero;
+		Vector3 curDirVel = Vector3.zero;
 		
 		if(isLocal){
 			while(true){
 				target.localPosition = Vector3.SmoothDamp(target.localPosition, point, ref curVel, followTime);
-				target.forward = Vector3.SmoothDamp(target.forward, lookAt, ref curVel, followTime);
+				target.forward = Vector3.SmoothDamp(target.forward, lookAt, ref curDirVel, followTime);
 				yield return null;
 			}
 		}else{
 			while(true){
 				target.position = Vector3.SmoothDamp(target.position, point, ref curVel, followTime);
-				target.forward = Vector3.SmoothDamp(target.forward, lookAt, ref curVel, followTime);
+				target.forward = Vector3.SmoothDamp(target.forward, lookAt, ref curDirVel, followTime);
 				yield return null;
 			}
 		}

@@ -119,7 +119,7 @@ public class CutsceneTreasurePile : CutsceneObject
     {
         fxIdleGlowInstance = UnityUtils.InstantiateAsChild(fxIdleGlowPrefab, this.gameObject);
         fxIdleGlowInstance.transform.localPosition = Vector3.zero;
-        fxIdleGlowInstance.transform.localRotation = fxExplosionPrefab.transform.localRotation;
+        fxIdleGlowInstance.transform.localRotation = fxIdleGlowPrefab.transform.localRotation;
     }
 
     private void StopIdleGlowFX()

@@ -77,7 +77,7 @@ public abstract class DCAreaProjectile : DCProjectile
 
                     if (count <= hitLimit)
                     {
-                        splashCount++;
+                        splashCount = i + 1;
                     }
                     else
                     {

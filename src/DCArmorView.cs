@@ -62,7 +62,7 @@ public class DCArmorView : MonoBehaviour
 								AnimatorUtility.OptimizeTransformHierarchy(mainAnimator.gameObject, null);
 								AnimatorUtility.DeoptimizeTransformHierarchy(mainAnimator.gameObject);
 							}
-							if (armorAnimator.hasTransformHierarchy)
+							if (!armorAnimator.hasTransformHierarchy)
 							{
 								AnimatorUtility.OptimizeTransformHierarchy(armorAnimator.gameObject, null);
 								AnimatorUtility.DeoptimizeTransformHierarchy(armorAnimator.gameObject);

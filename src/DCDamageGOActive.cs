@@ -63,7 +63,7 @@ public class DCDamageGOActive : CViewMonoBehaviour
 		int maxInd;
 		if(mCurInd == -1)
 		{
-			maxInd = 0;
+			maxInd = -1;
 		}
 		else
 		{

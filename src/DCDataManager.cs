@@ -177,9 +177,7 @@ public abstract class DCDataManager<T> : IDataManager where T : DCLoadableData
     public virtual void Unload()
     {
         Database.Clear();
-        // After Unload, the index-based methods throw until Load runs again, since DatabaseArray
-        // is null rather than empty.
-        DatabaseArray = null;
+        DatabaseArray = new T[0];
         IsLoaded = false;
     }
 

@@ -98,8 +98,7 @@ public class DCEntityBlueprintData : ILoadableData
                 isStationary = true;
                 break;
                 
-            // An unknown type leaves both blueprints null, which PrintToFile would then
-            // dereference.
+            // An unknown type leaves both blueprints null.
             default:
                 Debug.LogWarning( ID + " has unrecognized building blueprint parser type " + parserString );
                 break;

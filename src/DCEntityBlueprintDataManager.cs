@@ -16,15 +16,16 @@ public class DCEntityBlueprintDataManager : DataManager<DCEntityBlueprintData>
     {
         List<Dictionary<string, object>> listEntityDicts = new List<Dictionary<string, object>>();
 
-        // Each entry adds two dictionaries to the dump, game first and view second.
+        // Each entry adds two dictionaries to the dump, game first and view second; an entry of
+        // an unrecognized type has neither.
         DCEntityBlueprintData[] array = GetDatabase();
         foreach( DCEntityBlueprintData data in array)
         {
             CBlueprint blueprint = data.GameEntityBlueprint;
-            listEntityDicts.Add(blueprint.DebugDict);
+            if (blueprint != null) listEntityDicts.Add(blueprint.DebugDict);
 
             blueprint = data.ViewEntityBlueprint;
-            listEntityDicts.Add(blueprint.DebugDict);
+            if (blueprint != null) listEntityDicts.Add(blueprint.DebugDict);
         }
 
         string text = MiniJSON.Json.Serialize(listEntityDicts);

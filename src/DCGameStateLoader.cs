@@ -175,9 +175,7 @@ public abstract class DCGameStateLoader
                     DCPathingObstacleDecorator pathingDecorator;
                     if (entity.TryLookupDecorator( out pathingDecorator ))
                     {
-                        // Walkability is switched off on the building's pathing obstacle, as the
-                        // comment above describes.
-                        pathingDecorator.UpdateWalkabilityTo(false);
+                        pathingDecorator.UpdateWalkabilityTo(true);
                     }
                 }
                 else
@@ -493,7 +491,11 @@ public class DCOutpostGameStateLoader : DCGameStateLoader
 
         int gateLevel = DCGameManager.Instance.Player.PlayerLevelDataManager.CurrentPlayerXPData.GateLevel;
 
-        InitGate(gameState, data.gate, true);
+        // A layout without a gate gets the player's gate, at the level the player's XP gives it.
+        if (!InitGate(gameState, data.gate, false))
+        {
+            CreateGate(gameState, data.gate, gateLevel, DCGameManager.Instance.Player.GateCardID, true);
+        }
         AddEnhancers(gameState, data.enhancers, true);
 
         // Only town attacks add the train and the town buildings, and they do so after the map

@@ -121,12 +121,24 @@ public class DCGridDisplay : MonoBehaviour {
 				// row where it was without padding.
 				cellPos.z -= StartCellPadding.y;
 				localCellSize.y += StartCellPadding.y;
-			} else if (z == width_cells - 1) {
+			}
+			if (z == width_cells - 1) {
 				localCellSize.y += EndCellPadding.y;
 			}
 
 			cellPos.x = startPosition.x;
 			for (int x = 0; x < height_cells; x++) {
+				// The x padding widens only the row's first and last cells, set or not; the first
+				// cell also moves back by the start padding.
+				var cellSize = localCellSize;
+				if (x == 0) {
+					cellPos.x -= StartCellPadding.x;
+					cellSize.x += StartCellPadding.x;
+				}
+				if (x == height_cells - 1) {
+					cellSize.x += EndCellPadding.x;
+				}
+
 				if (grid[x, z]) {
 					var flags = CellFlag.None;
 
@@ -138,21 +150,12 @@ public class DCGridDisplay : MonoBehaviour {
 					flags |= CellFlag.Left;
 					flags |= CellFlag.Right;
 
-					// The x padding changes localCellSize, which then stays on every later cell of
-					// that row; the first cell also moves back by the start padding.
-					if (x == 0) {
-						cellPos.x -= StartCellPadding.x;
-						localCellSize.x += StartCellPadding.x;
-					} else if (x == height_cells - 1) {
-						localCellSize.x += EndCellPadding.x;
-					}
-
-					GenerateCell (flags, cellPos, localCellSize, halfLinethickness, verticies, indicies);
+					GenerateCell (flags, cellPos, cellSize, halfLinethickness, verticies, indicies);
 				}
 
 				// The position advances for empty cells as well, so the layout does not depend on
 				// which cells are set.
-				cellPos.x += localCellSize.x;
+				cellPos.x += cellSize.x;
 			}
 
 			cellPos.z += localCellSize.y;

@@ -77,7 +77,9 @@ public class BattleTests
 		Transform view = gm.ViewState.FindViewEntity(gate).GameObject.transform;
 		Assert.True(view.GetComponent<DCHealthBarView>().HealthBar.gameObject.activeInHierarchy);
 		DCHealthDecorator health = gate.LookupDecorator<DCHealthDecorator>();
-		health.AddDamage("attacker", health.Health - health.Health / (Fix64)5);
+		health.AddDamage("attacker", health.Health / (Fix64)10);
+		Assert.False(view.Find("Damage/Cracks").gameObject.activeSelf);
+		health.AddDamage("attacker", health.Health - health.MaxHealth.value / (Fix64)5);
 		Assert.True(view.Find("Damage/Fire").GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(view.Find("Damage/Cracks").gameObject.activeSelf);
 	}

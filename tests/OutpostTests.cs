@@ -78,6 +78,10 @@ public class OutpostTests
 		Assert.True(gm.InTownMode);
 		Assert.Same(TownHUD, gm.UIManager.TopScreen());
 		Assert.NotNull(gm.GameState.GetEntity("bldg_townhall_0"));
+		// A layout without a gate gets the player's gate.
+		((List<object>)gm.Player.OutpostLayout["buildings"]).RemoveAt(3);
+		EnterOutpost();
+		Assert.Equal(new FixedMath.FixVector3(8f, 0f, 15f), gm.GameState.GetEntitiesNamed("bldg_gate")[0].Position);
 	}
 
 	[Fact]

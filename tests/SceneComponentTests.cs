@@ -77,6 +77,12 @@ public class SceneComponentTests
 		Assert.Equal(0, mesh.triangles.Length % 3);
 		Assert.Equal(4f, mesh.bounds.max.x, 3);
 		Assert.Equal(Color.red, grid.material.color);
+		// One row of two cells: the padding widens the first and last cell alone, and the row,
+		// first and last at once, takes both paddings.
+		grid.StartCellPadding = new Vector2(1f, 0f);
+		grid.EndCellPadding = new Vector2(1f, 1f);
+		grid.Init(new bool[,] { { true }, { true } }, Vector3.zero, 4f, 4f);
+		Assert.Equal(new Vector3(5f, 0f, 5f), mesh.bounds.max);
 	}
 
 	[Fact]
@@ -113,6 +119,7 @@ public class SceneComponentTests
 		Transform armorBone = new GameObject("Spine").transform;
 		armorBone.SetParent(armor.transform);
 		armorSkin.bones = new[] { armorBone };
+		AnimatorUtility.OptimizeTransformHierarchy(armor, null);
 		GameObject effect = new GameObject("Puff");
 
 		DCArmorView view = body.AddComponent<DCArmorView>();
@@ -123,6 +130,7 @@ public class SceneComponentTests
 		view.State = DCArmorView.ArmorState.Equipped;
 		SkinnedMeshRenderer worn = body.transform.Find("Armor(Clone)").GetComponent<SkinnedMeshRenderer>();
 		Assert.Same(bone, worn.bones[0]);
+		Assert.True(worn.GetComponent<Animator>().hasTransformHierarchy);
 
 		view.State = DCArmorView.ArmorState.Destroyed;
 		Engine.RunFrame();
