@@ -51,7 +51,7 @@ public static class DCFormat
 
 			if (digitDecimal < 1) digitDecimal = 1;
 
-			int digitBase = (len < 15) ? (len - digitMax) : (14 - digitMax);
+			int digitBase = (len < 15) ? (len - thousand - digitDecimal) : (14 - digitMax);
 
 			// Worked example for 123456 with digitMax 4: len 6 gives "K", digitDecimal 1 and
 			// digitBase 2. That floors to 1234, then to 123.4, so it prints "123.4K".

@@ -47,7 +47,9 @@ public class DCOutpostPointsChangeNotification : CViewNotification
     {
         UpdateOutpostPointResources();
 
-        return true;
+        // Not done yet: the toast marks the notice handled once every add has succeeded, so after
+        // a failed add it runs again.
+        return false;
     }
 
     /// <summary>
@@ -157,8 +159,9 @@ public class DCOutpostPointsChangeNotification : CViewNotification
                                         DCWaitIndicator.HideIndicator();
                                         // The toast is shown before the server results are merged
                                         // into the local resources, so it reads the counts as they
-                                        // stood before that merge.
-                                        ShowResourceUpdate();
+                                        // stood before that merge; only when every add succeeded.
+                                        if (successTowers && successNests && successSupport && successTraps)
+                                            ShowResourceUpdate();
                                         HandleUpdatedResourceCallback(successTowers, dictTowers);
                                         HandleUpdatedResourceCallback(successNests, dictNests);
                                         HandleUpdatedResourceCallback(successSupport, dictSupport);

@@ -59,9 +59,8 @@ public class DCUICardGachaItemCard : MonoBehaviour
 	protected bool activated;
 	
 	/// <summary>
-	/// Setup subscribes to the cost resource while OnEnable does the same once GachaOfferId is set,
-	/// so a card enabled after Setup can hold two subscriptions and refresh twice per resource
-	/// change; OnDisable removes one per call.
+	/// Setup subscribes an active card to the cost resource; an inactive one is subscribed by
+	/// OnEnable once GachaOfferId is set, and OnDisable removes the subscription.
 	/// </summary>
 	public void Setup(DCCardGachaJob CardGachaData, DCUICardGachaScreen cardGachaScreen)
 	{
@@ -80,7 +79,7 @@ public class DCUICardGachaItemCard : MonoBehaviour
 		DCGachaEventData gachaEvent = ev.GetData(mJob.GachaOfferId);
 		DCGachaTypeData packData = gachaEvent.GetTypeData(DCGameManager.Instance.Player.DigSiteLevel);
 		
-		if(!String.IsNullOrEmpty(packData.CostType)) {
+		if(!String.IsNullOrEmpty(packData.CostType) && gameObject.activeInHierarchy) {
 			DCGameManager.Instance.Player.ResourceManager.GetResource(packData.CostType).onResourceUpdated += UpdatedResource;	
 		}
 		
@@ -411,7 +410,7 @@ public class DCUICardGachaItemCard : MonoBehaviour
 			DCGameManager.Instance.Player.CardGachaJobManager.onJobUpdated -= this.OnCardJobUpdated;
 		}
 		
-		if(GachaOfferId != null)
+		if(GachaOfferId != null && DCGameManager.Instance)
 		{
 			DCGachaEventDataManager ev = DCGameManager.Instance.MiscDataManager.GetDataManager<DCGachaEventDataManager>();
 			DCGachaEventData gachaEvent = ev.GetData(GachaOfferId);

@@ -631,11 +631,12 @@ public class DCUIDailyRewardController: CUIPopupScreen
 	 */
     protected void CollectDailyRewardCallback(bool success, Dictionary<string, object> return_data)
     {
-        // On failure the error is queued for display and the popup closes without changing claim
-        // state.
+        // On failure the error is queued for display, the ready flag and badge that the press
+        // cleared are restored, and the popup closes without changing claim state.
         if (!success)
         {
             SetErrMsg("Couldn't claim daily reward due to server error.");
+            UpdateTownDailyRewardBadge(true);
 
             HandleCloseButtonClicked();
             return;
@@ -731,6 +732,8 @@ public class DCUIDailyRewardController: CUIPopupScreen
 
         DCGameManager.Instance.Player.DailyRewardManager.LoadFromDict(return_data);
         DCGameManager.Instance.Player.PendingEventLogManager.AddActionRecord(new DCDailyRewardsNotification(DCGameManager.Instance.Player.DailyRewardManager.NextRewardTime));
+        // The claim's check mark and glow play out before the rebuild resets them.
+        yield return new WaitForSeconds(checkMark.GetComponent<TweenScale>().duration);
         SetUpRewardsList();
 
 		if(DCGameManager.Instance.Player.DailyRewardManager.RemainingTime.TotalSeconds>0.0f)

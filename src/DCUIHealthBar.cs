@@ -289,11 +289,11 @@ public class DCUIHealthBar : MonoBehaviour
 			colorTween.to = Color.white;
 		}
 
-		colorTween.ResetToBeginning();
-		// From and to are set again on every flash so the tween picks up a team color change made
-		// after it was created.
+		// From and to are set again on every flash, before the reset paints from, so the tween
+		// picks up a team color change made after it was created.
 		colorTween.from = healthFill.color;
 		colorTween.to = Color.white;
+		colorTween.ResetToBeginning();
 		colorTween.PlayForward();
 
 		// Timing uses simulation time, not frame time, so pausing the simulation also holds the

@@ -56,6 +56,7 @@ public class DCUILeaderboardItemCard : MonoBehaviour
         {
             posseButton.gameObject.SetActive(false);
         }
+        GetComponent<UIWidget>().alpha = 1f;
 
         nameLabel.text = leaderboardData.Name;
         posseLabel.text = string.Empty;
@@ -116,8 +117,9 @@ public class DCUILeaderboardItemCard : MonoBehaviour
         }
         else if (visitButton)
         {
-            // Only other, real, non-anonymous players get the attack handler. Add appends, so
-            // running Setup again on the same card adds another handler.
+            // Only other, real, non-anonymous players get the attack handler. It is cleared first,
+            // so running Setup again on the same card keeps a single handler.
+            visitButton.onClick.Clear();
             visitButton.onClick.Add(new EventDelegate(AttackPlayer));
         }
 
@@ -154,6 +156,7 @@ public class DCUILeaderboardItemCard : MonoBehaviour
             int resourceReward = resourceRewards[i];
 
             resourceItemLabelList[i].text = resourceAmount.ToString("N0");
+            resourceItemLabelList[i].color = Color.white;
 
             if (i < resourceRewardsItemLabelList.Length)
             {

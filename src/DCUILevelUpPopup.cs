@@ -182,9 +182,13 @@ public class DCUILevelUpPopup : CUIScreen
 
     protected void CollectLevelUpRewardsCallback(bool success, Dictionary<string, object> return_data)
     {
-        // The indicator is hidden whatever the outcome. Resources are then updated from the
-        // server's "updated_resources".
+        // The indicator is hidden whatever the outcome. On success, resources are then updated
+        // from the server's "updated_resources"; a failure leaves the level unacknowledged.
         DCWaitIndicator.HideIndicator();
+        if (!success)
+        {
+            return;
+        }
 
         Dictionary<string, object> resourceData = TFUtils.TryLoadDict(return_data, "updated_resources");
         DCGameManager.Instance.Player.ResourceManager.UpdateResourcesFromDict(resourceData);

@@ -190,6 +190,9 @@ public class CardTests
 		Click(daily.TodayRewardButton);
 		Frames(1);
 		Assert.NotEmpty(daily.resourcesDisplay.GetComponentsInChildren<DCUIResourceGatherItem>());
+		// The server's answer comes after the collect animations' 2 s: the claim's marks show.
+		Frames(60);
+		Assert.True(daily.checkMark.gameObject.activeSelf && daily.ClaimedLabel.gameObject.activeSelf);
 		Frames(70);
 		Assert.Equal(new[] { 3000, 3000 }, new[] { Amount("SOFT_1"), Amount("SOFT_2") });
 		Assert.Equal(DCDailyRewardItem.ItemStatus.lastClaimed, days[2].Status);

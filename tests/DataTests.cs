@@ -74,6 +74,7 @@ public class DataTests
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Assert.Equal("1,234", DCFormat.FormatQuantity(1234.9));
 		Assert.Equal("123.4K", DCFormat.FormatQuantity(123456, 4));
+		Assert.Equal("123.4K", DCFormat.FormatQuantity(123456, 3));
 		Assert.Equal("12.34M", DCFormat.FormatAmountSignificantDigitsToString(12345678));
 		Assert.Equal("999", DCFormat.FormatAmountSignificantDigitsToString(999));
 		Assert.Equal("12.5%", DCFormat.FormatPercentage(0.125f, 1));
