@@ -42,6 +42,8 @@ public class DCUICardInfoAttribute : MonoBehaviour
 	/// only runs when it is positive.
 	/// </summary>
 	protected float upgradeValue   = -1;
+	// The label Setup shows the value in, where the count-up counts.
+	protected UILabel shownValueLabel;
 	
 	// =============================================
 	// PUBLIC Methods ==
@@ -50,6 +52,8 @@ public class DCUICardInfoAttribute : MonoBehaviour
 	public void Setup(DCUIAttributeInfo info, bool isUpgrade, int valueLayoutID = -1, string outpostIconSpriteName = null)
 	{
 		float result;
+		attributeValue = -1;
+		upgradeValue = -1;
 		if (float.TryParse (info.valueString, out result)) 
 		{
 			attributeValue = result;
@@ -57,7 +61,7 @@ public class DCUICardInfoAttribute : MonoBehaviour
 		if (!string.IsNullOrEmpty (info.valueUpgradeDeltaString)) 
 		{
 			// Only the first "+" is removed before parsing, e.g. "+12" parses to 12; a delta
-			// without "+" leaves upgradeValue unchanged.
+			// without "+" leaves upgradeValue at -1.
 			int i = info.valueUpgradeDeltaString.IndexOf ("+");
 			if (i != -1) {
 				string cropped = info.valueUpgradeDeltaString.Remove (i, 1);
@@ -89,6 +93,7 @@ public class DCUICardInfoAttribute : MonoBehaviour
 		}
 
 		//if more types are needed, check the valueLayout length
+		shownValueLabel = valueLabel;
 		if (valueLayoutID == -1)
 		{	//default to the normal layout and valueLabel;
 			if(valueLabel)
@@ -112,6 +117,7 @@ public class DCUICardInfoAttribute : MonoBehaviour
 			{
 				if(valueLayout.Length == 3)
 				{
+					shownValueLabel = valueLayout_lbl[valueLayoutID];
 					if(!string.IsNullOrEmpty(info.valueString))
 					{
 						valueLayout_lbl[valueLayoutID].gameObject.SetActive(true);
@@ -174,6 +180,7 @@ public class DCUICardInfoAttribute : MonoBehaviour
 			}
 			else
 			{
+				outpostIconSprite.gameObject.SetActive(true);
 				outpostIconSprite.spriteName = outpostIconSpriteName;
 			}
 
@@ -223,14 +230,14 @@ public class DCUICardInfoAttribute : MonoBehaviour
 			// Linear count from the old value to old plus delta; e.g. 100 with +20 halfway through
 			// shows 110.
 			displayValue = attributeValue + (((Time.time - startTime) / incrementNumbersDuration) * upgradeValue);
-			valueLabel.text = displayValue.ToString("N0");
+			shownValueLabel.text = displayValue.ToString("N0");
 			yield return new WaitForEndOfFrame();
 		}
 		
 		// Set exactly after the loop, since the last frame inside the loop may stop short of the
 		// full delta.
 		displayValue = attributeValue + upgradeValue;
-		valueLabel.text = displayValue.ToString("N0");
+		shownValueLabel.text = displayValue.ToString("#,0.##");
 		
 		whitePulseTweenAlpha.PlayForward();
 	}

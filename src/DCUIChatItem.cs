@@ -71,12 +71,12 @@ public class DCUIChatItem : MonoBehaviour
 		
 		if(timeDifference.TotalSeconds >= 0)
 		{
-			// Convert.ToInt32 rounds to nearest, so 12 hours 30 minutes shows as "1d Ago" and 90
-			// seconds as "2m Ago".
-			int tDays = System.Convert.ToInt32(timeDifference.TotalDays);
-			int tHours = System.Convert.ToInt32(timeDifference.TotalHours);
-			int tMinutes = System.Convert.ToInt32(timeDifference.TotalMinutes);
-			int tSeconds = System.Convert.ToInt32(timeDifference.TotalSeconds);
+			// The casts truncate, so 23 hours 59 minutes shows as "23h Ago" and 90 seconds as
+			// "1m Ago".
+			int tDays = (int)timeDifference.TotalDays;
+			int tHours = (int)timeDifference.TotalHours;
+			int tMinutes = (int)timeDifference.TotalMinutes;
+			int tSeconds = (int)timeDifference.TotalSeconds;
 			
 			if(tDays > 0)
 			{

@@ -41,11 +41,8 @@ public class DCUIInvasionLogCard : MonoBehaviour
         }
 
         //ENM-566 Show the level of each player in each Battle Report List
-        if (LevelCircle != null && LevelLbl != null)
+        if (LevelCircle != null && LevelLbl != null && Template != null)
         {
-            // The level circle reads Template.BackgroundColor before the null-template check
-            // below, so a missing template fails here rather than showing the "NULL TEMPLATE"
-            // text.
             LevelCircle.color = Template.BackgroundColor;
             LevelLbl.text = item.InvaderLevel.ToString();
             LevelCircle.gameObject.SetActive(true);

@@ -27,8 +27,10 @@ public class DCUILanguageSelectionItem : MonoBehaviour
         langlbl.text = Language.Get("!!LANGUAGE_" + langCode.ToString());
 
         _languageSelection = langSelection;
-        // This line does not check langBtn for null, unlike the check above.
-        langBtn.isEnabled = true;
+        if (langBtn != null)
+        {
+            langBtn.isEnabled = true;
+        }
     }
 
 

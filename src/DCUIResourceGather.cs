@@ -149,9 +149,8 @@ public class DCUIResourceGather : MonoBehaviour
             if(d > maxDelay)
                 maxDelay = d;
             
-            // count does not change within the loop, so this check gives the same result for every
-            // item: all items get staggered delays, or none do.
-            if(modulusCheck <= 0 || count % modulusCheck == 0)
+            // With a positive modulusCheck only every modulusCheck-th item moves the delays on.
+            if(modulusCheck <= 0 || i % modulusCheck == 0)
             {
                 delay += incDelay;
                 midDelay += incMidDelay;
