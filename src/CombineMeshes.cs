@@ -32,7 +32,6 @@ public class CombineMeshes : MonoBehaviour {
             MeshRenderer cmr = cf.GetComponent<MeshRenderer>();
             if (cf.sharedMesh != null && cmr != null)
             {
-
                 // Each material slot adds the whole mesh, so a multi-material child contributes
                 // all its submeshes to every material group.
                 foreach (Material inMat in cmr.sharedMaterials)

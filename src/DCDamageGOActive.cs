@@ -60,15 +60,8 @@ public class DCDamageGOActive : CViewMonoBehaviour
 		}
 
 		float normHealth = (float)(mHealthDeco.Health / mHealthDeco.MaxHealth.value);
-		int maxInd;
-		if(mCurInd == -1)
-		{
-			maxInd = -1;
-		}
-		else
-		{
-			maxInd = mCurInd;
-		}
+		// Nothing new is turned on unless a threshold below has been reached.
+		int maxInd = mCurInd;
 
 		// Expects damageGOs in descending healthScale order; only the first not yet active entry
 		// whose threshold the health has fallen to is taken.
